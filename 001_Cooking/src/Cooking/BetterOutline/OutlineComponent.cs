@@ -1,0 +1,59 @@
+using Cyletix;
+using System.Linq;
+using UnityEngine;
+
+namespace Cooking.BetterOutline
+{
+    /// <summary>
+    /// Outlines all child renderers while enabled, except ones on excluded layers.
+    /// </summary>
+    public class OutlineComponent : MonoBehaviour
+    {
+        [SerializeField] private LayerMask excludeLayers;
+        private Renderer[] renderers;
+
+        private bool isHighlighting;
+
+        private void Awake()
+        {
+            renderers = GetComponentsInChildren<Renderer>();
+            if (excludeLayers != LayerMaskHelper.Nothing)
+            {
+                renderers = renderers.Filter(r => !LayerMaskHelper.HasLayer(excludeLayers, r.gameObject.layer))
+                    .ToArray();
+            }
+        }
+
+        private void OnEnable()
+        {
+            foreach (var renderer1 in renderers)
+            {
+                OutlineCamera.Instance.SetOutline(renderer1.gameObject, true);
+            }
+            isHighlighting = true;
+        }
+
+        private void OnDisable()
+        {
+            isHighlighting = false;
+            // The outline camera may already be gone while the scene is torn down.
+            if (!OutlineCamera.Instance)
+            {
+                return;
+            }
+
+            foreach (var renderer1 in renderers)
+            {
+                OutlineCamera.Instance.SetOutline(renderer1.gameObject, false);
+            }
+        }
+
+        /// <summary>
+        /// Takes effect on the next enable or disable; renderers already outlined are not updated.
+        /// </summary>
+        public void ResetRenders(Renderer[] renderers)
+        {
+            this.renderers = renderers;
+        }
+    }
+}
