@@ -117,6 +117,8 @@ namespace Cyletix
                     clone.originalTask = mainTask.originalTask ?? mainTask;
                     clone.originalTask.resumedClone = clone;
                     queue.Push(clone, false);
+                    // The step below belongs to the new head, not to the task just replaced.
+                    task = Peek(); mainTask = PeekMainTask();
                 }
             }
 

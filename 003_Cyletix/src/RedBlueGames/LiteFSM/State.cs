@@ -101,7 +101,7 @@ namespace RedBlueGames.LiteFSM
 
                 // Note: Give priority to changing the state, so that the user can effectively cancel the
                 // ExitingUpdate coroutine.
-                if (!isEntering)
+                if (!isExiting)
                 {
                     exit?.Invoke(nextState);
                 }

@@ -106,6 +106,15 @@ namespace RedBlueGames.LiteFSM
         }
 
         /// <summary>
+        /// Takes the states as loose arguments. Like the array constructor without an initial ID,
+        /// nothing is entered until Start or the first ChangeState.
+        /// </summary>
+        public StateMachine(params IState<T>[] states)
+        {
+            this.Initialize(states, currentStateID, true);
+        }
+
+        /// <summary>
         /// Changes the state of the FSM to the desired State
         /// </summary>
         /// <param name="desiredStateID">Desired state.</param>

@@ -11,7 +11,7 @@ namespace Cyletix.CyletixVisual.Line.Jitter
             // .material gives each renderer its own copy, so each object gets its own seed in
             // 0..1.
             var mat = GetComponent<Renderer>().material;
-            mat.SetFloat(propName, Random.value);
+            mat.SetFloat(propName, UnityEngine.Random.value);
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace Cyletix.Clone
+{
+    public interface IClone<T>
+    {
+        T Clone();
+    }
+}

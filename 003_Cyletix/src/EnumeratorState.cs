@@ -1,0 +1,9 @@
+namespace Cyletix
+{
+    public enum EnumeratorState
+    {
+        Waiting = 0,
+        Running,
+        Done,
+    }
+}

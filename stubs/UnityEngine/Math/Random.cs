@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.Random: seeded pseudo-random values (Range int max exclusive, float inclusive).
+using System;
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static int s_Seed = Environment.TickCount;
+        static System.Random s_Rng = new System.Random(s_Seed);
+        public static void InitState(int seed) { s_Seed = seed; s_Rng = new System.Random(seed); }
+        public static int seed { get => s_Seed; set => InitState(value); }
+        public static float value => s_Rng.Next(0, 16777217) / 16777216f;
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (maxExclusive > minInclusive) return (int)(minInclusive + (long)(s_Rng.NextDouble() * ((long)maxExclusive - minInclusive)));
+            if (maxExclusive < minInclusive) return (int)(minInclusive - (long)(s_Rng.NextDouble() * ((long)minInclusive - maxExclusive)));
+            return minInclusive;
+        }
+        public static Vector3 insideUnitSphere
+        {
+            get { while (true) { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
+        }
+        public static Vector2 insideUnitCircle
+        {
+            get { while (true) { var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
+        }
+        public static Vector3 onUnitSphere
+        {
+            get { while (true) { var v = insideUnitSphere; float m = v.sqrMagnitude; if (m > 1e-6f) return v / (float)Math.Sqrt(m); } }
+        }
+        public static Quaternion rotation
+        {
+            get
+            {
+                // Uniform random unit quaternion (Shoemake).
+                double u1 = s_Rng.NextDouble(), u2 = s_Rng.NextDouble() * 2 * Math.PI, u3 = s_Rng.NextDouble() * 2 * Math.PI;
+                double a = Math.Sqrt(1 - u1), b = Math.Sqrt(u1);
+                return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
+            }
+        }
+        public static Quaternion rotationUniform => rotation;
+        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
+        public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) => ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) => ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
+        {
+            Color c = Color.HSVToRGB(Mathf.Lerp(hueMin, hueMax, value), Mathf.Lerp(saturationMin, saturationMax, value), Mathf.Lerp(valueMin, valueMax, value), true);
+            c.a = Mathf.Lerp(alphaMin, alphaMax, value);
+            return c;
+        }
+    }
+}
