@@ -29,6 +29,9 @@ public struct Layers
     public const int PhoneUI = 23;
     public const int Poster = 24;
     public const int FocusFoodModal = 25;
+    public const int FlyingPlayer = 26;
+    public const int FoodConnector = 27;
+    public const int FlyingFood = 28;
 
     /// <summary>
     /// Each mask is 1 &lt;&lt; its layer, so Food 13 gives 8192. Masks combine with |: Food | Plate

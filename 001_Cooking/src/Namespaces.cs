@@ -27,6 +27,13 @@ namespace Cooking.Goals
     }
 }
 
+namespace Cooking.MobileSim.PhotosApp
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
 namespace Cooking.Scoring
 {
     internal static class NamespaceMarker

@@ -94,7 +94,7 @@ public class EffectController : MonoSingleton<EffectController>{
     /// The requester is added or removed first, then toEnable is replaced by whether anyone still
     /// holds the blur, so one release does not turn it off for others.
     /// </summary>
-    public void SetBlurWithFocus(object requester, bool toEnable, float duration, int focusLayerMask = 0){
+    public void SetBlurWithFocus(object requester, bool toEnable, float duration = .5f, int focusLayerMask = 0){
         blurRequester.Toggle(requester, toEnable);
         toEnable = blurRequester.IsBlocked;
         var toProgress = toEnable ? 1f : 0;

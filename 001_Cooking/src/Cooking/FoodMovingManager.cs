@@ -233,7 +233,7 @@ namespace Cooking
             foodColliders.Clear();
 
             // Perspective is used here as it doesn't matter
-            bool hitSomething = CursorManager.Instance.Raycast(out RaycastHit hit, foodRayLayerMask, 0, false);
+            bool hitSomething = BaseCursorManager.Instance.Raycast(out RaycastHit hit, foodRayLayerMask, 0, false);
             if (!hitSomething || hit.collider.gameObject.layer != targetColliderLayer) 
                 return false;
             
@@ -247,7 +247,7 @@ namespace Cooking
             );
             LayerMask foodLayerMask = LayerMaskHelper.LayerToLayerMask(targetColliderLayer);
             var joints = Physics.SphereCastAll(
-                CursorManager.GetPerspectiveRay(Cameras.CamerasManager.MainCam), sphereRadius, 2, foodLayerMask,
+                BaseCursorManager.GetPerspectiveRay(Cameras.CamerasManager.MainCam), sphereRadius, 2, foodLayerMask,
                 PreviewCondition.Editor
             );
 
@@ -441,7 +441,7 @@ namespace Cooking
         /// </summary>
         private bool GetDragPosition(out Vector3 pos)
         {
-            var ray = CursorManager.GetPerspectiveRay(Cameras.CamerasManager.MainCam);
+            var ray = BaseCursorManager.GetPerspectiveRay(Cameras.CamerasManager.MainCam);
             
             // 1. Check if hit on drag planes
             // Pick nearer one

@@ -59,7 +59,7 @@ namespace Cooking
         protected void UpdateCameraScroll()
         {
             // Scrolls only while the cursor is visible, or while the phone is out.
-            if (!CursorManager.Instance.IsVisible && !PhoneController.Instance.IsWatching) return;
+            if (!BaseCursorManager.Instance.IsVisible && !PhoneController.Instance.IsWatching) return;
 
             var noScrollRange = GetNoScrollRange();
 
@@ -73,9 +73,9 @@ namespace Cooking
             }
             else
             {
-                float cursorX = CursorManager.Instance.IsVisible
-                    ? CursorManager.screenPosition.x
-                    : CursorManager.invisibleScreenPosition.x;
+                float cursorX = BaseCursorManager.Instance.IsVisible
+                    ? BaseCursorManager.screenPosition.x
+                    : BaseCursorManager.invisibleScreenPosition.x;
                 float toLeft = noScrollRange.from - cursorX;
                 float toRight = cursorX - noScrollRange.to;
                 

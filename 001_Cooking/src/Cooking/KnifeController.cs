@@ -118,29 +118,29 @@ namespace Cooking
             {
                 new State<KnifeState>(KnifeState.Inactive),
                 new State<KnifeState>(KnifeState.WaitingMode,
-                    enterState: WaitingMode_Enter,
-                    updateState: WaitingMode_Update),
-                new State<KnifeState>(KnifeState.ToWaiting, enterState: ToWaiting_Enter),
-                new State<KnifeState>(KnifeState.ToCutting, enterState: ToCutting_Enter),
+                    enter: WaitingMode_Enter,
+                    update: WaitingMode_Update),
+                new State<KnifeState>(KnifeState.ToWaiting, enter: ToWaiting_Enter),
+                new State<KnifeState>(KnifeState.ToCutting, enter: ToCutting_Enter),
                 new State<KnifeState>(KnifeState.CuttingMode,
-                    enterState: CuttingMode_Enter,
-                    exitState: CuttingMode_Exit,
-                    updateState: CuttingMode_Update,
-                    fixedUpdateState: CuttingMode_FixedUpdate)
+                    enter: CuttingMode_Enter,
+                    exit: CuttingMode_Exit,
+                    update: CuttingMode_Update,
+                    fixedUpdate: CuttingMode_FixedUpdate)
             }, KnifeState.WaitingMode);
 
             cuttingState = new StateMachine<CuttingState>(new IState<CuttingState>[]
             {
                 new State<CuttingState>(CuttingState.NotTouching,
-                    fixedUpdateState: NotTouching_FixedUpdate),
+                    fixedUpdate: NotTouching_FixedUpdate),
                 new State<CuttingState>(CuttingState.Falling,
-                    enterState: Falling_Enter,
-                    exitState: Falling_Exit,
-                    fixedUpdateState: Falling_FixedUpdate),
+                    enter: Falling_Enter,
+                    exit: Falling_Exit,
+                    fixedUpdate: Falling_FixedUpdate),
                 new State<CuttingState>(CuttingState.AfterCutting,
-                    enterState: AfterCutting_Enter,
-                    exitState: AfterCutting_Exit,
-                    fixedUpdateState: AfterCutting_FixedUpdate),
+                    enter: AfterCutting_Enter,
+                    exit: AfterCutting_Exit,
+                    fixedUpdate: AfterCutting_FixedUpdate),
             }, CuttingState.NotTouching);
 
             knifeVCam.Initialize(0.3f);

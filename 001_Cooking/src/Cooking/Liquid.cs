@@ -89,6 +89,7 @@ namespace Cooking
         protected float originParticleContainerLocalY;
         public float OilForce => oilForceAtTemp.Evaluate(temperature);
         public Vector3 Up => transform.up;
+        public bool Touches(FoodController food) => touchingFoods.Contains(food);
         
         void Awake()
         {

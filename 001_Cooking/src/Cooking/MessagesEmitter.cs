@@ -140,8 +140,8 @@ public class MessagesEmitter : DialogueViewBase
         var delimPos = line.IndexOf(':');
         if (delimPos >= 0)
         {
-            var character = line[0..delimPos];
-            var text = line[(delimPos + 1)..].TrimStart();
+            var character = line.Substring(0, delimPos);
+            var text = line.Substring(delimPos + 1).TrimStart();
             return (character, text);
         }
         else {

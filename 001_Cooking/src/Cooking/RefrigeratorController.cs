@@ -75,15 +75,15 @@ namespace Cooking
             base.Awake();
             state = new StateMachine<RefrigeratorState>(
                 new State<RefrigeratorState>(RefrigeratorState.Close,
-                    enterMethod: Close_Enter),
+                    enter: Close_Enter),
                 new State<RefrigeratorState>(RefrigeratorState.Open,
-                    enterMethod: Open_Enter,
-                    updateMethod: Open_Update,
-                    exitMethod: Open_Exit),
+                    enter: Open_Enter,
+                    update: Open_Update,
+                    exit: Open_Exit),
                 new State<RefrigeratorState>(RefrigeratorState.ToClose,
-                    enterMethod: ToClose_Enter),
+                    enter: ToClose_Enter),
                 new State<RefrigeratorState>(RefrigeratorState.ToOpen,
-                    enterMethod: ToOpen_Enter)
+                    enter: ToOpen_Enter)
             );
             // Reparents the food container under the fridge container so it follows the fridge.
             foodContainer.parent = fridgeContainer;

@@ -46,6 +46,39 @@ namespace Cooking
             saveSlots[index] = slot;
         }
     }
+
+    [Serializable]
+    public class SaveSlot : IClone<SaveSlot>
+    {
+        public int levelsPlayed;
+        public bool hasUsedPhone;
+        public System.Collections.Generic.List<PhotoData> photos = new();
+        public KeysData tutorData = new();
+
+        public SaveSlot Clone() => new()
+        {
+            levelsPlayed = levelsPlayed,
+            hasUsedPhone = hasUsedPhone,
+            photos = photos.DeepClone(),
+            tutorData = tutorData.Clone()
+        };
+
+        public void AddPhoto(Texture2D texture, Vector3 localPosition, Quaternion localRotation)
+        {
+            photos.Add(PhotoData.Create(texture, localPosition, localRotation));
+        }
+
+        /// <summary>
+        /// Back to a new slot: no level played, phone unused, no photos, no tutorial learned.
+        /// </summary>
+        public void Reset()
+        {
+            levelsPlayed = 0;
+            hasUsedPhone = false;
+            photos.Clear();
+            tutorData = new();
+        }
+    }
     
     [Serializable]
     public class PhotoData : IClone<PhotoData>

@@ -53,7 +53,7 @@ namespace Cooking
         private void UpdateHighlight()
         {
             WorldViewButton toButton = null;
-            if (CursorManager.Instance.IsVisible)
+            if (BaseCursorManager.Instance.IsVisible)
             {
                 foreach (var button in worldButtons)
                 {
@@ -62,7 +62,7 @@ namespace Cooking
                     if (ViewsManager.Instance.CurrentView == button.targetView) 
                         continue;
                     
-                    if (CursorManager.Instance.CheckIsHovering(button.target, false, highlightRayIgnoreLayers))
+                    if (BaseCursorManager.Instance.CheckIsHovering(button.target, false, highlightRayIgnoreLayers))
                     {
                         toButton = button;
                         break;

@@ -74,7 +74,8 @@ namespace UnityEngine
     public static class Application
     {
         /// <summary>The folder for save files; the host sets it.</summary>
-        public static string persistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kitchen-game");
+        public static string persistentDataPath { get => System.IO.Directory.CreateDirectory(dataFolder).FullName; set => dataFolder = value; }
+        static string dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kitchen-game");
         public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string version { get; set; } = "1.0.0";

@@ -2,6 +2,7 @@ using FMOD.Studio;
 using FMODUnity;
 using Cyletix;
 using UnityEngine;
+using GUID = FMOD.GUID;
 
 namespace Cooking.Audio
 {

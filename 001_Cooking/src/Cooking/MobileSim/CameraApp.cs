@@ -76,15 +76,15 @@ namespace Cooking.MobileSim
 					),
 					new State <CameraAppState>(
 						CameraAppState.Camera,
-						enterCallback: Camera_Enter,
-						exitCallback: Camera_Exit,
-						updateCallback: Camera_Update
+						enter: Camera_Enter,
+						exit: Camera_Exit,
+						update: Camera_Update
 					),
 					new State <CameraAppState>(
 						CameraAppState.View,
-						enterCallback: View_Enter,
-						exitCallback: View_Exit,
-						updateCallback: View_Update
+						enter: View_Enter,
+						exit: View_Exit,
+						update: View_Update
 					)
 				},
 				CameraAppState.Idle);

@@ -1,0 +1,9 @@
+namespace Cooking.Classes
+{
+    public enum FocusState
+    {
+        Inactive,
+        Focusing,
+        Tasting
+    }
+}

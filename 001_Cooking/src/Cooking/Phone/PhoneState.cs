@@ -1,0 +1,12 @@
+namespace Cooking.Phone
+{
+	public enum PhoneState
+	{
+		Ground,
+		Watching,
+		Folding,
+		FoldingHover,
+		Hiding,
+		Camera
+	}
+}

@@ -1,0 +1,10 @@
+namespace Cooking.Serving
+{
+    public enum ServingState
+    {
+        Idle,
+        Started,
+        Half,
+        Done
+    }
+}
