@@ -2,7 +2,6 @@ using Cooking.MobileSim;
 using Cooking.Phone;
 using Cooking.Serving;
 using Cyletix.Extensions;
-using I2.Loc;
 using UnityEngine;
 using Yarn.Unity;
 
@@ -96,8 +95,7 @@ namespace Cooking
         /// </summary>
         public void OnHalfServed()
         {
-            var dish = servingViewManager.LastEvaluation.FormatResult(FoodEvaluation.FormatType.Dish).top
-                .Join(LocalizationManager.GetTranslation("Taste/WordSep"));
+            var dish = servingViewManager.LastEvaluation.FormatResult(FoodEvaluation.FormatType.Dish).top.Join(" ");
             if (isLastLevel) messageApp.BeforeStartFinalDialogue();
             messageApp.SendMessage(nainaiName, string.Format(dishReplies.GetNextLine(), dish), 1f,
                 isLastLevel ? MessageApp.ENUM_TYPE_LINE : MessageApp.ENUM_TYPE_EXTRA_LINE);
