@@ -65,6 +65,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CalendarNextDayRevealsItsLinesThenAdvancesTheLevel()
+        {
+            StartAtLevel(0);
+            shell.Execute("click Next Day");
+            shell.Execute("wait 0.5");
+            Assert.True(Shell.Find("Next Line 2").activeSelf);
+            Assert.False(Shell.Find("Next Line 3").activeSelf);
+            shell.Execute("wait 0.5");
+            Assert.Equal(1, new DataManager().GetCurrentSlot().levelsPlayed);
+        }
+
+        [Fact]
         public void LastLevelShowsTheEndScreen()
         {
             StartAtLevel(1);

@@ -62,9 +62,9 @@ namespace Cooking
 
         IEnumerator DoGoNextDay()
         {
-            // The scene load starts only after every line has been shown.
+            // The next level is loaded (and saved) only after every line has been shown.
             yield return CheckDay();
-            yield return LevelManager.Instance.LoadScene();
+            LevelManager.Instance.LoadNextLevel();
         }
     }
 }
