@@ -105,8 +105,8 @@ namespace Host
             foreach (var c in go.GetComponents<Component>())
             {
                 output.WriteLine($"  {c.GetType().Name}");
-                if (c.GetType().Assembly == typeof(Object).Assembly)
-                    foreach (var p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                for (var type = c.GetType(); type.Assembly == typeof(Object).Assembly && !type.IsAssignableFrom(typeof(MonoBehaviour)); type = type.BaseType)
+                    foreach (var p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                         if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType || p.PropertyType == typeof(string)))
                             output.WriteLine($"    {p.Name} = {Describe(p.GetValue(c))}");
                 for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)

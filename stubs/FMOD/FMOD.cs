@@ -122,6 +122,8 @@ namespace FMOD.Studio
             parameters[name] = value;
             return RESULT.OK;
         }
+
+        public RESULT getParameterByName(string name, out float value) => parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
     }
 }
 

@@ -24,7 +24,7 @@ namespace Cooking
             // The index is stored in levelsPlayed and saved before scene index 1 loads.
             GameManager.DataManager.GetCurrentSlot().levelsPlayed = levelIndex;
             GameManager.DataManager.Save();
-            SceneLoader.Instance.LoadScene(1);
+            SceneLoader.Instance.LoadScene(1, 1f);
         }
 
         void Clear()
