@@ -105,13 +105,14 @@ namespace Host
             foreach (var c in go.GetComponents<Component>())
             {
                 output.WriteLine($"  {c.GetType().Name}");
-                if (c.GetType().Assembly == typeof(Object).Assembly)
-                    foreach (var p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                for (var type = c.GetType(); type != typeof(Component) && type.Assembly == typeof(Object).Assembly; type = type.BaseType)
+                    foreach (var p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                         if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType || p.PropertyType == typeof(string)))
                             output.WriteLine($"    {p.Name} = {Describe(p.GetValue(c))}");
                 for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
                     foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.Name.Contains("<")) output.WriteLine($"    {f.Name} = {Describe(f.GetValue(c))}");
+                        if (!f.Name.Contains("<") || f.Name.EndsWith("k__BackingField")) // auto-properties under their own names
+                            output.WriteLine($"    {f.Name.Replace(">k__BackingField", "").TrimStart('<')} = {Describe(f.GetValue(c))}");
             }
         }
 

@@ -53,7 +53,7 @@ namespace Host
             var cart = Obj("Global Dolly Cart", rig, typeof(CMDollyCart)).GetComponent<CMDollyCart>();
             cart.m_Path = track;
             cart.m_Position = 1.5f;
-            globalView = View<GlobalViewManager>("Global View", cart.transform, Vector3.zero, new Vector3(20, 0, 0));
+            globalView = View<GlobalViewManager>("Global View", cart.transform, Vector3.zero, new Vector3(20, -90, 0)); // the cart faces along the track
             globalView.Set("cmDollyCart", cart);
             cuttingView = View<CuttingViewManager>("Cutting View", rig, new Vector3(0, 1.35f, 0.1f), new Vector3(60, 0, 0));
             fryPanView = View<FryPanViewManager>("Fry Pan View", rig, new Vector3(1.2f, 1.35f, 0.1f), new Vector3(60, 0, 0));
