@@ -107,11 +107,12 @@ namespace Host
                 output.WriteLine($"  {c.GetType().Name}");
                 for (var type = c.GetType(); type.Assembly == typeof(Object).Assembly && !type.IsAssignableFrom(typeof(MonoBehaviour)); type = type.BaseType)
                     foreach (var p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                        if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType || p.PropertyType == typeof(string)))
+                        if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType && p.PropertyType != typeof(Matrix4x4) || p.PropertyType == typeof(string)))
                             output.WriteLine($"    {p.Name} = {Describe(p.GetValue(c))}");
                 for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
                     foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.Name.Contains("<")) output.WriteLine($"    {f.Name} = {Describe(f.GetValue(c))}");
+                        if (!f.Name.Contains("<") || f.Name.EndsWith("k__BackingField")) // auto-properties under their own names
+                            output.WriteLine($"    {f.Name.Replace(">k__BackingField", "").TrimStart('<')} = {Describe(f.GetValue(c))}");
             }
         }
 
