@@ -105,7 +105,7 @@ namespace Host
             foreach (var c in go.GetComponents<Component>())
             {
                 output.WriteLine($"  {c.GetType().Name}");
-                for (var type = c.GetType(); type != typeof(Component) && type.Assembly == typeof(Object).Assembly; type = type.BaseType)
+                for (var type = c.GetType(); type.Assembly == typeof(Object).Assembly && !type.IsAssignableFrom(typeof(MonoBehaviour)); type = type.BaseType)
                     foreach (var p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                         if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType || p.PropertyType == typeof(string)))
                             output.WriteLine($"    {p.Name} = {Describe(p.GetValue(c))}");
