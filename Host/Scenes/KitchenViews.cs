@@ -54,7 +54,7 @@ namespace Host
             cart.m_Path = track;
             cart.m_Position = 1.5f;
             globalView = View<GlobalViewManager>("Global View", cart.transform, Vector3.zero, new Vector3(20, -90, 0)); // the cart faces along the track
-            globalView.Set("cmDollyCart", cart);
+            globalView.Set("cmDollyCart", cart).Set("enableMouseScroll", true);
             cuttingView = View<CuttingViewManager>("Cutting View", rig, new Vector3(0, 1.35f, 0.1f), new Vector3(60, 0, 0));
             fryPanView = View<FryPanViewManager>("Fry Pan View", rig, new Vector3(1.2f, 1.35f, 0.1f), new Vector3(60, 0, 0));
             refrigeratorView = View<RefrigeratorView>("Refrigerator View", rig, new Vector3(-2f, 1.5f, -0.6f), new Vector3(10, 0, 0));
@@ -127,23 +127,23 @@ namespace Host
             var focus = new FocusHelper().Set("focusingPointTrans", focusPoint.transform).Set("backgroundOverlay", overlay)
                 .Set("focusHudHelper", new FocusHUDHelper().Set("descriptionTyper", Obj("Taste Text", canvas.transform, typeof(TextMeshProUGUI), typeof(TextTyper)).GetComponent<TextTyper>()))
                 .Set("eatPlaceHint", Obj("Eat Place Hint", focusPoint.transform).transform)
-                .Set("foodTasteInteractable", Hint("Food Taste", OperationButton.Left, "Interact/Taste", true))
-                .Set("foodPutBackInteractable", Hint("Food Put Back", OperationButton.Right, "Interact/Put back"))
-                .Set("foodRotateInteractable", Hint("Food Focus Rotate", OperationButton.LeftDrag, "Interact/Rotate"))
-                .Set("foodPutBackRightInteractable", Hint("Food Put Back Right", OperationButton.Right, "Interact/Put back"));
+                .Set("foodTasteInteractable", Hint("Food Taste", OperationButton.Left, "Taste", true))
+                .Set("foodPutBackInteractable", Hint("Food Put Back", OperationButton.Right, "Put back"))
+                .Set("foodRotateInteractable", Hint("Food Focus Rotate", OperationButton.LeftDrag, "Rotate"))
+                .Set("foodPutBackRightInteractable", Hint("Food Put Back Right", OperationButton.Right, "Put back"));
             foodMovingManager = Obj("Food Moving Manager", null, typeof(FoodMovingManager)).GetComponent<FoodMovingManager>()
                 .Set("currHighlightingFoods", new List<FoodController>()).Set("currDraggingFoods", new FoodController[0])
                 .Set("dragPlaneColliders", new Collider[] { dragPlane.GetComponent<Collider>() })
                 .Set("currentHighlightingPlacer", new CachedValue<IFoodPlacer>()).Set("placeHinter", hinter.transform).Set("focusHelper", focus)
-                .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Interact/Pick", true))
-                .Set("foodDragInteractable", Hint("Food Drag", OperationButton.LeftDrag, "Interact/Drag"))
-                .Set("foodRotateInteractable", Hint("Food Rotate", OperationButton.Middle, "Interact/Rotate"))
-                .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Interact/Put down"))
-                .Set("foodExamineInteractable", Hint("Food Examine", OperationButton.LeftHold, "Interact/Examine", true));
+                .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Pick", true))
+                .Set("foodDragInteractable", Hint("Food Drag", OperationButton.LeftDrag, "Drag"))
+                .Set("foodRotateInteractable", Hint("Food Rotate", OperationButton.Middle, "Rotate"))
+                .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Put down"))
+                .Set("foodExamineInteractable", Hint("Food Examine", OperationButton.LeftHold, "Examine", true));
             foodPlacerMovingManager = Obj("Food Placer Moving Manager", null, typeof(FoodPlacerMovingManager)).GetComponent<FoodPlacerMovingManager>()
                 .Set("placerRayMask", (LayerMask)(1 << Layers.Plate)).Set("draggingHelper", new DraggingHelper { colliders = new[] { dragPlane.GetComponent<Collider>() } })
-                .Set("placerInteractable", Hint("Placer Pick", OperationButton.Left, "Interact/Pick"))
-                .Set("placerPutDownInteractable", Hint("Placer Put Down", OperationButton.Left, "Interact/Put down"));
+                .Set("placerInteractable", Hint("Placer Pick", OperationButton.Left, "Pick"))
+                .Set("placerPutDownInteractable", Hint("Placer Put Down", OperationButton.Left, "Put down"));
             worldClickManager = Obj("World Click Manager", null, typeof(WorldClickManager)).GetComponent<WorldClickManager>()
                 .Set("highlightRayIgnoreLayers", (LayerMask)(1 << Layers.DragPlane | 1 << Layers.IgnoreRaycast));
             interactionManager = Obj("Interaction Manager", null, typeof(InteractionManager)).GetComponent<InteractionManager>()
@@ -161,15 +161,16 @@ namespace Host
         {
             var fridge = Obj("Refrigerator", root, new Vector3(-2f, 0, 0.5f), typeof(Animator), typeof(RefrigeratorController), typeof(RefrigeratorAnimationEventReceiver));
             var inside = Obj("Fridge Inside", fridge.transform, new Vector3(0, 1.2f, 0));
-            var door = Obj("Fridge Door", fridge.transform, new Vector3(0, 1f, -0.4f), typeof(BoxCollider));
+            // The door's handle edge: the door does not swing aside here, so it leaves the inside open to rays.
+            var door = Obj("Fridge Door", fridge.transform, new Vector3(0.38f, 1f, -0.4f), typeof(BoxCollider));
             door.layer = Layers.Fridge;
-            door.GetComponent<BoxCollider>().size = new Vector3(0.8f, 2f, 0.05f);
-            var openVCam = Obj("Fridge Open VCam", refrigeratorView.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
+            door.GetComponent<BoxCollider>().size = new Vector3(0.06f, 1.6f, 0.05f);
+            var openVCam = Obj("Fridge Open VCam", fridge.transform, new Vector3(0, 1.3f, -0.9f), typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
             openVCam.Priority = 20;
             openVCam.gameObject.SetActive(false);
             fridgeFoodContainer.position = inside.transform.position;
 
-            var selection = Obj("Food Selection", refrigeratorView.transform, new Vector3(0, -0.3f, 0.5f));
+            var selection = Obj("Food Selection", openVCam.transform, new Vector3(0, -0.25f, 0.5f));
             selection.SetActive(false);
             var hand = Obj("Hand Slots", selection.transform);
             var stomach = Obj("Stomach", selection.transform, new Vector3(0, -0.2f, 0), typeof(SpriteRenderer));
@@ -207,8 +208,7 @@ namespace Host
                 .Set("maskParent", maskParent.transform).Set("mask", Obj("Mask", maskParent.transform).transform);
 
             refrigerator = fridge.GetComponent<RefrigeratorController>();
-            refrigerator.targetView = refrigeratorView;
-            refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Interact/Open");
+            refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Open", true);
             refrigerator.Set("animator", fridge.GetComponent<Animator>()).Set("door", door).Set("openVCam", openVCam)
                 .Set("fridgeContainer", inside.transform).Set("foodContainer", fridgeFoodContainer).Set("openedCullingMask", (LayerMask)~0)
                 .Set("activeObjectsWhenReady", new[] { closeHint }).Set("foodSelectionRoot", selection)
@@ -217,8 +217,8 @@ namespace Host
                 .Set("stomachSpriteTrans", stomach.transform).Set("annotationHelper", new AnnotationHelper().Set("annotation", annotation))
                 .Set("plates", new[] { fridgePlate })
                 .Set("doorClosedInteractable", refrigerator.interactable)
-                .Set("doorOpenedInteractable", Hint("Fridge Door Opened", OperationButton.Left, "Interact/Close"))
-                .Set("foodChooseInteractable", Hint("Fridge Food Choose", OperationButton.Left, "Interact/Choose"));
+                .Set("doorOpenedInteractable", Hint("Fridge Door Opened", OperationButton.Left, "Close"))
+                .Set("foodChooseInteractable", Hint("Fridge Food Choose", OperationButton.Left, "Choose"));
             refrigeratorView.Set("refrigeratorController", refrigerator).Set("foodPlacers", new[] { fridgePlate.transform })
                 .Set("hands", new[] { (RefrigeratorHandHelper)refrigerator.Get("refrigeratorHandHelper") });
 
@@ -238,10 +238,10 @@ namespace Host
             recipeView.nearestGlobalCamTrackPos = 0.7f;
             worldClickManager.worldButtons = new[]
             {
-                Button<WorldViewButton>("Cutting Area", new Vector3(0, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), cuttingView, "Interact/Cut"),
-                Button<WorldViewButton>("Stove Area", new Vector3(1.2f, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), fryPanView, "Interact/Cook"),
-                Button<WorldViewButton>("Serving Area", new Vector3(2.6f, 0.8f, 0.6f), new Vector3(0.6f, 0.1f, 0.5f), servingView, "Interact/Serve"),
-                Button<RecipePaper>("Recipe Paper", new Vector3(-0.8f, 1.5f, 1f), new Vector3(0.3f, 0.4f, 0.01f), recipeView, "Interact/Read"),
+                Button<WorldViewButton>("Cutting Area", new Vector3(0, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), cuttingView, "Cut"),
+                Button<WorldViewButton>("Stove Area", new Vector3(1.2f, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), fryPanView, "Cook"),
+                Button<WorldViewButton>("Serving Area", new Vector3(2.6f, 0.8f, 0.6f), new Vector3(0.6f, 0.1f, 0.5f), servingView, "Serve"),
+                Button<RecipePaper>("Recipe Paper", new Vector3(-0.8f, 1.5f, 1f), new Vector3(0.3f, 0.4f, 0.01f), recipeView, "Read"),
                 refrigerator,
             };
         }
