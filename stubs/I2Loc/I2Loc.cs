@@ -65,6 +65,7 @@ namespace I2.Loc
     {
         public string mTerm;
         public static implicit operator string(LocalizedString s) => s.ToString();
+        public static implicit operator LocalizedString(string term) => new LocalizedString { mTerm = term };
         public override string ToString() => LocalizationManager.GetTranslation(mTerm);
     }
 

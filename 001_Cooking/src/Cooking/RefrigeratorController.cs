@@ -118,8 +118,9 @@ namespace Cooking
         public override void SetHighlight(bool isHighlighting)
         {
             base.SetHighlight(isHighlighting);
-            // The prompt is swapped for the current door state on each highlight change.
-            interactable = IsOpen ? doorOpenedInteractable : doorClosedInteractable;
+            // The prompt is swapped for the current door state on highlight only, so the exit on
+            // un-highlight gets the prompt that was entered even if the door changed meanwhile.
+            if (isHighlighting) interactable = IsOpen ? doorOpenedInteractable : doorClosedInteractable;
         }
         
         void ToOpen_Enter(RefrigeratorState prevState)
@@ -243,9 +244,9 @@ namespace Cooking
             if (curr != null)
             {
                 curr.SetHighlight(true);
-                CursorUIController.Instance.EnterInteractable(foodChooseInteractable);
                 // Guide text depends on whether the hovered food is already in the hand.
-                foodChooseInteractable._interactGuide = curr.GetCurrentSlot() == null ? "Choose" : "Put back";
+                foodChooseInteractable.interactGuide = curr.GetCurrentSlot() == null ? "Choose" : "Put back";
+                CursorUIController.Instance.EnterInteractable(foodChooseInteractable);
                 var fc = curr.GetFoodConfig();
                 annotationHelper.ShowText(curr.GetCollider(), $"{fc.localizedName}", curr.GetAnnotationOffset());
             }
