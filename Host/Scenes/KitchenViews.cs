@@ -56,10 +56,11 @@ namespace Host
             globalView = View<GlobalViewManager>("Global View", cart.transform, Vector3.zero, new Vector3(20, -90, 0)); // the cart faces along the track
             globalView.Set("cmDollyCart", cart).Set("enableMouseScroll", true);
             cuttingView = View<CuttingViewManager>("Cutting View", rig, new Vector3(0, 1.35f, 0.1f), new Vector3(60, 0, 0));
+            cuttingView.Set("cuttingBoardRotateInteractable", Hint("Cutting Board Rotate", OperationButton.Middle, "Rotate"));
             fryPanView = View<FryPanViewManager>("Fry Pan View", rig, new Vector3(1.2f, 1.35f, 0.1f), new Vector3(60, 0, 0));
             refrigeratorView = View<RefrigeratorView>("Refrigerator View", rig, new Vector3(-2f, 1.5f, -0.6f), new Vector3(10, 0, 0));
             servingView = View<ServingViewManager>("Serving View", rig, new Vector3(2.6f, 1.4f, -0.3f), new Vector3(45, 0, 0));
-            eatingView = View<BaseView>("Eating View", rig, new Vector3(2.6f, 1.2f, 0f), new Vector3(30, 0, 0));
+            eatingView = View<BaseView>("Eating View", rig, new Vector3(2.6f, 1.2f, 0f), new Vector3(30, 0, 0), false);
             foreach (var v in new BaseView[] { cuttingView, fryPanView, refrigeratorView, servingView })
                 v.nearestGlobalCamTrackPos = v.transform.position.x + 1.5f;
             viewsManager = Obj("Views Manager", null, typeof(ViewsManager)).GetComponent<ViewsManager>().Set("startView", globalView);
@@ -73,13 +74,21 @@ namespace Host
             BuildFridge();
         }
 
-        T View<T>(string name, Transform parent, Vector3 position, Vector3 euler) where T : BaseView
+        /// <summary>A view with its camera and, over it while the phone camera is used, the phone camera's one.</summary>
+        T View<T>(string name, Transform parent, Vector3 position, Vector3 euler, bool showPhone = true) where T : BaseView
         {
             var view = Obj(name, parent, position, typeof(T)).GetComponent<T>();
             view.transform.localEulerAngles = euler;
-            var vcam = Obj(name.Replace(" View", "") + " VCam", view.transform, typeof(CinemachineVirtualCamera));
-            vcam.SetActive(false);
-            view.vCam = vcam.GetComponent<CinemachineVirtualCamera>();
+            CinemachineVirtualCamera VCam(string n, int priority)
+            {
+                var vcam = Obj(name.Replace(" View", "") + n, view.transform, typeof(CinemachineVirtualCamera));
+                vcam.SetActive(false);
+                vcam.GetComponent<CinemachineVirtualCamera>().Priority = priority;
+                return vcam.GetComponent<CinemachineVirtualCamera>();
+            }
+            view.vCam = VCam(" VCam", 10);
+            view.vCamForPhoneCam = VCam(" Phone VCam", 15);
+            view.shouldShowPhone = showPhone;
             return view;
         }
 
@@ -162,15 +171,15 @@ namespace Host
             var fridge = Obj("Refrigerator", root, new Vector3(-2f, 0, 0.5f), typeof(Animator), typeof(RefrigeratorController), typeof(RefrigeratorAnimationEventReceiver));
             var inside = Obj("Fridge Inside", fridge.transform, new Vector3(0, 1.2f, 0));
             // The door's handle edge: the door does not swing aside here, so it leaves the inside open to rays.
-            var door = Obj("Fridge Door", fridge.transform, new Vector3(0.38f, 1f, -0.4f), typeof(BoxCollider));
+            var door = Obj("Fridge Door", fridge.transform, new Vector3(0.38f, 1.2f, -0.4f), typeof(BoxCollider));
             door.layer = Layers.Fridge;
             door.GetComponent<BoxCollider>().size = new Vector3(0.06f, 1.6f, 0.05f);
-            var openVCam = Obj("Fridge Open VCam", fridge.transform, new Vector3(0, 1.3f, -0.9f), typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
+            var openVCam = Obj("Fridge Open VCam", fridge.transform, new Vector3(0, 1.3f, -1.1f), typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
             openVCam.Priority = 20;
             openVCam.gameObject.SetActive(false);
             fridgeFoodContainer.position = inside.transform.position;
 
-            var selection = Obj("Food Selection", openVCam.transform, new Vector3(0, -0.25f, 0.5f));
+            var selection = Obj("Food Selection", openVCam.transform, new Vector3(0, -0.12f, 0.45f));
             selection.SetActive(false);
             var hand = Obj("Hand Slots", selection.transform);
             var stomach = Obj("Stomach", selection.transform, new Vector3(0, -0.2f, 0), typeof(SpriteRenderer));
@@ -202,7 +211,9 @@ namespace Host
             var annotation = Obj("Annotation Helper", root, typeof(AnnotationHorizontal)).GetComponent<AnnotationHorizontal>();
             var maskParent = Obj("Mask Parent", annotation.transform);
             var background = Obj("Background", maskParent.transform, typeof(MeshRenderer));
+            annotation.transform.localScale = Vector3.one * 0.05f;
             var text = Obj("Text", maskParent.transform, typeof(TextMeshPro), typeof(TextMeshProBackground), typeof(TextTyper));
+            text.GetComponent<TMP_Text>().fontSize = 1;
             text.GetComponent<TextMeshProBackground>().Set("background", background.transform).Set("textComp", text.GetComponent<TMP_Text>());
             annotation.Set("textComp", text.GetComponent<TMP_Text>()).Set("background", background.GetComponent<Renderer>())
                 .Set("maskParent", maskParent.transform).Set("mask", Obj("Mask", maskParent.transform).transform);
@@ -222,7 +233,7 @@ namespace Host
             refrigeratorView.Set("refrigeratorController", refrigerator).Set("foodPlacers", new[] { fridgePlate.transform })
                 .Set("hands", new[] { (RefrigeratorHandHelper)refrigerator.Get("refrigeratorHandHelper") });
 
-            // World buttons: the counter areas that lead to their views.
+            // World buttons: the counter areas that lead to their views, and the recipe pinned on the fridge.
             WorldViewButton Button<T>(string name, Vector3 pos, Vector3 size, BaseView view, string term) where T : WorldViewButton
             {
                 var b = Obj(name, root, pos, typeof(BoxCollider), typeof(T)).GetComponent<T>();
@@ -234,14 +245,12 @@ namespace Host
                 b.Set("outline", outline);
                 return b;
             }
-            var recipeView = View<BaseView>("Recipe View", rig, new Vector3(-0.8f, 1.5f, 0.6f), new Vector3(10, 0, 0));
-            recipeView.nearestGlobalCamTrackPos = 0.7f;
             worldClickManager.worldButtons = new[]
             {
                 Button<WorldViewButton>("Cutting Area", new Vector3(0, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), cuttingView, "Cut"),
                 Button<WorldViewButton>("Stove Area", new Vector3(1.2f, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), fryPanView, "Cook"),
                 Button<WorldViewButton>("Serving Area", new Vector3(2.6f, 0.8f, 0.6f), new Vector3(0.6f, 0.1f, 0.5f), servingView, "Serve"),
-                Button<RecipePaper>("Recipe Paper", new Vector3(-0.8f, 1.5f, 1f), new Vector3(0.3f, 0.4f, 0.01f), recipeView, "Read"),
+                Button<RecipePaper>("Recipe Paper", new Vector3(-2.1f, 1.5f, 0.08f), new Vector3(0.2f, 0.28f, 0.01f), refrigeratorView, "Read"),
                 refrigerator,
             };
         }
