@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem: play state from Play/Stop/Pause (computed from Time at read), main and emission module
-// values kept in the system, MinMaxCurve/MinMaxGradient, Emit; nothing is simulated or drawn.
+// values kept in the system, MinMaxCurve/MinMaxGradient, Emit; nothing is drawn. With collision messages on, an emitting system
+// follows one particle's flight each frame and sends OnParticleCollision for the first collider it meets.
 using System;
 using System.Collections.Generic;
 
@@ -143,6 +144,15 @@ namespace UnityEngine
             public float rateOverDistanceMultiplier { get => ps.m_RateOverDistance.multiplier; set => ps.m_RateOverDistance.multiplier = value; }
         }
 
+        public struct CollisionModule
+        {
+            readonly ParticleSystem ps;
+            internal CollisionModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.m_CollisionEnabled; set { ps.m_CollisionEnabled = value; HookCollisions(); } }
+            public bool sendCollisionMessages { get => ps.m_SendCollisionMessages; set => ps.m_SendCollisionMessages = value; }
+            public LayerMask collidesWith { get => ps.m_CollidesWith; set => ps.m_CollidesWith = value; }
+        }
+
         // Settings (copied by Instantiate, like Unity's serialized module values).
         float m_Duration = 5f, m_SimulationSpeed = 1f;
         bool m_Loop = true, m_PlayOnAwake = true, m_StartSize3D, m_EmissionEnabled = true;
@@ -150,6 +160,8 @@ namespace UnityEngine
         MinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSizeX = 1f, m_StartSizeY = 1f, m_StartSizeZ = 1f, m_StartRotation = 0f, m_GravityModifier = 0f;
         MinMaxCurve m_RateOverTime = 10f, m_RateOverDistance = 0f;
         MinMaxGradient m_StartColor = Color.white;
+        bool m_CollisionEnabled, m_SendCollisionMessages;
+        LayerMask m_CollidesWith = -1;
         ParticleSystemSimulationSpace m_SimulationSpace;
         // Runtime state (not copied): started by Play, or by playOnAwake from the moment the component was made.
         [NonSerialized] float m_Created = Time.time;
@@ -159,6 +171,35 @@ namespace UnityEngine
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
+        public CollisionModule collision => new CollisionModule(this);
+
+        static bool collisionsHooked;
+        static void HookCollisions()
+        {
+            if (collisionsHooked) return;
+            collisionsHooked = true;
+            PlayerLoop.AfterUpdate += () =>
+            {
+                foreach (var ps in FindObjectsOfType<ParticleSystem>()) if (ps.m_CollisionEnabled && ps.m_SendCollisionMessages && ps.isEmitting) ps.Collide();
+            };
+        }
+
+        // A particle leaves along the system's forward at the start speed and falls by its gravity for its lifetime, in 20 steps;
+        // the first collider (triggers aside) gets the message, also on its rigidbody's object, and so does the system.
+        void Collide()
+        {
+            Vector3 p = transform.position, v = transform.forward * m_StartSpeed.Evaluate(0);
+            float dt = lifetime / 20;
+            for (int i = 0; i < 20; i++, p += v * dt, v += Physics.gravity * (m_GravityModifier.Evaluate(0) * dt))
+            {
+                if (!Physics.Raycast(p, v, out var hit, v.magnitude * dt, m_CollidesWith, QueryTriggerInteraction.Ignore)) continue;
+                var other = hit.collider.gameObject;
+                other.SendMessage("OnParticleCollision", gameObject, SendMessageOptions.DontRequireReceiver);
+                if (hit.rigidbody && hit.rigidbody.gameObject != other) hit.rigidbody.gameObject.SendMessage("OnParticleCollision", gameObject, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage("OnParticleCollision", other, SendMessageOptions.DontRequireReceiver);
+                return;
+            }
+        }
 
         float now => Time.time;
         bool autoPlaying => !m_Explicit && m_PlayOnAwake && gameObject != null && gameObject.activeInHierarchy;
