@@ -192,6 +192,7 @@ namespace Host
 
             var liquidObj = Obj("Liquid", pan.transform, new Vector3(0, 0.01f, 0), typeof(SphereCollider), typeof(Rigidbody), typeof(ConfigurableJoint), typeof(Liquid), typeof(LiquidParticleCollider));
             liquidObj.layer = Layers.Water;
+            liquidObj.GetComponent<SphereCollider>().radius = 0.1f;
             liquid = liquidObj.GetComponent<Liquid>();
             var surface = Obj("Liquid Surface", liquidObj.transform, typeof(MeshFilter), typeof(MeshRenderer));
             surface.GetComponent<MeshRenderer>().sharedMaterial = material;
@@ -302,7 +303,7 @@ namespace Host
             var gradient = new Gradient();
             gradient.SetKeys(new[] { new GradientColorKey(raw, 0), new GradientColorKey(ripe, 1) }, new[] { new GradientAlphaKey(1, 0) });
             StateConfig State(float friction) => new StateConfig { physicMaterial = new PhysicMaterial(name) { dynamicFriction = friction }, mass = 1, drag = 1, angularDrag = 1 };
-            return Asset<FoodConfig>(name, ("sizeFactor", 100f), ("foodColor", raw), ("originColor", (Color32)raw), ("fullRipeColor", (Color32)ripe),
+            return Asset<FoodConfig>(name, ("sizeFactor", 100f), ("ripeSpeedAtTemp", AnimationCurve.Linear(20, 0, 200, 1)), ("foodColor", raw), ("originColor", (Color32)raw), ("fullRipeColor", (Color32)ripe),
                 ("ripeLineGradient", gradient), ("spicyPerSize", spicyPerSize), ("displayName", name), ("localizedName", new LocalizedString { mTerm = "Food/" + name }),
                 ("inBowlStateConfig", State(0.6f)), ("cuttingStateConfig", State(0.9f)), ("fryingStateConfig", State(0.2f)),
                 ("_cutSfx", Sfx("Cut")), ("_plateSfx", Sfx("Plate")), ("_boardSfx", Sfx("Board")), ("_wokSfx", Sfx("Wok")), ("_pickSfx", Sfx("PickUp")));

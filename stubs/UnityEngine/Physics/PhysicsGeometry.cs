@@ -240,22 +240,24 @@ namespace StubPhysics
         {
             t = 0; initial = false; point = default; normal = -u;
             const double tol = 1e-5;
-            double gap = double.MaxValue; D3 pa = default, pb = default, n = u; double dist = 0;
+            double gap = double.MaxValue; D3 wa = default, n = u;
             for (int iter = 0; iter < 96; iter++)
             {
-                dist = CoreDistance(A.Moved(u * t), B, out pa, out pb);
+                double dist = CoreDistance(A.Moved(u * t), B, out var pa, out var pb);
                 gap = dist - A.r - B.r;
                 if (gap <= tol) break;
                 n = (pb - pa) * (1 / dist);
                 double vn = D3.Dot(u, n);
                 if (vn <= 1e-12) return false;
                 t += gap / vn;
+                // A's witness point carried along: at contact the witness points of the touching step are unreliable
+                // (the simplex may enclose the origin), so the point and normal come from the last step before it.
+                wa = pa + u * (gap / vn);
                 if (t > maxDist) return false;
             }
             if (gap > 1e-4) return false;
             if (t == 0 && gap <= tol) { initial = true; return true; }
-            if (dist > 1e-12) n = (pb - pa) * (1 / dist); else n = u;
-            point = pb - n * B.r;
+            point = wa + n * A.r;
             normal = -n;
             return true;
         }
