@@ -121,6 +121,8 @@ namespace Host
             null => "null",
             Object o => o ? o.name : "null",
             string s => $"\"{s}\"",
+            // A state machine shows its state, a cached value its current value.
+            _ when (v.GetType().GetProperty("CurrentStateID") ?? v.GetType().GetProperty("Curr")) is PropertyInfo p => $"{v.GetType().Name.Split('`')[0]} {Describe(p.GetValue(v))}",
             Array a => $"[{string.Join(", ", a.Cast<object>().Take(8).Select(Describe))}{(a.Length > 8 ? ", ..." : "")}]",
             _ => v.ToString(),
         };
