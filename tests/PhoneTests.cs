@@ -52,6 +52,7 @@ namespace Game.Tests
         static GameObject Find(string name) => Shell.Find(name);
         static string Text(string name) => Find(name).GetComponent<TMP_Text>().text;
         static int Bubbles(string prefab) => Find("Messages Container").transform.Cast<Transform>().Count(t => t.name == prefab + "(Clone)");
+        static string Last(string prefab) => Find("Messages Container").transform.Cast<Transform>().Last(t => t.name == prefab + "(Clone)").GetComponentInChildren<TMP_Text>().text;
         static Vector3 Hand => Find("Phone Hand").transform.localPosition;
 
         [Fact]
@@ -71,6 +72,58 @@ namespace Game.Tests
             Assert.InRange(Hand.y, -0.02f, 0);
             Run("mouse 100 100", "press Interact", "mouse 960 1000", "wait 1");
             Assert.Equal(PhoneState.Folding, State);
+        }
+
+        [Fact]
+        public void ChatShowsLinesWithTypingTheDateOptionsEmojiAndFullscreenImages()
+        {
+            Start();
+            Until(() => Bubbles("Message Left") == 1);
+            Assert.Equal("Jan 22, 7:02 PM", Text("Time(Clone)/Text"));
+            Assert.Equal("Not yet, Nainai.", Last("Message Right"));
+            Until(() => Bubbles("Typing") == 1 && Find("Typing(Clone)/Bubble").GetComponent<Image>().enabled);
+            Until(() => Bubbles("Message Left") == 2);
+            Assert.Equal("Are you home for lunch today?", Last("Message Left"));
+            Assert.Equal(0, Bubbles("Typing"));
+            Run("wait 0.1");
+            Assert.Equal("1", Text("Message Count"));
+            Until(() => Find("Option 1").activeInHierarchy);
+            Assert.Equal("I'm not hungry.", Text("Option 2/Label"));
+            Run("click Option 2");
+            Assert.False(Find("Options").activeSelf);
+            Until(() => Last("Message Left") == "You must eat! Let me teach you my tomato and egg.");
+            Until(() => Find("Chat Image").activeInHierarchy);
+            Run("click Chat Image");
+            Assert.True(Find("Fullscreen").activeSelf);
+            Run("click Fullscreen Image");
+            Assert.False(Find("Fullscreen").activeSelf);
+            Run("click Emoji Button", "click 1F44D");
+            Until(() => Last("Message Right") == "\U0001F44D");
+            Until(() => new[] { "Haha, so cute.", "Nainai is proud of you!" }.Contains(Last("Message Left")));
+        }
+
+        [Fact]
+        public void ExclusiveWatchingCentresThePhoneAndBlocksGoingBack()
+        {
+            Start();
+            Until(() => Find("Option 1").activeInHierarchy);
+            Run("click Option 1");
+            Until(() => State == PhoneState.Watching);
+            Assert.True(ViewsManager.Instance.backBlocker.IsBlocked);
+            Run("wait 1");
+            Assert.InRange(Hand.x, -0.001f, 0.001f);
+            Until(() => State == PhoneState.Folding);
+            Assert.False(ViewsManager.Instance.backBlocker.IsBlocked);
+        }
+
+        [Fact]
+        public void ANewMessageRingsAndVibrates()
+        {
+            Start(1);
+            Until(() => Bubbles("Message Left") == 1);
+            Assert.Contains("FMOD start {d801cf9b-8de0-4312-a985-4cdf79364977}", output.ToString()); // Phone/Message/ReceiveMessage
+            Assert.Contains("FMOD start {4a49f3c4-9ef5-44cc-8278-2769f0ea979e}", output.ToString()); // Phone/Message/Vibrate
+            Assert.True(DG.Tweening.DOTween.IsTweening(Find("Camera Rig").transform));
         }
     }
 }

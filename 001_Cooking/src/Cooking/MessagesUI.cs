@@ -115,7 +115,7 @@ public class MessagesUI : MonoBehaviour {
         foreach (var b in optionButtons)
         {
             b.gameObject.SetActive(false);
-            optionTextComps.Add(b.GetComponentInChildren<TMP_Text>());
+            optionTextComps.Add(b.GetComponentInChildren<TMP_Text>(true));
         }
 
         inputButton.onClick.AddListener(HandleClickInput);
