@@ -40,6 +40,8 @@ namespace Host
             Obj("Bowers Manager", null, typeof(BowersManager));
             var counter = levelObjects.cuttingContainer.transform.parent;
             BuildLevelFoods();
+            // The placer picker's ray stops at a food lying on a placer: pointing at that food picks the food, not its bowl.
+            foodPlacerMovingManager.Set("placerRayMask", (LayerMask)(1 << Layers.Plate | 1 << Layers.Food));
             bowls = new[] { Placer("Bowl 1", counter, new Vector3(-0.65f, 0.92f, 0.2f), new Vector3(0.16f, 0.05f, 0.16f), FoodViewState.InBowl, Layers.Plate),
                 Placer("Bowl 2", counter, new Vector3(-0.45f, 0.92f, 0.2f), new Vector3(0.16f, 0.05f, 0.16f), FoodViewState.InBowl, Layers.Plate) };
             BuildCutting();
@@ -232,6 +234,9 @@ namespace Host
         void BuildSeasoning(Transform counter)
         {
             var dragPlane = Named<Collider>("Drag Plane");
+            // Dragging casts at the plane's own collider; on Ignore Raycast it does not cover the counter from the cursor's
+            // hover checks (the knife, the pan's smell), which look through every layer but that one.
+            dragPlane.gameObject.layer = Layers.IgnoreRaycast;
             var hinter = Obj("Seasoning Place Hinter", root);
             hinter.SetActive(false);
             seasoning = Obj("Seasoning Box Manager", null, typeof(SeasoningBoxManager)).GetComponent<SeasoningBoxManager>()

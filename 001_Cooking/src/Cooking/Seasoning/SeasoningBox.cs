@@ -178,6 +178,7 @@ namespace Cooking.Seasoning
 
         public void OnStartDragging()
         {
+            lastPlacer?.OnRemoveFood(this);
             lastInPlacerPos = transform.position;
             liftShakingHelper.Shake(transform, true);
             Audio.AudioManager.Play(_pickUpSound, transform);
