@@ -56,11 +56,10 @@ namespace Host
             globalView = View<GlobalViewManager>("Global View", cart.transform, Vector3.zero, new Vector3(20, -90, 0)); // the cart faces along the track
             globalView.Set("cmDollyCart", cart).Set("enableMouseScroll", true);
             cuttingView = View<CuttingViewManager>("Cutting View", rig, new Vector3(0, 1.35f, 0.1f), new Vector3(60, 0, 0));
-            cuttingView.Set("cuttingBoardRotateInteractable", Hint("Cutting Board Rotate", OperationButton.Middle, "Rotate"));
             fryPanView = View<FryPanViewManager>("Fry Pan View", rig, new Vector3(1.2f, 1.35f, 0.1f), new Vector3(60, 0, 0));
             refrigeratorView = View<RefrigeratorView>("Refrigerator View", rig, new Vector3(-2f, 1.5f, -0.6f), new Vector3(10, 0, 0));
             servingView = View<ServingViewManager>("Serving View", rig, new Vector3(2.6f, 1.4f, -0.3f), new Vector3(45, 0, 0));
-            eatingView = View<BaseView>("Eating View", rig, new Vector3(2.6f, 1.2f, 0f), new Vector3(30, 0, 0), false);
+            eatingView = View<BaseView>("Eating View", rig, new Vector3(2.6f, 1.2f, 0f), new Vector3(30, 0, 0));
             foreach (var v in new BaseView[] { cuttingView, fryPanView, refrigeratorView, servingView })
                 v.nearestGlobalCamTrackPos = v.transform.position.x + 1.5f;
             viewsManager = Obj("Views Manager", null, typeof(ViewsManager)).GetComponent<ViewsManager>().Set("startView", globalView);
@@ -74,21 +73,13 @@ namespace Host
             BuildFridge();
         }
 
-        /// <summary>A view with its camera and, over it while the phone camera is used, the phone camera's one.</summary>
-        T View<T>(string name, Transform parent, Vector3 position, Vector3 euler, bool showPhone = true) where T : BaseView
+        T View<T>(string name, Transform parent, Vector3 position, Vector3 euler) where T : BaseView
         {
             var view = Obj(name, parent, position, typeof(T)).GetComponent<T>();
             view.transform.localEulerAngles = euler;
-            CinemachineVirtualCamera VCam(string n, int priority)
-            {
-                var vcam = Obj(name.Replace(" View", "") + n, view.transform, typeof(CinemachineVirtualCamera));
-                vcam.SetActive(false);
-                vcam.GetComponent<CinemachineVirtualCamera>().Priority = priority;
-                return vcam.GetComponent<CinemachineVirtualCamera>();
-            }
-            view.vCam = VCam(" VCam", 10);
-            view.vCamForPhoneCam = VCam(" Phone VCam", 15);
-            view.shouldShowPhone = showPhone;
+            var vcam = Obj(name.Replace(" View", "") + " VCam", view.transform, typeof(CinemachineVirtualCamera));
+            vcam.SetActive(false);
+            view.vCam = vcam.GetComponent<CinemachineVirtualCamera>();
             return view;
         }
 
@@ -136,25 +127,25 @@ namespace Host
             var focus = new FocusHelper().Set("focusingPointTrans", focusPoint.transform).Set("backgroundOverlay", overlay)
                 .Set("focusHudHelper", new FocusHUDHelper().Set("descriptionTyper", Obj("Taste Text", canvas.transform, typeof(TextMeshProUGUI), typeof(TextTyper)).GetComponent<TextTyper>()))
                 .Set("eatPlaceHint", Obj("Eat Place Hint", focusPoint.transform).transform)
-                .Set("foodTasteInteractable", Hint("Food Taste", OperationButton.Left, "Taste", true))
-                .Set("foodPutBackInteractable", Hint("Food Put Back", OperationButton.Right, "Put back"))
-                .Set("foodRotateInteractable", Hint("Food Focus Rotate", OperationButton.LeftDrag, "Rotate"))
-                .Set("foodPutBackRightInteractable", Hint("Food Put Back Right", OperationButton.Right, "Put back"));
+                .Set("foodTasteInteractable", Hint("Food Taste", OperationButton.Left, "Interact/Taste", true))
+                .Set("foodPutBackInteractable", Hint("Food Put Back", OperationButton.Right, "Interact/Put back"))
+                .Set("foodRotateInteractable", Hint("Food Focus Rotate", OperationButton.LeftDrag, "Interact/Rotate"))
+                .Set("foodPutBackRightInteractable", Hint("Food Put Back Right", OperationButton.Right, "Interact/Put back"));
             foodMovingManager = Obj("Food Moving Manager", null, typeof(FoodMovingManager)).GetComponent<FoodMovingManager>()
                 .Set("currHighlightingFoods", new List<FoodController>()).Set("currDraggingFoods", new FoodController[0])
                 .Set("dragPlaneColliders", new Collider[] { dragPlane.GetComponent<Collider>() })
                 .Set("currentHighlightingPlacer", new CachedValue<IFoodPlacer>()).Set("placeHinter", hinter.transform).Set("focusHelper", focus)
-                .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Pick", true))
-                .Set("foodDragInteractable", Hint("Food Drag", OperationButton.LeftDrag, "Drag"))
-                .Set("foodRotateInteractable", Hint("Food Rotate", OperationButton.Middle, "Rotate"))
-                .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Put down"))
-                .Set("foodExamineInteractable", Hint("Food Examine", OperationButton.LeftHold, "Examine", true));
+                .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Interact/Pick", true))
+                .Set("foodDragInteractable", Hint("Food Drag", OperationButton.LeftDrag, "Interact/Drag"))
+                .Set("foodRotateInteractable", Hint("Food Rotate", OperationButton.Middle, "Interact/Rotate"))
+                .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Interact/Put down"))
+                .Set("foodExamineInteractable", Hint("Food Examine", OperationButton.LeftHold, "Interact/Examine", true));
             foodPlacerMovingManager = Obj("Food Placer Moving Manager", null, typeof(FoodPlacerMovingManager)).GetComponent<FoodPlacerMovingManager>()
                 .Set("placerRayMask", (LayerMask)(1 << Layers.Plate)).Set("draggingHelper", new DraggingHelper { colliders = new[] { dragPlane.GetComponent<Collider>() } })
-                .Set("placerInteractable", Hint("Placer Pick", OperationButton.Left, "Pick"))
-                .Set("placerPutDownInteractable", Hint("Placer Put Down", OperationButton.Left, "Put down"));
+                .Set("placerInteractable", Hint("Placer Pick", OperationButton.Left, "Interact/Pick"))
+                .Set("placerPutDownInteractable", Hint("Placer Put Down", OperationButton.Left, "Interact/Put down"));
             worldClickManager = Obj("World Click Manager", null, typeof(WorldClickManager)).GetComponent<WorldClickManager>()
-                .Set("highlightRayIgnoreLayers", (LayerMask)(1 << Layers.DragPlane | 1 << Layers.IgnoreRaycast));
+                .Set("highlightRayIgnoreLayers", (LayerMask)(1 << Layers.DragPlane | 1 << Layers.Water | 1 << Layers.IgnoreRaycast));
             interactionManager = Obj("Interaction Manager", null, typeof(InteractionManager)).GetComponent<InteractionManager>()
                 .Set("foodMovingManager", foodMovingManager).Set("worldClickManager", worldClickManager).Set("foodPlacerMovingManager", foodPlacerMovingManager);
             globalView.Set("foodMovingManager", foodMovingManager).Set("worldClickManager", worldClickManager).Set("foodPlacerMovingManager", foodPlacerMovingManager);
@@ -219,7 +210,7 @@ namespace Host
                 .Set("maskParent", maskParent.transform).Set("mask", Obj("Mask", maskParent.transform).transform);
 
             refrigerator = fridge.GetComponent<RefrigeratorController>();
-            refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Open", true);
+            refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Interact/Open", true);
             refrigerator.Set("animator", fridge.GetComponent<Animator>()).Set("door", door).Set("openVCam", openVCam)
                 .Set("fridgeContainer", inside.transform).Set("foodContainer", fridgeFoodContainer).Set("openedCullingMask", (LayerMask)~0)
                 .Set("activeObjectsWhenReady", new[] { closeHint }).Set("foodSelectionRoot", selection)
@@ -228,12 +219,12 @@ namespace Host
                 .Set("stomachSpriteTrans", stomach.transform).Set("annotationHelper", new AnnotationHelper().Set("annotation", annotation))
                 .Set("plates", new[] { fridgePlate })
                 .Set("doorClosedInteractable", refrigerator.interactable)
-                .Set("doorOpenedInteractable", Hint("Fridge Door Opened", OperationButton.Left, "Close"))
+                .Set("doorOpenedInteractable", Hint("Fridge Door Opened", OperationButton.Left, "Interact/Close"))
                 .Set("foodChooseInteractable", Hint("Fridge Food Choose", OperationButton.Left, "Choose"));
             refrigeratorView.Set("refrigeratorController", refrigerator).Set("foodPlacers", new[] { fridgePlate.transform })
                 .Set("hands", new[] { (RefrigeratorHandHelper)refrigerator.Get("refrigeratorHandHelper") });
 
-            // World buttons: the counter areas that lead to their views, and the recipe pinned on the fridge.
+            // World buttons: the stove (its front below the knob) leads to the pan's view, the recipe pinned on the fridge to the fridge's.
             WorldViewButton Button<T>(string name, Vector3 pos, Vector3 size, BaseView view, string term) where T : WorldViewButton
             {
                 var b = Obj(name, root, pos, typeof(BoxCollider), typeof(T)).GetComponent<T>();
@@ -247,10 +238,8 @@ namespace Host
             }
             worldClickManager.worldButtons = new[]
             {
-                Button<WorldViewButton>("Cutting Area", new Vector3(0, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), cuttingView, "Cut"),
-                Button<WorldViewButton>("Stove Area", new Vector3(1.2f, 0.95f, 0.5f), new Vector3(0.5f, 0.1f, 0.4f), fryPanView, "Cook"),
-                Button<WorldViewButton>("Serving Area", new Vector3(2.6f, 0.8f, 0.6f), new Vector3(0.6f, 0.1f, 0.5f), servingView, "Serve"),
-                Button<RecipePaper>("Recipe Paper", new Vector3(-2.1f, 1.5f, 0.08f), new Vector3(0.2f, 0.28f, 0.01f), refrigeratorView, "Read"),
+                Button<WorldViewButton>("Stove", new Vector3(1.2f, 0.7f, 0), new Vector3(0.5f, 0.25f, 0.05f), fryPanView, "Interact/Cook"),
+                Button<RecipePaper>("Recipe Paper", new Vector3(-2.1f, 1.5f, 0.08f), new Vector3(0.2f, 0.28f, 0.01f), refrigeratorView, "Interact/Read"),
                 refrigerator,
             };
         }

@@ -171,7 +171,7 @@ namespace Cooking
             base.OnSetActive(toActive);
 
             MonoSingleton<InteractionManager>.Instance.foodPlacerBlocker.Toggle(this, toActive);
-            CursorUIController.Instance.ToggleInteractable(cuttingBoardRotateInteractable, cuttingBoardRotateInteractable);
+            CursorUIController.Instance.ToggleInteractable(cuttingBoardRotateInteractable, toActive);
 
             // Inactive resets the camera offset, and Waiting sets its target back to zero, so
             // reopening the view starts from the base position.
