@@ -107,7 +107,7 @@ namespace Host
                 output.WriteLine($"  {c.GetType().Name}");
                 for (var type = c.GetType(); type.Assembly == typeof(Object).Assembly && !type.IsAssignableFrom(typeof(MonoBehaviour)); type = type.BaseType)
                     foreach (var p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                        if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType || p.PropertyType == typeof(string)))
+                        if (p.GetIndexParameters().Length == 0 && (p.PropertyType.IsValueType && p.PropertyType != typeof(Matrix4x4) || p.PropertyType == typeof(string)))
                             output.WriteLine($"    {p.Name} = {Describe(p.GetValue(c))}");
                 for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
                     foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -121,6 +121,8 @@ namespace Host
             null => "null",
             Object o => o ? o.name : "null",
             string s => $"\"{s}\"",
+            // A state machine shows its state, a cached value its current value.
+            _ when (v.GetType().GetProperty("CurrentStateID") ?? v.GetType().GetProperty("Curr")) is PropertyInfo p => $"{v.GetType().Name.Split('`')[0]} {Describe(p.GetValue(v))}",
             Array a => $"[{string.Join(", ", a.Cast<object>().Take(8).Select(Describe))}{(a.Length > 8 ? ", ..." : "")}]",
             _ => v.ToString(),
         };
