@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Cooking;
 using Host;
 using UnityEngine;
@@ -17,8 +18,15 @@ namespace Game.Tests
             Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
             GameManager.DataManager.ClearData();
             shell = new Shell(output);
+        }
+
+        /// <summary>The kitchen at this level, the pointer in the middle; toFridge scrolls the global view to the fridge.</summary>
+        void Start(int levelsPlayed = 0, bool toFridge = false)
+        {
+            GameManager.DataManager.GetCurrentSlot().levelsPlayed = levelsPlayed;
             shell.Start(SceneList.Kitchen);
-            shell.Execute("mouse 960 540");
+            Run("mouse 960 540");
+            if (toFridge) Run("mouse 0 540", "wait 4", "mouse 960 540");
         }
 
         void Run(params string[] lines) { foreach (var l in lines) shell.Execute(l); }
@@ -27,16 +35,26 @@ namespace Game.Tests
         static string LeftHint => Find("Row Left").activeSelf ? Find("Row Left/Text").GetComponent<TMPro.TMP_Text>().text : null;
 
         [Fact]
-        public void WorldButtonChangesTheViewAndTheCameraFollows()
+        public void WorldButtonChangesTheViewAndTheCuttingViewGoesBackAtTheScreenEdge()
         {
-            Run("point Cutting Area", "wait 0.1", "press Pick");
-            Assert.Same(Find("Cutting View").GetComponent<BaseView>(), ViewsManager.Instance.CurrentView);
-            Assert.Equal(Find("Cutting VCam").transform.position, Camera.main.transform.position);
+            Start(toFridge: true);
+            Run("point Recipe Paper", "wait 0.1", "press Pick");
+            Assert.Same(ViewsManager.Instance.refrigeratorViewManager, ViewsManager.Instance.CurrentView);
+            Assert.Equal(Find("Refrigerator VCam").transform.position, Camera.main.transform.position);
+
+            Start(1);
+            Run("point Board Placer", "wait 0.1", "press Pick", "wait 2", "mouse 960 540", "point Knife", "wait 0.1", "press Pick");
+            Assert.Same(ViewsManager.Instance.cuttingViewManager, ViewsManager.Instance.CurrentView);
+            Assert.True(Find("Row Middle").activeSelf);
+            Run("mouse 0 540", "wait 0.5");
+            Assert.Same(ViewsManager.Instance.globalViewManager, ViewsManager.Instance.CurrentView);
+            Assert.False(Find("Row Middle").activeSelf); // the board rotate hint goes with the cutting view
         }
 
         [Fact]
         public void GlobalViewScrollsByTheAxisAndByThePointerAtAScreenSide()
         {
+            Start();
             var start = CartPosition;
             Run("axis 13 1", "wait 1", "axis 13 0");
             Assert.InRange(CartPosition - start, 0.45f, 0.55f);
@@ -51,8 +69,9 @@ namespace Game.Tests
         [Fact]
         public void CursorHintShowsWhileThePointerIsOnAButton()
         {
-            Run("point Cutting Area");
-            Assert.Equal("Cut", LeftHint);
+            Start(toFridge: true);
+            Run("point Recipe Paper");
+            Assert.Equal("Read", LeftHint);
             Run("mouse 960 100");
             Assert.Null(LeftHint);
         }
@@ -60,12 +79,110 @@ namespace Game.Tests
         [Fact]
         public void TutorialStepIsLearnedOnFirstUseAndSaved()
         {
-            Run("mouse 0 540", "wait 4", "mouse 960 540", "point Fridge Door", "wait 0.1");
+            Start(toFridge: true);
+            Run("point Fridge Door", "wait 0.1");
             Assert.Equal("Open", LeftHint);
             Assert.True(Find("Row Left/Tutor Mark").activeSelf);
             Run("press Pick");
             Assert.False(Find("Row Left/Tutor Mark").activeSelf);
             Assert.True(new DataManager().GetCurrentSlot().tutorData.Has("Fridge Door Closed"));
+        }
+    
+        [Fact]
+        public void InteractionManagerTurnsTheManagersOnAndOffFromItsBlockers()
+        {
+            Start(toFridge: true);
+            var im = InteractionManager.Instance;
+            bool On(string manager) => (bool)Find(manager).GetComponents<MonoBehaviour>()[0].Get("isActivated");
+            Click("Recipe Paper", "Pick");
+            Assert.True(im.foodMovingBlocker.IsBlocked);
+            Assert.False(On("Food Moving Manager") || On("Food Placer Moving Manager") || On("Seasoning Box Manager"));
+            Assert.True(On("World Click Manager"));
+            Click("Fridge Door", "Pick");
+            Run("wait 0.5");
+            Click("Tofu", "Drag");
+            Click("Fridge Door", "Pick");
+            Assert.True(On("Food Moving Manager") && On("Food Placer Moving Manager") && On("Seasoning Box Manager") && On("World Click Manager"));
+            Assert.True(im.IsPlayerIdling);
+
+            Run("mouse 1919 540", "wait 6", "mouse 960 540");
+            Click("Stove", "Pick");
+            Assert.True(im.allBlocker.IsBlocked);
+            Assert.False(On("Food Moving Manager") || On("World Click Manager") || im.isKnifeClickEnabled || im.IsPlayerIdling);
+        }
+
+        [Fact]
+        public void DroppedFoodLeavesNoHintBehind()
+        {
+            OpenFridge();
+            Click("Tofu", "Drag");
+            Click("Fridge Door", "Pick");
+            Run("wait 1.5", "point Tofu(Clone)", "wait 0.1");
+            Assert.Equal("Pick up", LeftHint);
+            Run("press Pick", "mouse 800 500", "wait 0.1");
+            Assert.Equal("Drag", LeftHint);
+            var abovePlate = Camera.main.WorldToScreenPoint(Find("Plate").transform.position + new Vector3(0, 0.13f, 0)); // on the drag plane
+            Run($"mouse {abovePlate.x} {abovePlate.y}", "wait 0.1");
+            Assert.Equal("Put down", LeftHint);
+            Run("press Pick", "mouse 960 1000", "wait 0.1");
+            Assert.Equal("Plate Foods", Find("Tofu(Clone)").transform.parent.name);
+            Assert.Null(LeftHint);
+        }
+
+        void OpenFridge()
+        {
+            Start(toFridge: true);
+            Click("Recipe Paper", "Pick");
+            Run("point Fridge Door", "wait 0.1", "press Pick", "wait 0.5");
+        }
+
+        void Click(string name, string action) => Run($"point {name}", "wait 0.1", $"press {action}", "mouse 960 540", "wait 0.1");
+
+        [Fact]
+        public void FridgeFoodsGoToTheirHandSlotsBackAndToThePlateOnClose()
+        {
+            OpenFridge();
+            var door = Find("Refrigerator").GetComponent<Animator>();
+            Assert.True(door.GetBool("DoorOpen"));
+            Click("Tofu", "Drag");
+            Click("Shiitake", "Drag");
+            Click("Garlic", "Drag");
+            var tofu = Find("Tofu").transform;
+            Assert.Equal(Find("Slot LargeSquare").transform.localPosition, tofu.localPosition);
+            Assert.Equal(Find("Slot Small").transform.localPosition, Find("Shiitake").transform.localPosition);
+            Assert.Equal(Find("Slot LongThin").transform.localPosition, Find("Garlic").transform.localPosition); // Small taken: its fallback
+            Run("point Garlic", "wait 0.1");
+            Assert.Equal("Put back", LeftHint);
+            Click("Garlic", "Drag");
+            Assert.Equal("Fridge Foods", Find("Garlic").transform.parent.name);
+
+            Click("Fridge Door", "Pick");
+            Run("wait 1.5");
+            Assert.False(door.GetBool("DoorOpen"));
+            var plate = Find("Plate Foods").transform;
+            Assert.Equal(new[] { "Tofu(Clone)", "Shiitake(Clone)" }, plate.Cast<Transform>().Select(t => t.name));
+            Assert.False(tofu.gameObject.activeSelf);
+            Assert.Same(ViewsManager.Instance.globalViewManager, ViewsManager.Instance.CurrentView);
+            Assert.Null(LeftHint);
+
+            Click("Fridge Door", "Pick");
+            Run("wait 0.5");
+            Assert.Empty(plate);
+            Assert.True(tofu.gameObject.activeInHierarchy);
+            Assert.Equal("Hand Slots", tofu.parent.name);
+        }
+
+        [Fact]
+        public void AnnotationShowsTheFoodNameAboveItAndHides()
+        {
+            OpenFridge();
+            Run("point Choy Bok", "wait 0.5");
+            var mask = Find("Annotation Helper/Mask Parent").transform;
+            Assert.Equal("Bok Choy", Find("Annotation Helper/Mask Parent/Text").GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(mask.localScale.y > 0);
+            Assert.True(mask.parent.position.y > Find("Choy Bok").GetComponent<Collider>().bounds.max.y);
+            Run("mouse 960 1000", "wait 0.5");
+            Assert.Equal(0, mask.localScale.y);
         }
     }
 }

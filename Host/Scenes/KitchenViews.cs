@@ -136,7 +136,7 @@ namespace Host
                 .Set("dragPlaneColliders", new Collider[] { dragPlane.GetComponent<Collider>() })
                 .Set("currentHighlightingPlacer", new CachedValue<IFoodPlacer>()).Set("placeHinter", hinter.transform).Set("focusHelper", focus)
                 .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Interact/Pick", true))
-                .Set("foodDragInteractable", Hint("Food Drag", OperationButton.LeftDrag, "Interact/Drag"))
+                .Set("foodDragInteractable", Hint("Food Drag", OperationButton.Left, "Interact/Drag"))
                 .Set("foodRotateInteractable", Hint("Food Rotate", OperationButton.Middle, "Interact/Rotate"))
                 .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Interact/Put down"))
                 .Set("foodExamineInteractable", Hint("Food Examine", OperationButton.LeftHold, "Interact/Examine", true));

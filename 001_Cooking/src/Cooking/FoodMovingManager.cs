@@ -349,6 +349,7 @@ namespace Cooking
             CursorUIController.Instance.ExitInteractable(foodDragInteractable);
             CursorUIController.Instance.ExitInteractable(foodExamineInteractable);
             CursorUIController.Instance.ExitInteractable(foodRotateInteractable);
+            CursorUIController.Instance.ExitInteractable(foodPutDownInteractable);
         }
 
         private void Dragging_Update()
@@ -366,8 +367,10 @@ namespace Cooking
                 bool canPlace = currentHighlightingPlacer.Curr != null;
                 placeHinter.gameObject.SetActive(canPlace);
                 
-                // The cursor shows put-down over a valid placer and drag otherwise.
-                CursorUIController.Instance.EnterInteractable(canPlace ? foodPutDownInteractable : foodDragInteractable);
+                // The cursor shows put-down over a valid placer and drag otherwise, while still dragging
+                // (a drop has just left Dragging, whose exit took both hints down).
+                if (state.IsNow(FoodMovingStates.Dragging))
+                    CursorUIController.Instance.EnterInteractable(canPlace ? foodPutDownInteractable : foodDragInteractable);
             }
         }
         
@@ -466,7 +469,7 @@ namespace Cooking
             {
                 // 2. If hit food cutting collider below (Cutting board, Plate, etc.), drag upward to avoid clipping
                 if (Physics.SphereCast(pos + Vector3.up, foodGroupFakeRadius, Vector3.down, 
-                        out RaycastHit hit, 1f, 1 << 13, QueryTriggerInteraction.Ignore, PreviewCondition.Editor))
+                        out RaycastHit hit, 1f, 1 << 16 | 1 << 17, QueryTriggerInteraction.Ignore, PreviewCondition.Editor))
                 {
                     if (hit.point.y > pos.y)
                     {
