@@ -135,10 +135,10 @@ namespace Host
                 .Set("currHighlightingFoods", new List<FoodController>()).Set("currDraggingFoods", new FoodController[0])
                 .Set("dragPlaneColliders", new Collider[] { dragPlane.GetComponent<Collider>() })
                 .Set("currentHighlightingPlacer", new CachedValue<IFoodPlacer>()).Set("placeHinter", hinter.transform).Set("focusHelper", focus)
-                .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Interact/Pick", true))
+                .Set("foodInteractable", Hint("Food Pick", OperationButton.Left, "Interact/Pick", true).Set("canUseChopsticks", true))
                 .Set("foodDragInteractable", Hint("Food Drag", OperationButton.Left, "Interact/Drag"))
                 .Set("foodRotateInteractable", Hint("Food Rotate", OperationButton.Middle, "Interact/Rotate"))
-                .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Interact/Put down"))
+                .Set("foodPutDownInteractable", Hint("Food Put Down", OperationButton.Left, "Interact/Put down").Set("canUseChopsticks", true))
                 .Set("foodExamineInteractable", Hint("Food Examine", OperationButton.LeftHold, "Interact/Examine", true));
             foodPlacerMovingManager = Obj("Food Placer Moving Manager", null, typeof(FoodPlacerMovingManager)).GetComponent<FoodPlacerMovingManager>()
                 .Set("placerRayMask", (LayerMask)(1 << Layers.Plate)).Set("draggingHelper", new DraggingHelper { colliders = new[] { dragPlane.GetComponent<Collider>() } })
