@@ -165,6 +165,8 @@ namespace Host
             var door = Obj("Fridge Door", fridge.transform, new Vector3(0.38f, 1.2f, -0.4f), typeof(BoxCollider));
             door.layer = Layers.Fridge;
             door.GetComponent<BoxCollider>().size = new Vector3(0.06f, 1.6f, 0.05f);
+            var doorOutline = door.AddComponent<OutlineComponent>();
+            doorOutline.enabled = false;
             var openVCam = Obj("Fridge Open VCam", fridge.transform, new Vector3(0, 1.3f, -1.1f), typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
             openVCam.Priority = 20;
             openVCam.gameObject.SetActive(false);
@@ -211,7 +213,7 @@ namespace Host
 
             refrigerator = fridge.GetComponent<RefrigeratorController>();
             refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Interact/Open", true);
-            refrigerator.Set("animator", fridge.GetComponent<Animator>()).Set("door", door).Set("openVCam", openVCam)
+            refrigerator.Set("animator", fridge.GetComponent<Animator>()).Set("door", door).Set("outline", doorOutline).Set("openVCam", openVCam)
                 .Set("fridgeContainer", inside.transform).Set("foodContainer", fridgeFoodContainer).Set("openedCullingMask", (LayerMask)~0)
                 .Set("activeObjectsWhenReady", new[] { closeHint }).Set("foodSelectionRoot", selection)
                 .Set("foodSelectHelper", new FoodSelectHelper<IRefrigeratorFood> { targetColliderLayer = new Layer { Value = Layers.FridgeFood } })
