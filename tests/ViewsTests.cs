@@ -87,7 +87,7 @@ namespace Game.Tests
             Assert.False(Find("Row Left/Tutor Mark").activeSelf);
             Assert.True(new DataManager().GetCurrentSlot().tutorData.Has("Fridge Door Closed"));
         }
-    
+
         [Fact]
         public void InteractionManagerTurnsTheManagersOnAndOffFromItsBlockers()
         {
@@ -122,7 +122,7 @@ namespace Game.Tests
             Run("press Pick", "mouse 800 500", "wait 0.1");
             Assert.Equal("Drag", LeftHint);
             var abovePlate = Camera.main.WorldToScreenPoint(Find("Plate").transform.position + new Vector3(0, 0.13f, 0)); // on the drag plane
-            Run($"mouse {abovePlate.x} {abovePlate.y}", "wait 0.1");
+            Run(System.FormattableString.Invariant($"mouse {abovePlate.x} {abovePlate.y}"), "wait 0.1");
             Assert.Equal("Put down", LeftHint);
             Run("press Pick", "mouse 960 1000", "wait 0.1");
             Assert.Equal("Plate Foods", Find("Tofu(Clone)").transform.parent.name);
