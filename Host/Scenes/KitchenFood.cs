@@ -180,12 +180,14 @@ namespace Host
             fire.fire = Obj("Flame", fire.transform);
             fire.fire.SetActive(false);
             fire.bolt = knob;
+            fire.onTemperature = 240;
 
             var spot = Obj("Pan Spot", counter, new Vector3(1.2f, 0.95f, 0.15f)).transform;
             var rotateCenter = Obj("Pan Rotate Center", counter, spot.position + new Vector3(0, 0.3f, 0));
             var panObj = Box("Fry Pan", spot, Vector3.zero, new Vector3(0.3f, 0.02f, 0.3f), Layers.FryPan, typeof(Rigidbody), typeof(FryPanController));
             panObj.GetComponent<Rigidbody>().isKinematic = true;
             pan = panObj.GetComponent<FryPanController>();
+            Box("Pan Handle", pan.transform, new Vector3(0.25f, 0.02f, -0.05f), new Vector3(0.2f, 0.02f, 0.03f), Layers.FryPan);
             panPlacer = Placer("Pan Placer", pan.transform, new Vector3(0, 0.01f, 0), new Vector3(0.26f, 0.01f, 0.26f), FoodViewState.Cooking, Layers.PanColliderForFood);
             panPlacer.tag = Tags.FryPan;
             panPlacer.foodContainer.SetParent(pan.transform, true);

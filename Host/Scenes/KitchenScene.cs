@@ -57,6 +57,7 @@ namespace Host
             fader = mainCamera.gameObject.AddComponent<CameraFader>().Set("material", new Material(Shader.Find("Hidden/CameraFade")));
             focusCamera = Obj("Focus Camera", mainCamera.transform, typeof(Camera)).GetComponent<Camera>();
             focusCamera.cullingMask = 1 << Layers.FocusFoodModal;
+            focusCamera.nearClipPlane = 0.01f; // the examined food is held closer than the default 0.3
             focusCamera.enabled = false;
 
             Obj("Scene Loader", null, typeof(SceneLoader)).GetComponent<SceneLoader>().Set("cameraFader", fader);
