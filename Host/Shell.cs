@@ -123,7 +123,10 @@ namespace Host
             string s => $"\"{s}\"",
             // A state machine shows its state, a cached value its current value.
             _ when (v.GetType().GetProperty("CurrentStateID") ?? v.GetType().GetProperty("Curr")) is PropertyInfo p => $"{v.GetType().Name.Split('`')[0]} {Describe(p.GetValue(v))}",
-            Array a => $"[{string.Join(", ", a.Cast<object>().Take(8).Select(Describe))}{(a.Length > 8 ? ", ..." : "")}]",
+            System.Collections.IEnumerable a => $"[{string.Join(", ", a.Cast<object>().Take(8).Select(Describe))}{(a.Cast<object>().Count() > 8 ? ", ..." : "")}]",
+            // The game's own serializable values (e.g. a food's cooking state) show their public fields.
+            _ when v.GetType().IsSerializable && v.GetType().Assembly == typeof(Cooking.FoodState).Assembly && !v.GetType().IsEnum =>
+                $"{{{string.Join(", ", v.GetType().GetFields().Where(f => !f.IsStatic).Select(f => $"{f.Name}={Describe(f.GetValue(v))}"))}}}",
             _ => v.ToString(),
         };
     }

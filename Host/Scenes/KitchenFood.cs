@@ -22,15 +22,6 @@ namespace Host
 {
     public partial class KitchenScene
     {
-        public FoodPlacer[] bowls;
-        public FoodPlacer boardPlacer, panPlacer;
-        public KnifeController knife;
-        public FryPanController pan;
-        public Liquid liquid;
-        public FireController fire;
-        public BoltController knob;
-        public FoodCollector foodCollector;
-        public SeasoningBoxManager seasoning;
         static Material material;
 
         partial void BuildFood()
@@ -42,8 +33,8 @@ namespace Host
             BuildLevelFoods();
             // The placer picker's ray stops at a food lying on a placer: pointing at that food picks the food, not its bowl.
             foodPlacerMovingManager.Set("placerRayMask", (LayerMask)(1 << Layers.Plate | 1 << Layers.Food));
-            bowls = new[] { Placer("Bowl 1", counter, new Vector3(-0.65f, 0.92f, 0.2f), new Vector3(0.16f, 0.05f, 0.16f), FoodViewState.InBowl, Layers.Plate),
-                Placer("Bowl 2", counter, new Vector3(-0.45f, 0.92f, 0.2f), new Vector3(0.16f, 0.05f, 0.16f), FoodViewState.InBowl, Layers.Plate) };
+            for (int i = 0; i < 2; i++)
+                Placer("Bowl " + (i + 1), counter, new Vector3(-0.65f + 0.2f * i, 0.92f, 0.2f), new Vector3(0.16f, 0.05f, 0.16f), FoodViewState.InBowl, Layers.Plate);
             BuildCutting();
             BuildStove(counter);
             BuildSeasoning(counter);
@@ -128,7 +119,7 @@ namespace Host
             var spot = Obj("Board Spot", levelObjects.cuttingContainer.transform, new Vector3(0, 0.92f, 0.2f)).transform;
             var board = Obj("Cutting Board", spot, new Vector3(0, 0.45f, 0.35f), typeof(CuttingBoardController));
             board.transform.localEulerAngles = new Vector3(-90, 0, 0);
-            boardPlacer = Placer("Board Placer", board.transform, Vector3.zero, new Vector3(0.36f, 0.02f, 0.2f), FoodViewState.Cutting, Layers.CuttingBoard);
+            var boardPlacer = Placer("Board Placer", board.transform, Vector3.zero, new Vector3(0.36f, 0.02f, 0.2f), FoodViewState.Cutting, Layers.CuttingBoard);
             var pickUpButton = boardPlacer.gameObject.AddComponent<WorldViewButton>();
             var fakeKnife = Box("Fake Knife", spot, new Vector3(0.28f, 0.45f, 0.34f), new Vector3(0.02f, 0.25f, 0.04f), Layers.Knife);
             var fakeKnifeOutline = Outline(fakeKnife);
@@ -141,7 +132,7 @@ namespace Host
             vcam.SetActive(false);
             var knifeObj = Box("Knife", spot, waiting.transform.localPosition, new Vector3(0.004f, 0.05f, 0.24f), Layers.Knife, typeof(Rigidbody), typeof(KnifeController), typeof(WorldViewButton));
             var model = Obj("Knife Model", knifeObj.transform);
-            knife = knifeObj.GetComponent<KnifeController>();
+            var knife = knifeObj.GetComponent<KnifeController>();
             var cutParticles = Particles("Cut Particles", spot, Vector3.zero);
             knife.Set("col", knifeObj.GetComponent<BoxCollider>()).Set("model", model.transform).Set("knifeOutline", Outline(model))
                 .Set("knifeWaitingPoint", waiting.transform).Set("knifeReadyPoint", ready.transform).Set("cutParticles", cutParticles)
@@ -172,11 +163,11 @@ namespace Host
         /// oil bubbles, food collector and smell particles.</summary>
         void BuildStove(Transform counter)
         {
-            knob = Box("Stove Knob", counter, new Vector3(1.2f, 0.86f, -0.05f), new Vector3(0.05f, 0.05f, 0.03f), Layers.Default, typeof(BoltController)).GetComponent<BoltController>();
+            var knob = Box("Stove Knob", counter, new Vector3(1.2f, 0.86f, -0.05f), new Vector3(0.05f, 0.05f, 0.03f), Layers.Default, typeof(BoltController)).GetComponent<BoltController>();
             knob.model = Obj("Knob Model", knob.transform).transform;
             knob.isOn = new CachedValue<bool>();
             knob.Set("outline", Outline(knob.model.gameObject));
-            fire = Obj("Fire", counter, new Vector3(1.2f, 0.9f, 0.15f), typeof(FireController)).GetComponent<FireController>();
+            var fire = Obj("Fire", counter, new Vector3(1.2f, 0.9f, 0.15f), typeof(FireController)).GetComponent<FireController>();
             fire.fire = Obj("Flame", fire.transform);
             fire.fire.SetActive(false);
             fire.bolt = knob;
@@ -186,9 +177,9 @@ namespace Host
             var rotateCenter = Obj("Pan Rotate Center", counter, spot.position + new Vector3(0, 0.3f, 0));
             var panObj = Box("Fry Pan", spot, Vector3.zero, new Vector3(0.3f, 0.02f, 0.3f), Layers.FryPan, typeof(Rigidbody), typeof(FryPanController));
             panObj.GetComponent<Rigidbody>().isKinematic = true;
-            pan = panObj.GetComponent<FryPanController>();
-            Box("Pan Handle", pan.transform, new Vector3(0.25f, 0.02f, -0.05f), new Vector3(0.2f, 0.02f, 0.03f), Layers.FryPan);
-            panPlacer = Placer("Pan Placer", pan.transform, new Vector3(0, 0.01f, 0), new Vector3(0.26f, 0.01f, 0.26f), FoodViewState.Cooking, Layers.PanColliderForFood);
+            var pan = panObj.GetComponent<FryPanController>();
+            Box("Pan Handle", pan.transform, new Vector3(0, 0.02f, -0.22f), new Vector3(0.03f, 0.02f, 0.15f), Layers.FryPan);
+            var panPlacer = Placer("Pan Placer", pan.transform, new Vector3(0, 0.01f, 0), new Vector3(0.26f, 0.01f, 0.26f), FoodViewState.Cooking, Layers.PanColliderForFood);
             panPlacer.tag = Tags.FryPan;
             panPlacer.foodContainer.SetParent(pan.transform, true);
             var lid = Box("Virtual Lid", pan.transform, new Vector3(0, 0.12f, 0), new Vector3(0.3f, 0.01f, 0.3f), Layers.IgnoreRaycast);
@@ -197,7 +188,7 @@ namespace Host
             var liquidObj = Obj("Liquid", pan.transform, new Vector3(0, 0.01f, 0), typeof(SphereCollider), typeof(Rigidbody), typeof(ConfigurableJoint), typeof(Liquid), typeof(LiquidParticleCollider));
             liquidObj.layer = Layers.Water;
             liquidObj.GetComponent<SphereCollider>().radius = 0.1f;
-            liquid = liquidObj.GetComponent<Liquid>();
+            var liquid = liquidObj.GetComponent<Liquid>();
             var surface = Obj("Liquid Surface", liquidObj.transform, typeof(MeshFilter), typeof(MeshRenderer));
             surface.GetComponent<MeshRenderer>().sharedMaterial = material;
             var psContainer = Obj("Liquid Particles", liquidObj.transform);
@@ -213,8 +204,8 @@ namespace Host
                 .Set("tempToFoam", AnimationCurve.Linear(20, 1, 200, 0.3f)).Set("yToFoamIntensity", AnimationCurve.Linear(0, 0, 0.06f, 1));
             liquid.heatTime = 5;
 
-            foodCollector = Box("Food Collector", pan.transform, new Vector3(0, 0.05f, 0), new Vector3(0.26f, 0.08f, 0.26f), Layers.IgnoreRaycast, typeof(FoodCollector)).GetComponent<FoodCollector>();
-            foodCollector.GetComponent<Collider>().isTrigger = true;
+            Box("Food Collector", pan.transform, new Vector3(0, 0.05f, 0), new Vector3(0.26f, 0.08f, 0.26f), Layers.IgnoreRaycast, typeof(FoodCollector))
+                .GetComponent<Collider>().isTrigger = true;
 
             var smell = Obj("Smell Particles", pan.transform, new Vector3(0, 0.15f, 0), typeof(SmellParticles)).GetComponent<SmellParticles>();
             var smellText = Obj("Smell Text", prefabs, typeof(TextMeshPro)).GetComponent<TMP_Text>();
@@ -241,7 +232,7 @@ namespace Host
             dragPlane.gameObject.layer = Layers.IgnoreRaycast;
             var hinter = Obj("Seasoning Place Hinter", root);
             hinter.SetActive(false);
-            seasoning = Obj("Seasoning Box Manager", null, typeof(SeasoningBoxManager)).GetComponent<SeasoningBoxManager>()
+            var seasoning = Obj("Seasoning Box Manager", null, typeof(SeasoningBoxManager)).GetComponent<SeasoningBoxManager>()
                 .Set("draggingHelper", new DraggingHelper { colliders = new[] { dragPlane } }).Set("placeHinter", hinter.transform)
                 .Set("seasoningPickInteractable", Hint("Seasoning Pick", OperationButton.Left, "Interact/Pick"))
                 .Set("seasoningPourInteractable", Hint("Seasoning Pour", OperationButton.Right, "Interact/Pour"));
@@ -303,6 +294,7 @@ namespace Host
                 .Set("eatParticle", eat).Set("eatParticleContainer", Obj("Eat Particles", mainCamera.transform, new Vector3(0, -0.05f, 0.25f)).transform);
             effects.Set("tasteParticle", Obj("Taste Particle", mainCamera.transform, typeof(TasteParticle)).GetComponent<TasteParticle>());
         }
+
         /// <summary>A FoodConfig asset named after the food (its sounds under event:/Foods/name/), with plain values.</summary>
         public static FoodConfig Config(string name, Color raw, Color ripe, float spicyPerSize = 0)
         {
