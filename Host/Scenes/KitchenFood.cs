@@ -216,7 +216,7 @@ namespace Host
             pan.heatTime = 3;
             pan.fire = fire;
             pan.liquid = liquid;
-            pan.Set("foodGroup", panPlacer.foodContainer).Set("virtualLid", lid).Set("rotateCenter", rotateCenter.transform).Set("zMovingCurve", AnimationCurve.Linear(0, 0, 1, 1))
+            pan.Set("foodGroup", panPlacer.foodContainer).Set("virtualLid", lid).Set("rotateCenter", rotateCenter.transform).Set("zMovingCurve", AnimationCurve.Linear(0, 0, 1, 1)).Set("zMovingRange", new Range(-0.05f, 0.05f))
                 .Set("vCamTrans", fryPanView.vCam.transform).Set("vCamAim", Obj("VCam Aim", pan.transform, new Vector3(0, 0.1f, 0)).transform).Set("smellParticles", smell);
             fryPanView.fryPanController = pan;
             View<FiringViewManager>("Firing View", rig, new Vector3(1.2f, 1.2f, -0.1f), new Vector3(45, 0, 0)).fryPanController = pan;
