@@ -125,5 +125,17 @@ namespace Game.Tests
             Assert.Contains("FMOD start {4a49f3c4-9ef5-44cc-8278-2769f0ea979e}", output.ToString()); // Phone/Message/Vibrate
             Assert.True(DG.Tweening.DOTween.IsTweening(Find("Camera Rig").transform));
         }
+
+        [Fact]
+        public void OptionsInterruptedByAnExtraDialogueComeBackAfterIt()
+        {
+            Start();
+            Until(() => Find("Option 1").activeInHierarchy);
+            PhoneOS.Instance.messageApp.StartExtraDialogue("HalfServed");
+            Until(() => Last("Message Left") == "Press serve and send me a photo before you eat.");
+            Until(() => Find("Input Button").GetComponent<Button>().interactable);
+            Run("click Input Button", "click Option 1");
+            Until(() => Last("Message Left") == "Good, I will teach you my tomato and egg.");
+        }
     }
 }

@@ -107,7 +107,7 @@ namespace Cyletix
             if (mainTask.isInterrupted)
             {
                 mainTask.isInterrupted = false;
-                if (mainTask.interruptType == InterruptType.NeedRestart)
+                if (mainTask.interruptType != InterruptType.CanContinue)
                 {
                     queue.Remove(mainTask);
                     var clone = mainTask.Clone();

@@ -208,7 +208,9 @@ namespace Yarn.Unity
                 {
                     var options = s.options.Select((o, i) => new DialogueOption { DialogueOptionID = i, TextID = o.id, Line = new LocalizedLine(o.id, o.text) }).ToArray();
                     int chosen = -1;
-                    foreach (var view in Views()) view.RunOptions(options, i => chosen = i);
+                    bool waiting = false;
+                    foreach (var view in Views()) view.RunOptions(options, i => { chosen = i; if (waiting) PlayerLoop.Resume(running); });
+                    waiting = true;
                     yield return new WaitUntil(() => chosen >= 0);
                     yield return RunBlock(s.options[chosen].body);
                 }
@@ -224,9 +226,12 @@ namespace Yarn.Unity
 
         IEnumerator AllViews(Action<DialogueViewBase, Action> call)
         {
+            // Like Yarn Spinner, the dialogue goes on from the view's callback, in the same frame.
             var views = Views();
             int pending = views.Length;
-            foreach (var view in views) call(view, () => pending--);
+            bool waiting = false;
+            foreach (var view in views) call(view, () => { if (--pending <= 0 && waiting) PlayerLoop.Resume(running); });
+            waiting = true;
             yield return new WaitUntil(() => pending <= 0);
         }
 

@@ -250,6 +250,12 @@ namespace UnityEngine
             foreach (var co in coroutines.Where(c => c.owner == owner && match(c)).ToArray()) { co.done = true; coroutines.Remove(co); }
         }
 
+        /// <summary>Advances a suspended coroutine at once, as a callback that ends its wait does in Unity.</summary>
+        internal static void Resume(Coroutine co)
+        {
+            if (co != null && !co.done) Advance(co);
+        }
+
         static void ResumeCoroutines(Func<Coroutine, bool> ready)
         {
             foreach (var co in coroutines.ToArray())
