@@ -137,5 +137,39 @@ namespace Game.Tests
             Run("click Input Button", "click Option 1");
             Until(() => Last("Message Left") == "Good, I will teach you my tomato and egg.");
         }
+
+        [Fact]
+        public void HeadBarClockFollowsTheLevelTime()
+        {
+            Start(1);
+            Run("wait 11");
+            Assert.Equal("12:24", Text("Clock"));
+            Run("wait 60");
+            Assert.Equal("12:25", Text("Clock"));
+        }
+
+        [Fact]
+        public void CameraAppZoomsShootsRetakesAndSendsAPhotoScannedForThePlate()
+        {
+            Start(1);
+            Until(() => State == PhoneState.Folding);
+            Run("axis 13 1", "wait 2.9", "axis 13 0", "point Phone Body", "press Interact", "wait 1", "click Photo Button");
+            Assert.Equal(PhoneState.Camera, State);
+            Assert.False(Cyletix.BaseCursorManager.Instance.IsVisible);
+            Run("axis 16 1", "wait 0.5", "axis 16 0", "press 17");
+            var fov = Find("Phone Camera").GetComponent<Camera>().fieldOfView;
+            Assert.InRange(fov, 25, 35);
+            Assert.True(Find("Photo View").activeInHierarchy);
+            Run("click Retake");
+            Assert.False(Find("Photo View").activeInHierarchy);
+            Run("press 17", "click Send");
+            Assert.Equal(PhoneState.Watching, State);
+            Assert.True(Cyletix.BaseCursorManager.Instance.IsVisible);
+            var photo = ((System.Collections.Generic.List<PhotoInfo>)PhoneOS.Instance.photosApp.Get("photos")).Single();
+            Assert.True(photo.isServePlateInside);
+            Assert.Equal(fov, photo.FOV);
+            Assert.Same(photo.texture, Find("Messages Container").transform.Cast<Transform>().Last().GetComponentInChildren<RawImage>().texture);
+            Until(() => new[] { "Looks tasty!", "You cook better every day." }.Contains(Last("Message Left")));
+        }
     }
 }

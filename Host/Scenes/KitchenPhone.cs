@@ -191,12 +191,14 @@ namespace Host
             zoom.minValue = 10;
             zoom.value = 60;
             var photoView = Rect("Photo View", cameraRoot, 0, 0, 750, 1334);
+            // The scan sees the kitchen's solid things (not the phone, nor helper colliders such as the drag plane).
             var targets = new[] { Layers.FryPan, Layers.CuttingBoard, Layers.Food, Layers.Plate, Layers.Phone, Layers.Poster }.Aggregate(0, (m, l) => m | 1 << l);
             cameraApp.Set("phoneAPI", api).Set("cameraViewRoot", viewfinder.gameObject).Set("phoneCam", phoneCam).Set("phoneZoomSlider", zoom)
                 .Set("homeButtonPoint", home.transform).Set("photoViewRoot", photoView.gameObject).Set("photoImage", UI<RawImage>("Photo", photoView, 0, 0, 750, 1334))
                 .Set("sendButton", Btn("Send", photoView, 200, -560)).Set("retakeButton", Btn("Retake", photoView, -200, -560))
                 .Set("closeButton", Btn("Close", cameraRoot, 300, 600, 80, 80)).Set("root", cameraRoot.gameObject)
-                .Set("photoXRay", new PhotoXRay().Set("photoRayLayerMask", (LayerMask)~(1 << Layers.Phone | 1 << Layers.IgnoreRaycast)).Set("photoTargetLayerMask", (LayerMask)targets));
+                .Set("photoXRay", new PhotoXRay().Set("photoRayLayerMask", (LayerMask)(targets & ~(1 << Layers.Phone) | 1 << Layers.Default | 1 << Layers.Table | 1 << Layers.Fridge))
+                    .Set("photoTargetLayerMask", (LayerMask)targets));
             cameraApp.enabled = false;
 
             var photosApp = Obj("Photos App", ui.transform, typeof(RectTransform), typeof(PhotosApp)).GetComponent<PhotosApp>();
