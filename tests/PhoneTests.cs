@@ -48,6 +48,15 @@ namespace Game.Tests
             Assert.True(condition());
         }
 
+        static bool Talking => Find("Yarn Runner").GetComponent<Yarn.Unity.DialogueRunner>().Dialogue.IsActive;
+
+        /// <summary>Raises the phone once the level's dialogue has put it down, and points at one of its buttons.</summary>
+        void WatchAndPoint(string button, Func<bool> ready = null)
+        {
+            Until(ready ?? (() => State == PhoneState.Folding && !Talking));
+            Run("wait 1", "point Phone Body", "press Interact", "wait 1", "point " + button);
+        }
+
         static PhoneState State => ((StateMachine<PhoneState>)PhoneController.Instance.Get("phoneState")).CurrentStateID;
         static GameObject Find(string name) => Shell.Find(name);
         static string Text(string name) => Find(name).GetComponent<TMP_Text>().text;
@@ -170,6 +179,53 @@ namespace Game.Tests
             Assert.Equal(fov, photo.FOV);
             Assert.Same(photo.texture, Find("Messages Container").transform.Cast<Transform>().Last().GetComponentInChildren<RawImage>().texture);
             Until(() => new[] { "Looks tasty!", "You cook better every day." }.Contains(Last("Message Left")));
+        }
+
+        [Fact]
+        public void PauseMenuResumesRestartsResetsTheSaveAndGoesToTheMainMenu()
+        {
+            Start(1);
+            WatchAndPoint("Home Button");
+            Run("press Pick");
+            Assert.True(Find("Pause Menu").activeInHierarchy);
+            Run("click Resume");
+            Assert.False(Find("Pause Menu").activeInHierarchy);
+            Run("press Pick");
+            var level = LevelManager.Instance;
+            Run("click Restart");
+            Until(() => LevelManager.Instance != level);
+            Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);
+            WatchAndPoint("Home Button");
+            Run("press Pick");
+            Assert.True(Find("Pause Menu").activeInHierarchy);
+            level = LevelManager.Instance;
+            Run("click Reset Save");
+            Until(() => LevelManager.Instance != level && LevelManager.Instance.CurrentLevelIndex == 0);
+            Assert.Equal(0, new DataManager().GetCurrentSlot().levelsPlayed);
+            WatchAndPoint("Home Button", () => Find("Option 1").activeInHierarchy);
+            Run("press Pick", "click Main Menu");
+            Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == SceneList.Title);
+        }
+
+        [Fact]
+        public void MusicAppPlaysOnlyWithTheWireInAndSkips()
+        {
+            Start(1);
+            WatchAndPoint("Play Button");
+            var music = Cooking.Audio.MusicManager.Instance;
+            Run("press Pick", "wait 0.5");
+            Assert.False(music.IsPlaying);
+            Run("point Wire Button", "press Pick");
+            Assert.True(Find("Wire Button").GetComponent<Animator>().GetBool("IsIn"));
+            Run("point Play Button", "press Pick", "wait 0.5");
+            Assert.True(music.IsPlaying);
+            Assert.True(Find("Music UI").activeSelf);
+            Assert.Equal("Playing", Text("Music UI/Status"));
+            Run("point Next Button", "press Pick");
+            Assert.Equal("Slow Stove", music.CurrMusicObject.name);
+            Run("point Play Button", "press Pick");
+            Assert.False(music.IsPlaying);
+            Assert.Equal("Paused", Text("Music UI/Status"));
         }
     }
 }
