@@ -162,7 +162,9 @@ namespace Game.Tests
         {
             Start(1);
             Until(() => State == PhoneState.Folding);
-            Run("axis 13 1", "wait 2.9", "axis 13 0", "point Phone Body", "press Interact", "wait 1", "click Photo Button");
+            Run("mouse 1919 540");
+            Until(() => Camera.main.transform.position.x > 1.45f);
+            Run("point Phone Body", "press Interact", "wait 1", "click Photo Button");
             Assert.Equal(PhoneState.Camera, State);
             Assert.False(Cyletix.BaseCursorManager.Instance.IsVisible);
             Run("axis 16 1", "wait 0.5", "axis 16 0", "press 17");
@@ -226,6 +228,53 @@ namespace Game.Tests
             Run("point Play Button", "press Pick");
             Assert.False(music.IsPlaying);
             Assert.Equal("Paused", Text("Music UI/Status"));
+        }
+
+        [Fact]
+        public void ServingFillsThePlateToHalfThenTheFinishButtonSendsAPhotoAndMovesThePlateToTheTable()
+        {
+            Start();
+            var plate = Find("Serving Plate").GetComponent<FoodPlacer>();
+            var state = (StateMachine<Cooking.Serving.ServingState>)Find("Serving View").GetComponent<Cooking.Serving.ServingViewManager>().Get("state");
+            Until(() => Find("Option 1").activeInHierarchy);
+            Assert.Equal(Cooking.Serving.ServingState.Idle, state.CurrentStateID);
+            var tofu = Find("Food Prefabs/Tofu").GetComponent<FoodController>();
+            for (int i = 0; i < 11; i++)
+            {
+                plate.OnPlaceItem(UnityEngine.Object.Instantiate(tofu, plate.foodContainer.position + new Vector3(i % 4 * 0.05f - 0.075f, 0.02f, i / 4 * 0.05f - 0.05f), Quaternion.identity), null);
+                Run("wait 0.1");
+                Assert.Equal(i < 10 ? Cooking.Serving.ServingState.Started : Cooking.Serving.ServingState.Half, state.CurrentStateID);
+            }
+            Assert.True(Find("Chopsticks").activeSelf);
+            Until(() => Last("Message Left").StartsWith("You made") || Last("Message Left").EndsWith("Sounds delicious!"));
+            Run("mouse 1919 540");
+            Until(() => Camera.main.transform.position.x > 1.45f);
+            Run("point Finish Serving", "wait 0.1");
+            File.WriteAllText("/tmp/k6dbg.txt", output.ToString() + Camera.main.transform.position + " " + Camera.main.transform.eulerAngles + string.Join("\n", Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), 100).Select(h => h.collider.name + " " + h.distance + " " + h.collider.gameObject.layer)));
+            Run("press Pick");
+            Assert.Equal(PhoneState.Camera, State);
+            Run("press 17", "click Send");
+            Assert.Same(Find("Serving View").GetComponent<BaseView>(), ViewsManager.Instance.CurrentView);
+            Until(() => ViewsManager.Instance.CurrentView == ViewsManager.Instance.eatingViewManager);
+            Run("wait 0.5");
+            Assert.Equal(PhoneState.Hiding, State);
+            Until(() => Find("Rice Bowl").activeSelf && Vector3.Distance(Find("Eating Plate").transform.position, plate.transform.position) < 0.001f);
+            Assert.True(Cooking.InteractionManager.Instance.isInEatingMode);
+        }
+
+        [Fact]
+        public void PhotosPinnedOnTheFridgeAreRebuiltWhenTheKitchenLoads()
+        {
+            var image = new Texture2D(6, 8);
+            image.SetPixel(2, 3, Color.green);
+            GameManager.DataManager.GetCurrentSlot().AddPhoto(image, new Vector3(0.1f, 0.2f, -0.03f), Quaternion.Euler(0, 0, 15));
+            GameManager.DataManager.Save();
+            Start();
+            var photo = Find("Fridge Photos").transform.GetChild(0);
+            Assert.Equal(new Vector3(0.1f, 0.2f, -0.03f), photo.localPosition);
+            Assert.Equal(Color.green, ((Texture2D)photo.GetChild(0).GetComponent<Renderer>().material.mainTexture).GetPixel(2, 3));
+            Run("wait 0.1");
+            Assert.Null(photo.GetComponent<Collider>());
         }
     }
 }

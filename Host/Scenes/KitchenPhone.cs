@@ -82,13 +82,6 @@ namespace Host
         partial void BuildPhone()
         {
             var api = Asset<PhoneAPI>("PhoneAPI");
-            // The phone shows in every view but the fridge's (its hand slots) and the recipe's.
-            foreach (var v in new[] { globalView, cuttingView, fryPanView, refrigeratorView, servingView, eatingView })
-            {
-                v.shouldShowPhone = v != refrigeratorView;
-                v.vCamForPhoneCam = v.vCam;
-            }
-
             // The hand holds the phone 0.6 in front of the main camera; the body and its buttons are on the Phone layer.
             var holder = Obj("Phone Holder", mainCamera.transform, new Vector3(0, 0, 0.6f)).transform;
             var phoneObj = Obj("Phone", root, typeof(PhoneController), typeof(PhoneMusicController));
@@ -263,7 +256,7 @@ namespace Host
         void BuildServing(PhoneAPI api, MessageApp chatApp)
         {
             // The serving plate beside the stove; the finish button sends a photo and goes to the serving (eating) view.
-            servingPlate = Obj("Serving Plate", root, new Vector3(1.45f, 0.92f, 0.35f), typeof(BoxCollider), typeof(FoodPlacer), typeof(PlacerOutline)).GetComponent<FoodPlacer>();
+            servingPlate = Obj("Serving Plate", root, new Vector3(1.6f, 0.92f, 0.3f), typeof(BoxCollider), typeof(FoodPlacer), typeof(PlacerOutline)).GetComponent<FoodPlacer>();
             servingPlate.tag = "ServePlate";
             servingPlate.gameObject.layer = Layers.Plate;
             servingPlate.GetComponent<BoxCollider>().size = new Vector3(0.25f, 0.02f, 0.25f);
@@ -273,7 +266,7 @@ namespace Host
             servingPlate.Set("viewState", FoodViewState.InBowl).Set("outline", outline);
             servingPlate.GetComponent<PlacerOutline>().linkedPlacer = servingPlate;
 
-            var finish = Obj("Finish Serving", root, new Vector3(1.45f, 0.95f, 0.55f), typeof(BoxCollider), typeof(ServingViewButton)).GetComponent<ServingViewButton>();
+            var finish = Obj("Finish Serving", root, new Vector3(1.6f, 0.95f, 0.6f), typeof(BoxCollider), typeof(ServingViewButton)).GetComponent<ServingViewButton>();
             finish.GetComponent<BoxCollider>().size = new Vector3(0.12f, 0.05f, 0.06f);
             finish.targetView = servingView;
             finish.interactable = Hint("Finish Serving", OperationButton.Left, "Interact/Serve");
