@@ -283,7 +283,7 @@ namespace Host
                 go.SetActive(false);
                 return go;
             }
-            var table = Obj("Dining Table", root, new Vector3(2.6f, 0.78f, 0.6f)).transform;
+            var table = Obj("Dining Table", root, new Vector3(2.6f, 0.78f, 1.05f)).transform;
             var eatingPlate = Obj("Eating Plate", table, typeof(BoxCollider));
             eatingPlate.layer = Layers.Plate;
             var rice = Obj("Rice Bowl", table, new Vector3(0.25f, 0, 0));
