@@ -48,6 +48,15 @@ namespace Game.Tests
             Assert.True(condition());
         }
 
+        static bool Talking => Find("Yarn Runner").GetComponent<Yarn.Unity.DialogueRunner>().Dialogue.IsActive;
+
+        /// <summary>Raises the phone once the level's dialogue has put it down, and points at one of its buttons.</summary>
+        void WatchAndPoint(string button, Func<bool> ready = null)
+        {
+            Until(ready ?? (() => State == PhoneState.Folding && !Talking));
+            Run("wait 1", "point Phone Body", "press Interact", "wait 1", "point " + button);
+        }
+
         static PhoneState State => ((StateMachine<PhoneState>)PhoneController.Instance.Get("phoneState")).CurrentStateID;
         static GameObject Find(string name) => Shell.Find(name);
         static string Text(string name) => Find(name).GetComponent<TMP_Text>().text;
@@ -124,6 +133,148 @@ namespace Game.Tests
             Assert.Contains("FMOD start {d801cf9b-8de0-4312-a985-4cdf79364977}", output.ToString()); // Phone/Message/ReceiveMessage
             Assert.Contains("FMOD start {4a49f3c4-9ef5-44cc-8278-2769f0ea979e}", output.ToString()); // Phone/Message/Vibrate
             Assert.True(DG.Tweening.DOTween.IsTweening(Find("Camera Rig").transform));
+        }
+
+        [Fact]
+        public void OptionsInterruptedByAnExtraDialogueComeBackAfterIt()
+        {
+            Start();
+            Until(() => Find("Option 1").activeInHierarchy);
+            PhoneOS.Instance.messageApp.StartExtraDialogue("HalfServed");
+            Until(() => Last("Message Left") == "Press serve and send me a photo before you eat.");
+            Until(() => Find("Input Button").GetComponent<Button>().interactable);
+            Run("click Input Button", "click Option 1");
+            Until(() => Last("Message Left") == "Good, I will teach you my tomato and egg.");
+        }
+
+        [Fact]
+        public void HeadBarClockFollowsTheLevelTime()
+        {
+            Start(1);
+            Run("wait 11");
+            Assert.Equal("12:24", Text("Clock"));
+            Run("wait 60");
+            Assert.Equal("12:25", Text("Clock"));
+        }
+
+        [Fact]
+        public void CameraAppZoomsShootsRetakesAndSendsAPhotoScannedForThePlate()
+        {
+            Start(1);
+            Until(() => State == PhoneState.Folding);
+            Run("mouse 1919 540");
+            Until(() => Camera.main.transform.position.x > 1.45f);
+            Run("point Phone Body", "press Interact", "wait 1", "click Photo Button");
+            Assert.Equal(PhoneState.Camera, State);
+            Assert.False(Cyletix.BaseCursorManager.Instance.IsVisible);
+            Run("axis 16 1", "wait 0.5", "axis 16 0", "press 17");
+            var fov = Find("Phone Camera").GetComponent<Camera>().fieldOfView;
+            Assert.InRange(fov, 25, 35);
+            Assert.True(Find("Photo View").activeInHierarchy);
+            Run("click Retake");
+            Assert.False(Find("Photo View").activeInHierarchy);
+            Run("press 17", "click Send");
+            Assert.Equal(PhoneState.Watching, State);
+            Assert.True(Cyletix.BaseCursorManager.Instance.IsVisible);
+            var photo = ((System.Collections.Generic.List<PhotoInfo>)PhoneOS.Instance.photosApp.Get("photos")).Single();
+            Assert.True(photo.isServePlateInside);
+            Assert.Equal(fov, photo.FOV);
+            Assert.Same(photo.texture, Find("Messages Container").transform.Cast<Transform>().Last().GetComponentInChildren<RawImage>().texture);
+            Until(() => new[] { "Looks tasty!", "You cook better every day." }.Contains(Last("Message Left")));
+        }
+
+        [Fact]
+        public void PauseMenuResumesRestartsResetsTheSaveAndGoesToTheMainMenu()
+        {
+            Start(1);
+            WatchAndPoint("Home Button");
+            Run("press Pick");
+            Assert.True(Find("Pause Menu").activeInHierarchy);
+            Run("click Resume");
+            Assert.False(Find("Pause Menu").activeInHierarchy);
+            Run("press Pick");
+            var level = LevelManager.Instance;
+            Run("click Restart");
+            Until(() => LevelManager.Instance != level);
+            Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);
+            WatchAndPoint("Home Button");
+            Run("press Pick");
+            Assert.True(Find("Pause Menu").activeInHierarchy);
+            level = LevelManager.Instance;
+            Run("click Reset Save");
+            Until(() => LevelManager.Instance != level && LevelManager.Instance.CurrentLevelIndex == 0);
+            Assert.Equal(0, new DataManager().GetCurrentSlot().levelsPlayed);
+            WatchAndPoint("Home Button", () => Find("Option 1").activeInHierarchy);
+            Run("press Pick", "click Main Menu");
+            Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == SceneList.Title);
+        }
+
+        [Fact]
+        public void MusicAppPlaysOnlyWithTheWireInAndSkips()
+        {
+            Start(1);
+            WatchAndPoint("Play Button");
+            var music = Cooking.Audio.MusicManager.Instance;
+            Run("press Pick", "wait 0.5");
+            Assert.False(music.IsPlaying);
+            Run("point Wire Button", "press Pick");
+            Assert.True(Find("Wire Button").GetComponent<Animator>().GetBool("IsIn"));
+            Run("point Play Button", "press Pick", "wait 0.5");
+            Assert.True(music.IsPlaying);
+            Assert.True(Find("Music UI").activeSelf);
+            Assert.Equal("Playing", Text("Music UI/Status"));
+            Run("point Next Button", "press Pick");
+            Assert.Equal("Slow Stove", music.CurrMusicObject.name);
+            Run("point Play Button", "press Pick");
+            Assert.False(music.IsPlaying);
+            Assert.Equal("Paused", Text("Music UI/Status"));
+        }
+
+        [Fact]
+        public void ServingFillsThePlateToHalfThenTheFinishButtonSendsAPhotoAndMovesThePlateToTheTable()
+        {
+            Start();
+            var plate = Find("Serving Plate").GetComponent<FoodPlacer>();
+            var state = (StateMachine<Cooking.Serving.ServingState>)Find("Serving View").GetComponent<Cooking.Serving.ServingViewManager>().Get("state");
+            Until(() => Find("Option 1").activeInHierarchy);
+            Assert.Equal(Cooking.Serving.ServingState.Idle, state.CurrentStateID);
+            var tofu = Find("Food Prefabs/Tofu").GetComponent<FoodController>();
+            for (int i = 0; i < 11; i++)
+            {
+                plate.OnPlaceItem(UnityEngine.Object.Instantiate(tofu, plate.foodContainer.position + new Vector3(i % 4 * 0.05f - 0.075f, 0.02f, i / 4 * 0.05f - 0.05f), Quaternion.identity), null);
+                Run("wait 0.1");
+                Assert.Equal(i < 10 ? Cooking.Serving.ServingState.Started : Cooking.Serving.ServingState.Half, state.CurrentStateID);
+            }
+            Assert.True(Find("Chopsticks").activeSelf);
+            Until(() => Last("Message Left").StartsWith("You made") || Last("Message Left").EndsWith("Sounds delicious!"));
+            Run("mouse 1919 540");
+            Until(() => Camera.main.transform.position.x > 1.45f);
+            Run("point Finish Serving", "wait 0.1");
+            File.WriteAllText("/tmp/k6dbg.txt", output.ToString() + Camera.main.transform.position + " " + Camera.main.transform.eulerAngles + string.Join("\n", Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), 100).Select(h => h.collider.name + " " + h.distance + " " + h.collider.gameObject.layer)));
+            Run("press Pick");
+            Assert.Equal(PhoneState.Camera, State);
+            Run("press 17", "click Send");
+            Assert.Same(Find("Serving View").GetComponent<BaseView>(), ViewsManager.Instance.CurrentView);
+            Until(() => ViewsManager.Instance.CurrentView == ViewsManager.Instance.eatingViewManager);
+            Run("wait 0.5");
+            Assert.Equal(PhoneState.Hiding, State);
+            Until(() => Find("Rice Bowl").activeSelf && Vector3.Distance(Find("Eating Plate").transform.position, plate.transform.position) < 0.001f);
+            Assert.True(Cooking.InteractionManager.Instance.isInEatingMode);
+        }
+
+        [Fact]
+        public void PhotosPinnedOnTheFridgeAreRebuiltWhenTheKitchenLoads()
+        {
+            var image = new Texture2D(6, 8);
+            image.SetPixel(2, 3, Color.green);
+            GameManager.DataManager.GetCurrentSlot().AddPhoto(image, new Vector3(0.1f, 0.2f, -0.03f), Quaternion.Euler(0, 0, 15));
+            GameManager.DataManager.Save();
+            Start();
+            var photo = Find("Fridge Photos").transform.GetChild(0);
+            Assert.Equal(new Vector3(0.1f, 0.2f, -0.03f), photo.localPosition);
+            Assert.Equal(Color.green, ((Texture2D)photo.GetChild(0).GetComponent<Renderer>().material.mainTexture).GetPixel(2, 3));
+            Run("wait 0.1");
+            Assert.Null(photo.GetComponent<Collider>());
         }
     }
 }
