@@ -82,13 +82,6 @@ namespace Host
         partial void BuildPhone()
         {
             var api = Asset<PhoneAPI>("PhoneAPI");
-            // The phone shows in every view but the fridge's (its hand slots) and the recipe's.
-            foreach (var v in new[] { globalView, cuttingView, fryPanView, refrigeratorView, servingView, eatingView })
-            {
-                v.shouldShowPhone = v != refrigeratorView;
-                v.vCamForPhoneCam = v.vCam;
-            }
-
             // The hand holds the phone 0.6 in front of the main camera; the body and its buttons are on the Phone layer.
             var holder = Obj("Phone Holder", mainCamera.transform, new Vector3(0, 0, 0.6f)).transform;
             var phoneObj = Obj("Phone", root, typeof(PhoneController), typeof(PhoneMusicController));
@@ -191,12 +184,14 @@ namespace Host
             zoom.minValue = 10;
             zoom.value = 60;
             var photoView = Rect("Photo View", cameraRoot, 0, 0, 750, 1334);
+            // The scan sees the kitchen's solid things (not the phone, nor helper colliders such as the drag plane).
             var targets = new[] { Layers.FryPan, Layers.CuttingBoard, Layers.Food, Layers.Plate, Layers.Phone, Layers.Poster }.Aggregate(0, (m, l) => m | 1 << l);
             cameraApp.Set("phoneAPI", api).Set("cameraViewRoot", viewfinder.gameObject).Set("phoneCam", phoneCam).Set("phoneZoomSlider", zoom)
                 .Set("homeButtonPoint", home.transform).Set("photoViewRoot", photoView.gameObject).Set("photoImage", UI<RawImage>("Photo", photoView, 0, 0, 750, 1334))
                 .Set("sendButton", Btn("Send", photoView, 200, -560)).Set("retakeButton", Btn("Retake", photoView, -200, -560))
                 .Set("closeButton", Btn("Close", cameraRoot, 300, 600, 80, 80)).Set("root", cameraRoot.gameObject)
-                .Set("photoXRay", new PhotoXRay().Set("photoRayLayerMask", (LayerMask)~(1 << Layers.Phone | 1 << Layers.IgnoreRaycast)).Set("photoTargetLayerMask", (LayerMask)targets));
+                .Set("photoXRay", new PhotoXRay().Set("photoRayLayerMask", (LayerMask)(targets & ~(1 << Layers.Phone) | 1 << Layers.Default | 1 << Layers.Table | 1 << Layers.Fridge))
+                    .Set("photoTargetLayerMask", (LayerMask)targets));
             cameraApp.enabled = false;
 
             var photosApp = Obj("Photos App", ui.transform, typeof(RectTransform), typeof(PhotosApp)).GetComponent<PhotosApp>();
@@ -261,7 +256,7 @@ namespace Host
         void BuildServing(PhoneAPI api, MessageApp chatApp)
         {
             // The serving plate beside the stove; the finish button sends a photo and goes to the serving (eating) view.
-            servingPlate = Obj("Serving Plate", root, new Vector3(1.45f, 0.92f, 0.35f), typeof(BoxCollider), typeof(FoodPlacer), typeof(PlacerOutline)).GetComponent<FoodPlacer>();
+            servingPlate = Obj("Serving Plate", root, new Vector3(1.6f, 0.92f, 0.3f), typeof(BoxCollider), typeof(FoodPlacer), typeof(PlacerOutline)).GetComponent<FoodPlacer>();
             servingPlate.tag = "ServePlate";
             servingPlate.gameObject.layer = Layers.Plate;
             servingPlate.GetComponent<BoxCollider>().size = new Vector3(0.25f, 0.02f, 0.25f);
@@ -271,7 +266,7 @@ namespace Host
             servingPlate.Set("viewState", FoodViewState.InBowl).Set("outline", outline);
             servingPlate.GetComponent<PlacerOutline>().linkedPlacer = servingPlate;
 
-            var finish = Obj("Finish Serving", root, new Vector3(1.45f, 0.95f, 0.55f), typeof(BoxCollider), typeof(ServingViewButton)).GetComponent<ServingViewButton>();
+            var finish = Obj("Finish Serving", root, new Vector3(1.6f, 0.95f, 0.6f), typeof(BoxCollider), typeof(ServingViewButton)).GetComponent<ServingViewButton>();
             finish.GetComponent<BoxCollider>().size = new Vector3(0.12f, 0.05f, 0.06f);
             finish.targetView = servingView;
             finish.interactable = Hint("Finish Serving", OperationButton.Left, "Interact/Serve");
@@ -288,7 +283,7 @@ namespace Host
                 go.SetActive(false);
                 return go;
             }
-            var table = Obj("Dining Table", root, new Vector3(2.6f, 0.78f, 0.6f)).transform;
+            var table = Obj("Dining Table", root, new Vector3(2.6f, 0.78f, 1.05f)).transform;
             var eatingPlate = Obj("Eating Plate", table, typeof(BoxCollider));
             eatingPlate.layer = Layers.Plate;
             var rice = Obj("Rice Bowl", table, new Vector3(0.25f, 0, 0));
