@@ -193,7 +193,13 @@ namespace Game.Tests
             Pour("Oil");
             Assert.Equal(1, liquid.oilPercent);
             Assert.Contains("FMOD start event:/Seasoning/Oil/PourStart", output.ToString());
-            Assert.Equal(new IDraggable[] { Find<SeasoningBox>("Oil Bottle") }, Find<SeasoningBoxPlacer>("Oil Place").CurrentFoodGroups);
+            var oilPlace = Find<SeasoningBoxPlacer>("Oil Place");
+            Assert.Equal(new IDraggable[] { Find<SeasoningBox>("Oil Bottle") }, oilPlace.CurrentFoodGroups);
+            Click("Oil Bottle", "Press");
+            Assert.Empty(oilPlace.CurrentFoodGroups);
+            Above(oilPlace.transform.position);
+            Run("press Press", "mouse 960 540", "wait 0.1");
+            Assert.Single(oilPlace.CurrentFoodGroups);
             Pour("Water");
             Pour("Soy Sauce");
             Pour("Salt");
