@@ -257,7 +257,7 @@ namespace Game.Tests
             Assert.Same(Find("Serving View").GetComponent<BaseView>(), ViewsManager.Instance.CurrentView);
             Until(() => ViewsManager.Instance.CurrentView == ViewsManager.Instance.eatingViewManager);
             Run("wait 0.5");
-            Assert.Equal(PhoneState.Hiding, State);
+            Assert.Equal(PhoneState.Watching, State);
             Until(() => Find("Rice Bowl").activeSelf && Vector3.Distance(Find("Eating Plate").transform.position, plate.transform.position) < 0.001f);
             Assert.True(Cooking.InteractionManager.Instance.isInEatingMode);
         }

@@ -82,6 +82,13 @@ namespace Host
         partial void BuildPhone()
         {
             var api = Asset<PhoneAPI>("PhoneAPI");
+            // The phone shows in every view but the fridge's (its hand slots take the bottom of the screen) and the recipe's.
+            foreach (var v in new[] { globalView, cuttingView, fryPanView, refrigeratorView, servingView, eatingView })
+            {
+                v.shouldShowPhone = v != refrigeratorView;
+                v.vCamForPhoneCam = v.vCam;
+            }
+
             // The hand holds the phone 0.6 in front of the main camera; the body and its buttons are on the Phone layer.
             var holder = Obj("Phone Holder", mainCamera.transform, new Vector3(0, 0, 0.6f)).transform;
             var phoneObj = Obj("Phone", root, typeof(PhoneController), typeof(PhoneMusicController));
