@@ -250,7 +250,6 @@ namespace Game.Tests
             Run("mouse 1919 540");
             Until(() => Camera.main.transform.position.x > 1.45f);
             Run("point Finish Serving", "wait 0.1");
-            File.WriteAllText("/tmp/k6dbg.txt", output.ToString() + Camera.main.transform.position + " " + Camera.main.transform.eulerAngles + string.Join("\n", Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), 100).Select(h => h.collider.name + " " + h.distance + " " + h.collider.gameObject.layer)));
             Run("press Pick");
             Assert.Equal(PhoneState.Camera, State);
             Run("press 17", "click Send");
@@ -275,6 +274,36 @@ namespace Game.Tests
             Assert.Equal(Color.green, ((Texture2D)photo.GetChild(0).GetComponent<Renderer>().material.mainTexture).GetPixel(2, 3));
             Run("wait 0.1");
             Assert.Null(photo.GetComponent<Collider>());
+        }
+
+        [Fact]
+        public void PhoneHidesWhileTheKnifeIsTakenUpAndInTheFridgeView()
+        {
+            Start(1);
+            Until(() => State == PhoneState.Folding);
+            Run("mouse 960 540", "point Board Placer", "wait 0.1", "press Pick", "wait 2", "mouse 960 540", "point Knife", "wait 0.1", "press Pick", "wait 1");
+            Assert.Equal(PhoneState.Folding, State);
+            Run("point Knife", "wait 0.1", "press Interact", "wait 1");
+            Assert.Equal(PhoneState.Hiding, State);
+            Run("press RedoCurrent", "wait 1");
+            Assert.Equal(PhoneState.Folding, State);
+            Run("mouse 0 540", "wait 5", "mouse 960 540", "point Recipe Paper", "wait 0.1", "press Pick", "wait 1");
+            Assert.Equal(PhoneState.Hiding, State);
+        }
+
+        [Fact]
+        public void FirstFoodDragInTheCuttingViewOfLevelTwoShowsTheRotateTip()
+        {
+            typeof(GameManager).GetField("thinkingController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            Start(1);
+            ViewsManager.Instance.ChangeView(ViewsManager.Instance.refrigeratorViewManager);
+            ViewsManager.Instance.ChangeView(ViewsManager.Instance.globalViewManager);
+            Run("mouse 960 540", "point Board Placer", "wait 0.1", "press Pick", "wait 2", "mouse 960 540");
+            var board = Find("Board Placer").GetComponent<FoodPlacer>();
+            var beef = UnityEngine.Object.Instantiate(Find("Food Prefabs/Beef").GetComponent<FoodController>());
+            beef.AddToPlacer(board, board.foodContainer.position + new Vector3(0, 0.03f, 0));
+            Run("point Knife", "wait 0.1", "press Pick", "wait 1", "point Beef(Clone)", "wait 0.1", "press Pick");
+            Until(() => Text("Hover Text") == "Hold the wheel to turn it around.");
         }
     }
 }
