@@ -31,11 +31,13 @@ namespace Game.Tests
         static T Find<T>(string name) => Shell.Find(name).GetComponent<T>();
         static FoodController[] Foods() => Object.FindObjectsOfType<FoodController>();
 
-        /// <summary>The second level's kitchen (the cutting board hangs on the wall), the fridge already visited.</summary>
+        /// <summary>The second level's kitchen (the cutting board hangs on the wall), the fridge already visited, the phone kept
+        /// down out of the pointer's way.</summary>
         void Kitchen()
         {
             GameManager.DataManager.GetCurrentSlot().levelsPlayed = 1;
             shell.Start(SceneList.Kitchen);
+            Cooking.Phone.PhoneController.Instance.HidePhone(this);
             var views = ViewsManager.Instance;
             views.ChangeView(views.refrigeratorViewManager);
             views.ChangeView(views.globalViewManager);
