@@ -305,5 +305,46 @@ namespace Game.Tests
             Run("point Knife", "wait 0.1", "press Pick", "wait 1", "point Beef(Clone)", "wait 0.1", "press Pick");
             Until(() => Text("Hover Text") == "Hold the wheel to turn it around.");
         }
+
+        [Fact]
+        public void EatenDishIsFollowedByAPhotoPinnedOnTheFridgeAndTheNextDaysCalendar()
+        {
+            Start();
+            var plate = Find("Serving Plate").GetComponent<FoodPlacer>();
+            var tofu = Find("Food Prefabs/Tofu").GetComponent<FoodController>();
+            tofu.transform.localScale *= 0.6f; // a piece small enough to be eaten in one bite
+            Until(() => Find("Option 1").activeInHierarchy);
+            Run("click Option 1");
+            Until(() => ViewsManager.Instance.CurrentView == ViewsManager.Instance.refrigeratorViewManager);
+            for (int i = 0; i < 11; i++)
+                UnityEngine.Object.Instantiate(tofu).AddToPlacer(plate, plate.foodContainer.position + new Vector3(i % 4 * 0.06f - 0.09f, 0.02f, i / 4 * 0.06f - 0.06f));
+            Until(() => NainaiAI.Instance.isTalkingFinished);
+            ViewsManager.Instance.ChangeView(Find("Serving View").GetComponent<BaseView>());
+            Until(() => Find("Rice Bowl").activeSelf);
+            Run("wait 3"); // the plate and the rice slide in
+            int Rice() => Find("Rice Bowl").transform.childCount - 1; // and the steam
+            var left = new System.Collections.Generic.Dictionary<int, int>();
+            var group = Find("DraggingGroup").transform;
+            for (int i = 0; i < 300 && (plate.HasFood || group.childCount > 0); i++)
+            {
+                // A food from the plate is taken up to the mouth, then bitten until none of it is left.
+                (group.childCount > 0 ? group.GetChild(0).GetComponent<FoodController>() : (FoodController)plate.CurrentFoodGroups[0]).name = "Bite";
+                Run("point Bite", "wait 0.1", "press Pick", "wait 1");
+                left[plate.CurrentFoodGroups.Count] = Rice();
+            }
+            Assert.Equal(4, left[9]); // 4 rice for 11 pieces: one goes when 2 of 9 go, rates reckoned anew each time
+            Assert.Equal(3, left[5]);
+            Assert.Equal(0, Rice());
+            PhoneOS.Instance.photosApp.SavePhoto(new PhotoInfo { texture = new Texture2D(4, 4) });
+            Until(() => Find("Photos").transform.childCount > 0 && Find("Photos").activeInHierarchy);
+            Run("click Photo(Clone)", "wait 2.5");
+            Assert.Same(ViewsManager.Instance.refrigeratorViewManager, ViewsManager.Instance.CurrentView);
+            Run("point Printed Photo(Clone)", "wait 0.1", "press Interact");
+            var onDoor = Camera.main.WorldToScreenPoint(Find("Photo Drag Plane").transform.position); // in front of the door's edge
+            Run(FormattableString.Invariant($"mouse {onDoor.x} {onDoor.y}"), "wait 0.1", "press Interact", "wait 0.1");
+            Assert.True(File.Exists(GameManager.DataManager.GetCurrentSlot().photos.Single().path));
+            Assert.Contains("\"levelsPlayed\":1", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
+            Until(() => Find("Transition").activeSelf); // the next day's calendar waits for Interact
+        }
     }
 }

@@ -123,7 +123,8 @@ namespace Host
             hinter.SetActive(false);
             var overlay = Obj("Focus Overlay", canvas.transform, typeof(UnityEngine.UI.Image));
             overlay.SetActive(false);
-            var focusPoint = Obj("Focusing Point", mainCamera.transform, new Vector3(0, 0, 0.3f));
+            // The focus helper moves its point between zero and a right offset (phone up), so it sits under a holder 0.3 ahead.
+            var focusPoint = Obj("Focusing Point", Obj("Focus Holder", mainCamera.transform, new Vector3(0, 0, 0.3f)).transform);
             var focus = new FocusHelper().Set("focusingPointTrans", focusPoint.transform).Set("backgroundOverlay", overlay)
                 .Set("focusHudHelper", new FocusHUDHelper().Set("descriptionTyper", Obj("Taste Text", canvas.transform, typeof(TextMeshProUGUI), typeof(TextTyper)).GetComponent<TextTyper>()))
                 .Set("eatPlaceHint", Obj("Eat Place Hint", focusPoint.transform).transform)
