@@ -248,6 +248,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FlickerLightGoesOffAfterThreeRollsAndShowsTheFigureEveryFifthCycle()
+        {
+            var light = Find<Light>("Flicker Light");
+            var figure = Find<Renderer>("Slender");
+            UnityEngine.Random.InitState(7);
+            bool wasOff = false, figureHidden = false;
+            for (int i = 0; i < 3000; i++)
+            {
+                PlayerLoop.Step(Shell.FrameTime);
+                wasOff |= !light.enabled;
+                figureHidden |= !figure.enabled;
+            }
+            Assert.True(wasOff);
+            Assert.True(figureHidden);
+            Assert.Equal((int)Find<LightScript>("Flicker Light").Get("check") % 5 == 0, figure.enabled);
+        }
+
+        [Fact]
         public void VectorAndTimeHelpers()
         {
             Assert.Equal(90f, VectorHelper.Angle(Vector3.right, Vector3.up), 3);

@@ -87,6 +87,11 @@ namespace Host
             var background = GameObject.CreatePrimitive(PrimitiveType.Cube);
             background.name = "Background";
             background.transform.SetParent(label.transform, false);
+            var slender = GameObject.CreatePrimitive(PrimitiveType.Capsule);
+            slender.name = "Slender";
+            slender.transform.position = new Vector3(0, 1, 8);
+            Obj("Flicker Light", null, new Vector3(0, 4, 4), typeof(Light), typeof(LightScript)).GetComponent<LightScript>().slender = slender;
+
             label.GetComponent<TextMeshProBackground>().Set("textComp", text).Set("background", background.transform).Set("padding", new Vector2(0.2f, 0.1f));
         }
     }

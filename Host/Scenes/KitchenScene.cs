@@ -76,6 +76,11 @@ namespace Host
             yarnRunner.yarnProject = project;
             yarnRunner.variableStorage = variables;
             nainai = Obj("Nainai", null, typeof(NainaiAI)).GetComponent<NainaiAI>();
+            var bread = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            bread.name = "BreadTemplate";
+            bread.transform.SetParent(prefabs, false);
+            Obj("Resource Center", null, typeof(ResourceCenter)).GetComponent<ResourceCenter>().Bread = bread;
+            Asset<Swarm.TubeTemplate>("Tube Template");
 
             BuildLevel();
         }
