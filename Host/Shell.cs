@@ -22,6 +22,7 @@ namespace Host
         public void Start(int sceneIndex)
         {
             PlayerLoop.Reset();
+            UnityEngine.Random.InitState(sceneIndex); // a typed session replays the same way each start
             Rewired.ReInput.SetActions(typeof(Cooking.CookAction).GetFields().Where(f => f.IsLiteral).ToDictionary(f => f.Name, f => (int)f.GetRawConstantValue()));
             SceneList.Register();
             SceneManager.LoadScene(sceneIndex);

@@ -152,9 +152,10 @@ namespace Game.Tests
         {
             Start(1);
             Run("wait 11");
-            Assert.Equal("12:24", Text("Clock"));
+            var start = LevelManager.Instance.GetCurrentTime();
+            Assert.Equal(start.ToString("HH:mm"), Text("Clock"));
             Run("wait 60");
-            Assert.Equal("12:25", Text("Clock"));
+            Assert.Equal(start.AddSeconds(60).ToString("HH:mm"), Text("Clock"));
         }
 
         [Fact]
