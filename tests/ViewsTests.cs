@@ -139,6 +139,19 @@ namespace Game.Tests
         void Click(string name, string action) => Run($"point {name}", "wait 0.1", $"press {action}", "mouse 960 540", "wait 0.1");
 
         [Fact]
+        public void FridgeFoodGroupIsPickedAsOneAndPlatesEachOfItsFoods()
+        {
+            OpenFridge();
+            Click("Garlic Cloves", "Drag");
+            Assert.Equal(Find("Slot Small").transform.localPosition, Find("Garlic Cloves").transform.localPosition);
+            Click("Fridge Door", "Pick");
+            Run("wait 1.5");
+            var cloves = Find("Plate Foods").transform.Cast<Transform>().ToArray();
+            Assert.Equal(new[] { "Garlic Clove(Clone)", "Garlic Clove(Clone)" }, cloves.Select(t => t.name));
+            Assert.Equal(0.04f, cloves[1].localPosition.x - cloves[0].localPosition.x, 3);
+        }
+
+        [Fact]
         public void FridgeFoodsGoToTheirHandSlotsBackAndToThePlateOnClose()
         {
             OpenFridge();

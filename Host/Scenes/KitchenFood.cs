@@ -101,15 +101,26 @@ namespace Host
                 for (int i = 0; i < levels[l].Length; i++)
                 {
                     var (name, config, size, slot, tag) = levels[l][i];
-                    var prefab = foodPrefabs.Find(name)?.GetComponent<FoodController>() ?? Food(name, foodPrefabs, Vector3.zero, size, config, tag);
-                    var item = Box(name, levelFoods[l], new Vector3(-0.25f + 0.16f * i, 0, 0), size, Layers.FridgeFood, typeof(RefrigeratorFood));
-                    var model = Obj("Model", item.transform, typeof(MeshFilter), typeof(MeshRenderer));
-                    model.transform.localScale = size;
-                    model.GetComponent<MeshFilter>().sharedMesh = prefab.GetComponent<MeshFilter>().sharedMesh;
-                    model.GetComponent<MeshRenderer>().sharedMaterial = material;
-                    item.GetComponent<RefrigeratorFood>().Set("targetFood", prefab).Set("model", model.transform).Set("outline", Outline(model))
-                        .Set("slotType", slot).Set("rotationRange", new Vector3(10, 0, 10)).Set("annotationOffset", new Vector3(0, 0.08f, 0));
+                    Item(name, levelFoods[l], new Vector3(-0.25f + 0.16f * i, 0, 0), size, config, slot, tag);
                 }
+            // Two garlic cloves picked together: the group holds the collider and moves its items' models as one.
+            var group = Box("Garlic Cloves", levelFoods[0], new Vector3(0.39f, 0, 0), new Vector3(0.07f, 0.02f, 0.03f), Layers.FridgeFood, typeof(RefrigeratorFoodGroup));
+            var groupModel = Obj("Model", group.transform);
+            var cloves = new[] { -0.02f, 0.02f }.Select(x => Item("Garlic Clove", groupModel.transform, new Vector3(x, 0, 0), Vector3.one * 0.02f, garlic, SlotType.Small, Tags.Garlic)).ToArray();
+            foreach (var clove in cloves) Object.DestroyImmediate(clove.GetComponent<Collider>());
+            group.GetComponent<RefrigeratorFoodGroup>().Set("foods", cloves).Set("model", groupModel.transform).Set("slotType", SlotType.Small).Set("annotationOffset", new Vector3(0, 0.08f, 0));
+
+            RefrigeratorFood Item(string name, Transform parent, Vector3 position, Vector3 size, FoodConfig config, SlotType slot, string tag)
+            {
+                var prefab = foodPrefabs.Find(name)?.GetComponent<FoodController>() ?? Food(name, foodPrefabs, Vector3.zero, size, config, tag);
+                var item = Box(name, parent, position, size, Layers.FridgeFood, typeof(RefrigeratorFood));
+                var model = Obj("Model", item.transform, typeof(MeshFilter), typeof(MeshRenderer));
+                model.transform.localScale = size;
+                model.GetComponent<MeshFilter>().sharedMesh = prefab.GetComponent<MeshFilter>().sharedMesh;
+                model.GetComponent<MeshRenderer>().sharedMaterial = material;
+                return item.GetComponent<RefrigeratorFood>().Set("targetFood", prefab).Set("model", model.transform).Set("outline", Outline(model))
+                    .Set("slotType", slot).Set("rotationRange", new Vector3(10, 0, 10)).Set("annotationOffset", new Vector3(0, 0.08f, 0));
+            }
         }
 
         /// <summary>The cutting board hanging on the wall (its Ready place is its parent's origin) with the fake knife beside it,
