@@ -187,6 +187,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HoveredBottleRevealsItsVerticalLabel()
+        {
+            Kitchen();
+            ToStove();
+            var mask = Shell.Find("Oil Label/Mask Parent").transform;
+            Run("point Oil Bottle", "wait 0.5");
+            Assert.Equal("Oil", Shell.Find("Oil Label/Mask Parent/Text").GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(mask.localScale.y > 0.2f);
+            Run("mouse 960 1000", "wait 0.5");
+            Assert.Equal(0, mask.localScale.y);
+        }
+
+        [Fact]
         public void BottlesPourIntoThePanAndTheLiquidMixes()
         {
             Kitchen();

@@ -280,6 +280,7 @@ namespace Host
                 var collision = pour.collision;
                 collision.enabled = collision.sendCollisionMessages = true;
                 collision.collidesWith = Layers.Masks.Default | Layers.Masks.FryPan | Layers.Masks.PanColliderForFood | Layers.Masks.Table | Layers.Masks.CuttingBoard | Layers.Masks.Plate;
+                box.Set("annotation", Label<AnnotationVertical>(name + " Label", bottle.transform, new Vector3(0, 0.3f, 0), name));
                 box.Set("model", model.transform).Set("outline", Outline(model)).Set("liftShakingHelper", new LiftShakingHelper()).Set("ps", pour)
                     .Set("leanSpeedByAngle", AnimationCurve.Constant(0, 180, 60)).Set("leanAngleByAxis", AnimationCurve.Linear(0, 0, 1, 100));
                 box._pickUpSound = Sound($"Seasoning/{sound}/PickUp");

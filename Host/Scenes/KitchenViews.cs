@@ -73,6 +73,22 @@ namespace Host
             BuildFridge();
         }
 
+        /// <summary>An annotation as its prefab holds it: its text (with the background sized to it) under the mask parent that
+        /// reveals it.</summary>
+        static T Label<T>(string name, Transform parent, Vector3 position, string label = "") where T : Annotation
+        {
+            var annotation = Obj(name, parent, position, typeof(T)).GetComponent<T>();
+            var maskParent = Obj("Mask Parent", annotation.transform);
+            var background = Obj("Background", maskParent.transform, typeof(MeshRenderer));
+            annotation.transform.localScale = Vector3.one * 0.05f;
+            var text = Obj("Text", maskParent.transform, typeof(TextMeshPro), typeof(TextMeshProBackground), typeof(TextTyper)).GetComponent<TMP_Text>();
+            text.fontSize = 1;
+            text.text = label;
+            text.GetComponent<TextMeshProBackground>().Set("background", background.transform).Set("textComp", text);
+            return annotation.Set("textComp", text).Set("background", background.GetComponent<Renderer>())
+                .Set("maskParent", maskParent.transform).Set("mask", Obj("Mask", maskParent.transform).transform);
+        }
+
         T View<T>(string name, Transform parent, Vector3 position, Vector3 euler) where T : BaseView
         {
             var view = Obj(name, parent, position, typeof(T)).GetComponent<T>();
@@ -202,15 +218,7 @@ namespace Host
                 };
             }).ToArray();
 
-            var annotation = Obj("Annotation Helper", root, typeof(AnnotationHorizontal)).GetComponent<AnnotationHorizontal>();
-            var maskParent = Obj("Mask Parent", annotation.transform);
-            var background = Obj("Background", maskParent.transform, typeof(MeshRenderer));
-            annotation.transform.localScale = Vector3.one * 0.05f;
-            var text = Obj("Text", maskParent.transform, typeof(TextMeshPro), typeof(TextMeshProBackground), typeof(TextTyper));
-            text.GetComponent<TMP_Text>().fontSize = 1;
-            text.GetComponent<TextMeshProBackground>().Set("background", background.transform).Set("textComp", text.GetComponent<TMP_Text>());
-            annotation.Set("textComp", text.GetComponent<TMP_Text>()).Set("background", background.GetComponent<Renderer>())
-                .Set("maskParent", maskParent.transform).Set("mask", Obj("Mask", maskParent.transform).transform);
+            var annotation = Label<AnnotationHorizontal>("Annotation Helper", root, Vector3.zero);
 
             refrigerator = fridge.GetComponent<RefrigeratorController>();
             refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Interact/Open", true);
