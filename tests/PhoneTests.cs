@@ -184,6 +184,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GlobalViewPhoneCameraTurnsAfterTheHiddenCursor()
+        {
+            Start(1);
+            WatchAndPoint("Photo Button");
+            Run("click Photo Button", "mouse 1919 540", "wait 2");
+            Assert.Equal(PhoneState.Camera, State);
+            var right = Camera.main.transform.forward;
+            Run("mouse 0 540", "wait 2");
+            Assert.Equal(20, Vector3.Angle(right, Camera.main.transform.forward), 1);
+        }
+
+        [Fact]
         public void PauseMenuResumesRestartsResetsTheSaveAndGoesToTheMainMenu()
         {
             Start(1);

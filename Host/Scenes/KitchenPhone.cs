@@ -88,6 +88,11 @@ namespace Host
                 v.shouldShowPhone = v != refrigeratorView;
                 v.vCamForPhoneCam = v.vCam;
             }
+            // The global view's phone camera turns after the hidden cursor (the spans are what OnValidate stores from the limits).
+            var phoneVCam = Obj("Global Phone VCam", globalView.transform, typeof(Cinemachine.CinemachineVirtualCamera), typeof(CMScreenBasedRotation));
+            phoneVCam.GetComponent<CMScreenBasedRotation>().Set("horizontalDistance", 20f).Set("verticalDistance", 20f);
+            phoneVCam.SetActive(false);
+            globalView.vCamForPhoneCam = phoneVCam.GetComponent<Cinemachine.CinemachineVirtualCamera>();
 
             // The hand holds the phone 0.6 in front of the main camera; the body and its buttons are on the Phone layer.
             var holder = Obj("Phone Holder", mainCamera.transform, new Vector3(0, 0, 0.6f)).transform;
