@@ -24,28 +24,9 @@ namespace UnityEngine
         public PhysicMaterial sharedMaterial { get; set; }
         public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
 
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (var t = transform; t != null; t = t.parent)
-                {
-                    var rb = t.GetComponent<Rigidbody>();
-                    if (rb != null) return rb;
-                }
-                return null;
-            }
-        }
+        public Rigidbody attachedRigidbody => transform.GetComponentInParent<Rigidbody>(true);
 
-        public Bounds bounds
-        {
-            get
-            {
-                if (!TryGetShape(out var s)) return new Bounds(transform.position, Vector3.zero);
-                s.Aabb(out var min, out var max);
-                return new Bounds(((min + max) * 0.5).V, (max - min).V);
-            }
-        }
+        public Bounds bounds => TryGetShape(out var s) ? s.ToBounds() : new Bounds(transform.position, Vector3.zero);
 
         public Vector3 ClosestPoint(Vector3 position) => TryGetShape(out var s) ? Geometry.ClosestPoint(s, new D3(position)).V : position;
 

@@ -13,28 +13,9 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
 
-        public Rigidbody2D attachedRigidbody
-        {
-            get
-            {
-                for (var t = transform; t != null; t = t.parent)
-                {
-                    var rb = t.GetComponent<Rigidbody2D>();
-                    if (rb != null) return rb;
-                }
-                return null;
-            }
-        }
+        public Rigidbody2D attachedRigidbody => transform.GetComponentInParent<Rigidbody2D>(true);
 
-        public Bounds bounds
-        {
-            get
-            {
-                if (!TryGetShape(out var s)) return new Bounds(transform.position, Vector3.zero);
-                s.Aabb(out var min, out var max);
-                return new Bounds(((min + max) * 0.5).V, (max - min).V);
-            }
-        }
+        public Bounds bounds => TryGetShape(out var s) ? s.ToBounds() : new Bounds(transform.position, Vector3.zero);
 
         internal D3 Flat(Vector2 local)
         {

@@ -75,6 +75,12 @@ namespace StubPhysics
 
         public Shape Moved(D3 off) { var s = this; s.c = c + off; s.p1 = p1 + off; return s; }
 
+        public Bounds ToBounds()
+        {
+            Aabb(out var min, out var max);
+            return new Bounds(((min + max) * 0.5).V, (max - min).V);
+        }
+
         public void Aabb(out D3 min, out D3 max)
         {
             D3 e;
