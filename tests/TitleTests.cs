@@ -70,6 +70,13 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThirdLevelButtonIsHiddenInTheTwoLevelGame()
+        {
+            shell.Execute("click Level 3");
+            Assert.False(File.Exists(savePath));
+        }
+
+        [Fact]
         public void ClearDeletesTheSaveAndStartsAnew()
         {
             GameManager.DataManager.GetCurrentSlot().levelsPlayed = 1;

@@ -80,6 +80,7 @@ namespace Game.Tests
         public void TutorialStepIsLearnedOnFirstUseAndSaved()
         {
             Start(toFridge: true);
+            Click("Recipe Paper", "Pick");
             Run("point Fridge Door", "wait 0.1");
             Assert.Equal("Open", LeftHint);
             Assert.True(Find("Row Left/Tutor Mark").activeSelf);
@@ -109,6 +110,9 @@ namespace Game.Tests
             Click("Stove", "Pick");
             Assert.True(im.allBlocker.IsBlocked);
             Assert.False(On("Food Moving Manager") || On("World Click Manager") || im.isKnifeClickEnabled || im.IsPlayerIdling);
+            Run("press Unfocus"); // the right button leaves the pan's view
+            Assert.Same(ViewsManager.Instance.globalViewManager, ViewsManager.Instance.CurrentView);
+            Assert.False(im.allBlocker.IsBlocked);
         }
 
         [Fact]
@@ -178,6 +182,9 @@ namespace Game.Tests
             Assert.Same(ViewsManager.Instance.globalViewManager, ViewsManager.Instance.CurrentView);
             Assert.Null(LeftHint);
 
+            Click("Fridge Door", "Pick"); // not offered from the global view
+            Assert.False(door.GetBool("DoorOpen"));
+            Click("Recipe Paper", "Pick");
             Click("Fridge Door", "Pick");
             Run("wait 0.5");
             Assert.Empty(plate);

@@ -110,7 +110,7 @@ namespace Host
             levels = new[]
             {
                 Asset<LevelConfig>("Level 1", ("month", 1), ("day", 22), ("hour", 18), ("min", 30), ("startNode", "Level1"),
-                    ("calendar", new Localized { term = "Calendar/Level1" }), ("foodsPrefab", levelFoods[0]), ("hideCuttingBoard", true), ("hasStarch", false)),
+                    ("calendar", new Localized { term = "Calendar/Level1" }), ("foodsPrefab", levelFoods[0]), ("hideCuttingBoard", false), ("hasStarch", false)),
                 Asset<LevelConfig>("Level 2", ("month", 1), ("day", 23), ("hour", 12), ("min", 24), ("startNode", "Level2"),
                     ("calendar", new Localized { term = "Calendar/Level2" }), ("foodsPrefab", levelFoods[1]), ("hideCuttingBoard", false), ("hasStarch", true)),
             };

@@ -56,7 +56,7 @@ namespace Host
             globalView = View<GlobalViewManager>("Global View", cart.transform, Vector3.zero, new Vector3(20, -90, 0)); // the cart faces along the track
             globalView.Set("cmDollyCart", cart).Set("enableMouseScroll", true);
             cuttingView = View<CuttingViewManager>("Cutting View", rig, new Vector3(0, 1.35f, 0.1f), new Vector3(60, 0, 0));
-            cuttingView.transform.SetParent(levelObjects.cuttingContainer.transform, true); // no board, no cutting view (level 1)
+            cuttingView.transform.SetParent(levelObjects.cuttingContainer.transform, true); // no board, no cutting view
             fryPanView = View<FryPanViewManager>("Fry Pan View", rig, new Vector3(1.2f, 1.35f, 0.1f), new Vector3(60, 0, 0));
             refrigeratorView = View<RefrigeratorView>("Refrigerator View", rig, new Vector3(-2f, 1.5f, -0.6f), new Vector3(10, 0, 0));
             servingView = View<ServingViewManager>("Serving View", rig, new Vector3(2.6f, 1.4f, -0.3f), new Vector3(45, 0, 0));
@@ -223,6 +223,7 @@ namespace Host
 
             refrigerator = fridge.GetComponent<RefrigeratorController>();
             refrigerator.interactable = Hint("Fridge Door Closed", OperationButton.Left, "Interact/Open", true);
+            refrigerator.targetView = globalView; // the door is not offered from the global view: the recipe paper leads to the fridge's
             refrigerator.Set("animator", fridge.GetComponent<Animator>()).Set("door", door).Set("outline", doorOutline).Set("openVCam", openVCam)
                 .Set("fridgeContainer", inside.transform).Set("foodContainer", fridgeFoodContainer).Set("openedCullingMask", (LayerMask)~0)
                 .Set("activeObjectsWhenReady", new[] { closeHint }).Set("foodSelectionRoot", selection)

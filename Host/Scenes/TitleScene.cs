@@ -45,6 +45,7 @@ namespace Host
             var levels = Panel<LevelMenuController>("LevelMenu");
             foreach (var (field, name) in new[] { ("level1", "Level 1"), ("level2", "Level 2"), ("level3", "Level 3"), ("clear", "Clear") })
                 levels.Set(field, Btn(name, levels.transform));
+            ((Button)levels.Get("level3")).gameObject.SetActive(false); // the game has two levels
             var languages = Panel<Example_ChangeLanguage>("Languages");
             Btn("English", languages.transform).onClick.AddListener(languages.SetLanguage_English);
             Btn("French", languages.transform).onClick.AddListener(languages.SetLanguage_French);

@@ -18,6 +18,16 @@ namespace Cooking
             fryPanController.SetActive(toActive);
             InteractionManager.Instance.allBlocker.Toggle(this, toActive);
         }
+
+        /// <summary>
+        /// The right button (the cursor's Unfocus action) leaves the pan for the view before it;
+        /// the pointer itself tilts the pan here, so no screen edge is used for leaving.
+        /// </summary>
+        void Update()
+        {
+            if (isActivated && CookInput.Player.GetButtonDown("Unfocus"))
+                ViewsManager.Instance.TryGoBack();
+        }
         
     }
 }
