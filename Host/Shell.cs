@@ -60,11 +60,13 @@ namespace Host
         static void Frame() => PlayerLoop.Step(FrameTime);
         static float Number(string[] args, int i) => float.Parse(args[i], CultureInfo.InvariantCulture);
 
-        /// <summary>An object by name or by path (a/b/c), active ones first.</summary>
+        /// <summary>An object by name or by path (a/b/c), active ones first; name#2 is the second of that name.</summary>
         public static GameObject Find(string name)
         {
             var all = Object.FindObjectsOfType<Transform>(true).OrderByDescending(t => t.gameObject.activeInHierarchy);
-            var found = all.FirstOrDefault(t => t.name == name || Path(t).EndsWith("/" + name) || Path(t) == name);
+            var nth = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)#(\d+)$");
+            if (nth.Success) name = nth.Groups[1].Value;
+            var found = all.Where(t => t.name == name || Path(t).EndsWith("/" + name) || Path(t) == name).Skip(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0).FirstOrDefault();
             if (found == null) throw new ArgumentException($"no object named {name}");
             return found.gameObject;
         }

@@ -196,6 +196,11 @@ namespace Game.Tests
             ScreenHelper.LimitScreenResolution(1280, 1280);
             Assert.Equal(1280, Screen.width);
             Assert.Equal(720, Screen.height);
+            foreach (var (aspect, fullscreen, size) in new[] { (new Vector2(4, 3), true, (1440, 1080)), (new Vector2(16, 9), true, (1920, 1080)), (new Vector2(16, 9), false, (1280, 720)) })
+            {
+                ScreenHelper.ToggleFullscreen(aspect, fullscreen, 1280);
+                Assert.Equal(size, (Screen.width, Screen.height));
+            }
         }
 
         [Fact]

@@ -100,6 +100,7 @@ namespace Game.Tests
             Assert.Equal("I'm not hungry.", Text("Option 2/Label"));
             Run("click Option 2");
             Assert.False(Find("Options").activeSelf);
+            Until(() => Last("Message Right") == "I'm not hungry.");
             Until(() => Last("Message Left") == "You must eat! Let me teach you my tomato and egg.");
             Until(() => Find("Chat Image").activeInHierarchy);
             Run("click Chat Image");
@@ -237,7 +238,7 @@ namespace Game.Tests
             Assert.True(Find("Music UI").activeSelf);
             Assert.Equal("Playing", Text("Music UI/Status"));
             Run("point Next Button", "press Pick");
-            Assert.Equal("Slow Stove", music.CurrMusicObject.name);
+            Assert.Equal("Slow Stove", Text("Music UI/Title")); // the track's term
             Run("point Play Button", "press Pick");
             Assert.False(music.IsPlaying);
             Assert.Equal("Paused", Text("Music UI/Status"));
@@ -349,13 +350,14 @@ namespace Game.Tests
             Assert.Equal(3, left[5]);
             Assert.Equal(0, Rice());
             PhoneOS.Instance.photosApp.SavePhoto(new PhotoInfo { texture = new Texture2D(4, 4) });
-            Until(() => Find("Photos").transform.childCount > 0 && Find("Photos").activeInHierarchy);
-            Run("click Photo(Clone)", "wait 2.5");
+            PhoneOS.Instance.photosApp.SavePhoto(new PhotoInfo { texture = new Texture2D(8, 8) });
+            Until(() => Find("Photos").transform.childCount > 1 && Find("Photos").activeInHierarchy);
+            Run("click Photo(Clone)#2", "wait 2.5");
             Assert.Same(ViewsManager.Instance.refrigeratorViewManager, ViewsManager.Instance.CurrentView);
             Run("point Printed Photo(Clone)", "wait 0.1", "press Interact");
             var onDoor = Camera.main.WorldToScreenPoint(Find("Photo Drag Plane").transform.position); // in front of the door's edge
             Run(FormattableString.Invariant($"mouse {onDoor.x} {onDoor.y}"), "wait 0.1", "press Interact", "wait 0.1");
-            Assert.True(File.Exists(GameManager.DataManager.GetCurrentSlot().photos.Single().path));
+            Assert.Equal(8, GameManager.DataManager.GetCurrentSlot().photos.Single().LoadTexture().width); // the second photo
             Assert.Contains("\"levelsPlayed\":1", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
             Until(() => Find("Transition").activeSelf); // the next day's calendar waits for Interact
         }

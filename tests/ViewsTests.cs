@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cooking;
@@ -70,10 +71,14 @@ namespace Game.Tests
         public void CursorHintShowsWhileThePointerIsOnAButton()
         {
             Start(toFridge: true);
+            var outlined = (HashSet<GameObject>)Cooking.BetterOutline.OutlineCamera.Instance.Get("outlined");
+            Assert.Empty(outlined); // the fridge foods' outlines are off until hovered, as in their prefab
             Run("point Recipe Paper");
             Assert.Equal("Read", LeftHint);
+            Assert.Equal(new[] { Find("Recipe Paper") }, outlined);
             Run("mouse 960 100");
             Assert.Null(LeftHint);
+            Assert.Empty(outlined);
         }
 
         [Fact]

@@ -7,9 +7,9 @@ namespace Cyletix
         public static void ToggleFullscreen(Vector2 aspect, bool fullscreen, int windowedWidth)
         {
             var res = Screen.currentResolution;
-            var windowAspect = res.width / res.height;
+            var windowAspect = (float)res.width / res.height;
             var targetAspect = aspect.x / aspect.y;
-            var fullScreenHeight = (int)(targetAspect / aspect.x * aspect.y);
+            var fullScreenHeight = res.height;
             int w, h;
             // Fullscreen, or a windowed size too large for the display, goes through the
             // aspect-fitting branch.

@@ -53,8 +53,10 @@ namespace Host
             return placer;
         }
 
+        /// <summary>An outline, off, around the object's renderers (a blank placeholder one where its art is missing).</summary>
         static OutlineComponent Outline(GameObject go)
         {
+            if (!go.GetComponentInChildren<Renderer>(true)) go.AddComponent<MeshRenderer>();
             var outline = go.AddComponent<OutlineComponent>();
             outline.enabled = false;
             return outline;

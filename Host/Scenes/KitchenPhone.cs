@@ -61,10 +61,8 @@ namespace Host
         PhoneWorldButton PhoneButton(Transform body, string name, Vector3 pos, string term)
         {
             var b = Part(name, body, pos, new Vector3(0.012f, 0.012f, 0.004f)).AddComponent<PhoneWorldButton>();
-            var outline = b.gameObject.AddComponent<OutlineComponent>();
-            outline.enabled = false;
             b.interactable = Hint(name, OperationButton.Left, term);
-            return b.Set("outline", outline);
+            return b.Set("outline", Outline(b.gameObject));
         }
 
         MessageController Bubble(string name, bool named, bool fixedSize = false)
@@ -179,6 +177,7 @@ namespace Host
             extraRunner.startAutomatically = false;
             extraRunner.yarnProject = yarnRunner.yarnProject;
             extraRunner.variableStorage = variables;
+            extraRunner.runSelectedOptionAsLine = true;
             extraRunner.dialogueViews = new DialogueViewBase[] { extraEmitter };
             var chatApp = messageApp.GetComponent<MessageApp>().Set("root", chat.gameObject).Set("messagesEmitter", emitter).Set("messagesUI", messagesUI)
                 .Set("yarnMemoryVariableStore", variables).Set("fullScreenImageView", fullscreenView).Set("dialogueRunner", yarnRunner)
@@ -273,9 +272,7 @@ namespace Host
             servingPlate.gameObject.layer = Layers.Plate;
             servingPlate.GetComponent<BoxCollider>().size = new Vector3(0.25f, 0.02f, 0.25f);
             servingPlate.foodContainer = Obj("Serving Foods", servingPlate.transform, new Vector3(0, 0.01f, 0)).transform;
-            var outline = servingPlate.gameObject.AddComponent<OutlineComponent>();
-            outline.enabled = false;
-            servingPlate.Set("viewState", FoodViewState.InBowl).Set("outline", outline);
+            servingPlate.Set("viewState", FoodViewState.InBowl).Set("outline", Outline(servingPlate.gameObject));
             servingPlate.GetComponent<PlacerOutline>().linkedPlacer = servingPlate;
 
             var finish = Obj("Finish Serving", root, new Vector3(1.6f, 0.95f, 0.6f), typeof(BoxCollider), typeof(ServingViewButton)).GetComponent<ServingViewButton>();
@@ -284,9 +281,7 @@ namespace Host
             finish.interactable = Hint("Finish Serving", OperationButton.Left, "Interact/Serve");
             finish.annotationHelper = new AnnotationHelper().Set("annotation", Named<AnnotationHorizontal>("Annotation Helper"));
             finish.finishText = new LocalizedString { mTerm = "Serving/Finish" };
-            var finishOutline = finish.gameObject.AddComponent<OutlineComponent>();
-            finishOutline.enabled = false;
-            finish.Set("outline", finishOutline);
+            finish.Set("outline", Outline(finish.gameObject));
             worldClickManager.worldButtons = worldClickManager.worldButtons.Append(finish).ToArray();
 
             GameObject Steam(string name, Transform parent)

@@ -75,6 +75,7 @@ namespace Host
             project.sourceScripts = new[] { Resources.Load<TextAsset>("Dialogue/Nainai") };
             yarnRunner.yarnProject = project;
             yarnRunner.variableStorage = variables;
+            yarnRunner.runSelectedOptionAsLine = true;
             nainai = Obj("Nainai", null, typeof(NainaiAI)).GetComponent<NainaiAI>();
             var bread = GameObject.CreatePrimitive(PrimitiveType.Cube);
             bread.name = "BreadTemplate";

@@ -183,8 +183,7 @@ namespace Host
             var door = Obj("Fridge Door", fridge.transform, new Vector3(0.38f, 1.2f, -0.4f), typeof(BoxCollider));
             door.layer = Layers.Fridge;
             door.GetComponent<BoxCollider>().size = new Vector3(0.06f, 1.6f, 0.05f);
-            var doorOutline = door.AddComponent<OutlineComponent>();
-            doorOutline.enabled = false;
+            var doorOutline = Outline(door);
             var openVCam = Obj("Fridge Open VCam", fridge.transform, new Vector3(0, 1.3f, -1.1f), typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
             openVCam.Priority = 20;
             openVCam.gameObject.SetActive(false);
@@ -202,9 +201,7 @@ namespace Host
             fridgePlate.gameObject.layer = Layers.Plate;
             fridgePlate.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.02f, 0.3f);
             fridgePlate.foodContainer = Obj("Plate Foods", fridgePlate.transform).transform;
-            var plateOutline = fridgePlate.gameObject.AddComponent<OutlineComponent>();
-            plateOutline.enabled = false;
-            fridgePlate.Set("viewState", FoodViewState.InBowl).Set("outline", plateOutline);
+            fridgePlate.Set("viewState", FoodViewState.InBowl).Set("outline", Outline(fridgePlate.gameObject));
             fridgePlate.GetComponent<RefrigeratorPlate>().targetPlacer = fridgePlate;
             fridgePlate.GetComponent<PlacerOutline>().linkedPlacer = fridgePlate;
 
@@ -244,9 +241,7 @@ namespace Host
                 b.GetComponent<BoxCollider>().size = size;
                 b.targetView = view;
                 b.interactable = Hint(name, OperationButton.Left, term);
-                var outline = b.gameObject.AddComponent<OutlineComponent>();
-                outline.enabled = false;
-                b.Set("outline", outline);
+                b.Set("outline", Outline(b.gameObject));
                 return b;
             }
             worldClickManager.worldButtons = new[]

@@ -138,6 +138,8 @@ namespace Yarn.Unity
         public DialogueViewBase[] dialogueViews = new DialogueViewBase[0];
         public string startNode = "Start";
         public bool startAutomatically = true;
+        /// <summary>The chosen option is delivered to the views as a line (with no speaker) before its body runs.</summary>
+        public bool runSelectedOptionAsLine;
         readonly Dictionary<string, Delegate> commands = new Dictionary<string, Delegate>();
         Coroutine running;
         string jump;
@@ -212,16 +214,18 @@ namespace Yarn.Unity
                     foreach (var view in Views()) view.RunOptions(options, i => { chosen = i; if (waiting) PlayerLoop.Resume(running); });
                     waiting = true;
                     yield return new WaitUntil(() => chosen >= 0);
+                    if (runSelectedOptionAsLine) yield return RunLine(options[chosen].Line);
                     yield return RunBlock(s.options[chosen].body);
                 }
                 else if (s.command) yield return Command(s.text);
-                else
-                {
-                    var line = new LocalizedLine(s.id, s.text);
-                    yield return AllViews((view, done) => view.RunLine(line, done));
-                    yield return AllViews((view, done) => view.DismissLine(done));
-                }
+                else yield return RunLine(new LocalizedLine(s.id, s.text));
             }
+        }
+
+        IEnumerator RunLine(LocalizedLine line)
+        {
+            yield return AllViews((view, done) => view.RunLine(line, done));
+            yield return AllViews((view, done) => view.DismissLine(done));
         }
 
         IEnumerator AllViews(Action<DialogueViewBase, Action> call)

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Cooking{
 [Serializable]
 public class FoodSelectHelper<T>{
-    static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(Physics.DefaultRaycastLayers, Layers.UI, Layers.FlyingPlayer, Layers.FoodConnector, Layers.FlyingFood);
+    static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(Physics.DefaultRaycastLayers, 1 << Layers.UI, 1 << Layers.FlyingPlayer, 1 << Layers.FoodConnector, 1 << Layers.FlyingFood);
     public bool isActive;
     public Layer targetColliderLayer;
     public CachedValue<T> currHighlighting = new CachedValue<T>();

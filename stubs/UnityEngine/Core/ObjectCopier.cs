@@ -44,6 +44,7 @@ namespace UnityEngine
             {
                 if (c is Transform || c.destroyed) continue;
                 var copy = go.AddComponent(c.GetType());
+                if (c is Behaviour b) ((Behaviour)copy).enabled = b.enabled; // Unity keeps each component's enabled flag
                 map[c] = copy;
                 pairs.Add((c, copy));
             }
