@@ -48,6 +48,15 @@ namespace Game.Tests
             Assert.True(condition());
         }
 
+        void Click(string name, string action = "Pick") => Run($"point {name}", "wait 0.1", $"press {action}");
+
+        /// <summary>The pointer on this world point as the camera that draws it shows it.</summary>
+        void Mouse(Vector3 world, Camera camera = null)
+        {
+            var screen = (camera ?? Camera.main).WorldToScreenPoint(world);
+            Run(FormattableString.Invariant($"mouse {screen.x:0} {screen.y:0}"), "wait 0.1");
+        }
+
         static bool Talking => Find("Yarn Runner").GetComponent<Yarn.Unity.DialogueRunner>().Dialogue.IsActive;
 
         /// <summary>Raises the phone once the level's dialogue has put it down, and points at one of its buttons.</summary>
@@ -360,6 +369,57 @@ namespace Game.Tests
             Assert.Equal(8, GameManager.DataManager.GetCurrentSlot().photos.Single().LoadTexture().width); // the second photo
             Assert.Contains("\"levelsPlayed\":1", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
             Until(() => Find("Transition").activeSelf); // the next day's calendar waits for Interact
+        }
+
+        [Fact]
+        public void LevelOneIsServedThroughToTheNextDay()
+        {
+            Start();
+            var board = Find("Board Placer").GetComponent<FoodPlacer>();
+            var plate = Find("Serving Plate").GetComponent<FoodPlacer>();
+            var group = Find("DraggingGroup").transform;
+            Until(() => Find("Option 1").activeInHierarchy);
+            Run("click Option 1");
+            Until(() => ViewsManager.Instance.CurrentView == ViewsManager.Instance.refrigeratorViewManager);
+            Click("Fridge Door");
+            Run("wait 0.5");
+            Click("Tofu", "Drag");
+            Click("Fridge Door");
+            Run("wait 2", "mouse 960 540");
+            Click("Board Placer"); // the dialogue waits for the board to be taken down
+            Until(() => Find("Messages Container").GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Cut them on the board, then fry them in the pan."));
+            Click("Tofu(Clone)");
+            Mouse(board.transform.position + new Vector3(0, 0.13f, 0)); // on the drag plane
+            Run("press Pick", "axis 13 1", "wait 1", "axis 13 0", "mouse 960 540"); // the view scrolled to the board
+            Click("Knife", "Interact");
+            Run("wait 1", "axis MoveX -40", "wait 0.05", "axis MoveX 0");
+            for (int i = 0; i < 20 && board.CurrentFoodGroups.Count <= 10; i++) // a slice, then the knife a little to the right
+                Run("axis Down 0.3", "axis Down 0.6", "axis Down 1", "wait 0.1", "axis Down 0", "wait 0.2", "axis MoveX 5", "wait 0.05", "axis MoveX 0");
+            Run("press RedoCurrent", "wait 1");
+            Click(((FoodController)board.CurrentFoodGroups[5]).name); // the touching slices are taken up together
+            Run("mouse 1919 540", "wait 6");
+            Mouse(plate.transform.position + new Vector3(0, 0.13f, 0));
+            Run("press Pick");
+            Assert.True(plate.CurrentFoodGroups.Count > 10);
+            Until(() => NainaiAI.Instance.isTalkingFinished); // the HalfServed dialogue
+            Run("point Finish Serving", "wait 0.1", "press Pick", "press 17", "click Send");
+            Until(() => InteractionManager.Instance.isInEatingMode);
+            Run("wait 3", "mouse 100 100", "press Interact", "wait 1"); // the phone, raised for the photo, put down
+            for (int i = 0; i < 50 && (plate.HasFood || group.childCount > 0); i++)
+            {
+                // A food taken up is drawn, and clicked, through the focus camera.
+                var focused = group.childCount > 0;
+                Mouse((focused ? group.GetChild(0).GetComponent<Collider>() : ((FoodController)plate.CurrentFoodGroups[0]).col).bounds.center,
+                    focused ? Cameras.CamerasManager.FocusCamera : null);
+                Run("press Pick", "wait 1");
+            }
+            Until(() => Find("Photos").activeInHierarchy);
+            Run("click Photo(Clone)", "wait 2.5");
+            Click("Printed Photo(Clone)", "Interact");
+            Mouse(Find("Photo Drag Plane").transform.position);
+            Run("press Interact");
+            Assert.Equal(1, new DataManager().GetCurrentSlot().levelsPlayed);
+            Until(() => Find("Transition").activeSelf);
         }
     }
 }
