@@ -134,16 +134,35 @@ namespace Game.Tests
             Assert.All(pieces, f => Assert.True(f.foodState.blood < 1));
             Assert.True(Find<ParticleSystem>("Cut Particles").particleCount > 0);
             Assert.Contains("FMOD start event:/Foods/Beef/Cut", output.ToString());
+            Run("wait 1");
+            Assert.All(pieces, f => Assert.Equal(10, f.rig.maxDepenetrationVelocity)); // eased apart for a second, then restored
 
             Run("axis MoveX 40", "axis MoveX 0");
             Chop();
             Assert.Equal(3, Foods().Length);
             Assert.DoesNotContain("Repeat cutting", output.ToString());
+            ViewsManager.Instance.ChangeView(ViewsManager.Instance.globalViewManager); // left with the knife still up
+            Run("wait 0.1");
+            Assert.Equal(CuttingViewState.Inactive, ViewsManager.Instance.cuttingViewManager.CurrentState);
+        }
+
+        [Fact]
+        public void ExamineHoldThatLeavesWhileTheButtonIsDownFiresNothing()
+        {
+            Kitchen();
+            Put("Beef", "Bowl 1");
+            Click("Beef(Clone)"); // dragging offers the examine hold
+            var examine = (InteractableData)Find<FoodMovingManager>("Food Moving Manager").Get("foodExamineInteractable");
+            Run("hold Pick", "wait 0.1");
+            CursorUIController.Instance.ExitInteractable(examine);
+            Run("wait 2", "release Pick");
+            Assert.DoesNotContain("KeyNotFoundException", output.ToString());
         }
 
         [Fact]
         public void KnobTurnsTheFireOnAndOffAndThePanTakesItsTemperature()
         {
+            FMODUnity.RuntimeManager.SetEventLength("{b743f600-5259-4198-9851-a2860ed24c38}", 100); // the fire sound lasts while it burns
             Kitchen();
             ToStove();
             Click("Stove Knob", "Drag");
@@ -153,6 +172,18 @@ namespace Game.Tests
             Assert.True(fire.fire.activeSelf);
             Assert.InRange(Find<FryPanController>("Fry Pan").temperature, 200, 240);
             Assert.Contains("FMOD start {b743f600-5259-4198-9851-a2860ed24c38}", output.ToString());
+            var sound = (FMOD.Studio.EventInstance)fire.Get("fireAudio");
+            fire.SetFire(true); // turned on again while on
+            sound.getPlaybackState(out var state);
+            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, state);
+            fire.ToggleFire(); fire.ToggleFire(); // off and on again at once
+            Run("wait 0.2");
+            Assert.True(fire.fire.activeSelf);
+            var liquid = Find<Liquid>("Liquid"); // its foam follows the heat though nothing is poured
+            var block = new MaterialPropertyBlock();
+            ((Renderer)liquid.Get("renderer")).GetPropertyBlock(block);
+            Assert.Equal(((MaterialPropertyBlock)liquid.Get("propertyBlock")).GetFloat("_FoamTextureSpeedX"), block.GetFloat("_FoamTextureSpeedX"));
+            Assert.NotEqual(0, block.GetFloat("_FoamTextureSpeedX"));
             Click("Stove Knob", "Drag");
             Run("wait 0.2");
             Assert.Equal(0, fire.temperature);

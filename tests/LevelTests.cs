@@ -42,6 +42,8 @@ namespace Game.Tests
             Assert.Equal("Level2_en", Shell.Find("Fridge Calendar").GetComponent<Image>().sprite.texture.name);
             Assert.Equal(level.CurrentLevelConfig.foodsPrefab.childCount, Shell.Find("Fridge Foods").transform.childCount);
             Assert.True(NainaiAI.Instance.isLastLevel);
+            StartAtLevel(2); // as the level menu's third button saves it
+            Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);
         }
 
         [Fact]

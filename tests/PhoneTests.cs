@@ -88,19 +88,31 @@ namespace Game.Tests
             Assert.True(Find("Phone Hand").GetComponent<Animator>().GetBool("IsWatch"));
             Assert.False(Find("Lock Screen").activeSelf);
             Assert.InRange(Hand.y, -0.02f, 0);
+            var focusCam = Find("Focus Camera").GetComponent<Camera>();
+            Assert.Equal(256, focusCam.cullingMask & 256); // the phone's layer stands out of the blur
+            Cameras.EffectController.Instance.SetBlurWithFocus(this, true); // another requester keeps the blur
             Run("mouse 100 100", "press Interact", "mouse 960 1000", "wait 1");
             Assert.Equal(PhoneState.Folding, State);
+            Assert.Equal(0, focusCam.cullingMask & 256);
         }
 
         [Fact]
         public void ChatShowsLinesWithTypingTheDateOptionsEmojiAndFullscreenImages()
         {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // decimals written with a comma
             Start();
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+            Assert.Equal(0.05f, (float)Find("Message App").GetComponent<MessageApp>().Get("defaultTypingPerChar")); // the term's "0.05"
             Until(() => Bubbles("Message Left") == 1);
             Assert.Equal("Jan 22, 7:02 PM", Text("Time(Clone)/Text"));
             Assert.Equal("Not yet, Nainai.", Last("Message Right"));
             Until(() => Bubbles("Typing") == 1 && Find("Typing(Clone)/Bubble").GetComponent<Image>().enabled);
+            Find("Message App").GetComponent<MessagesUI>().AddTime(new DateTime(2024, 1, 22, 19, 5, 0)); // a time label while typing
             Until(() => Bubbles("Message Left") == 2);
+            var time = Find("Messages Container").transform.Cast<Transform>().Last(t => t.name == "Time(Clone)").GetComponent<MessageTimeController>();
+            var reply = Find("Messages Container").transform.Cast<Transform>().Last(t => t.name == "Message Left(Clone)").GetComponent<RectTransform>();
+            Assert.True(reply.anchoredPosition.y <= time.rectTransform.anchoredPosition.y - time.outerHeight); // the reply goes below the label
             Assert.Equal("Are you home for lunch today?", Last("Message Left"));
             Assert.Equal(0, Bubbles("Typing"));
             Run("wait 0.1");
@@ -355,8 +367,8 @@ namespace Game.Tests
                 Run("point Bite", "wait 0.1", "press Pick", "wait 1");
                 left[plate.CurrentFoodGroups.Count] = Rice();
             }
-            Assert.Equal(4, left[9]); // 4 rice for 11 pieces: one goes when 2 of 9 go, rates reckoned anew each time
-            Assert.Equal(3, left[5]);
+            Assert.Equal(4, left[9]); // 4 rice for 11 pieces: floor(eaten * 4 / 11) of them go
+            Assert.Equal(2, left[5]);
             Assert.Equal(0, Rice());
             PhoneOS.Instance.photosApp.SavePhoto(new PhotoInfo { texture = new Texture2D(4, 4) });
             PhoneOS.Instance.photosApp.SavePhoto(new PhotoInfo { texture = new Texture2D(8, 8) });
@@ -367,6 +379,8 @@ namespace Game.Tests
             var onDoor = Camera.main.WorldToScreenPoint(Find("Photo Drag Plane").transform.position); // in front of the door's edge
             Run(FormattableString.Invariant($"mouse {onDoor.x} {onDoor.y}"), "wait 0.1", "press Interact", "wait 0.1");
             Assert.Equal(8, GameManager.DataManager.GetCurrentSlot().photos.Single().LoadTexture().width); // the second photo
+            PhotoPrinter.Instance.PrintPhoto(new Texture2D(4, 4)); // another print goes into the hand, ready to be dragged
+            Assert.Equal(PhotoState.Printed, ((StateMachine<PhotoState>)PhotoPrinter.Instance.Get("state")).CurrentStateID);
             Assert.Contains("\"levelsPlayed\":1", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
             Until(() => Find("Transition").activeSelf); // the next day's calendar waits for Interact
         }

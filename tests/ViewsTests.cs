@@ -195,6 +195,13 @@ namespace Game.Tests
             Assert.Empty(plate);
             Assert.True(tofu.gameObject.activeInHierarchy);
             Assert.Equal("Hand Slots", tofu.parent.name);
+
+            Click("Fridge Door", "Pick"); // closed and opened again within a second
+            Click("Recipe Paper", "Pick");
+            Click("Fridge Door", "Pick");
+            Run("wait 1.5");
+            Assert.True(door.GetBool("DoorOpen"));
+            Assert.Equal(RefrigeratorState.Open, ((RedBlueGames.LiteFSM.StateMachine<RefrigeratorState>)Find("Refrigerator").GetComponent<RefrigeratorController>().Get("state")).CurrentStateID);
         }
 
         [Fact]

@@ -103,10 +103,14 @@ public class EffectController : MonoSingleton<EffectController>{
         }
         blurTween = DOTween.To(GetBlurProgress, SetBlurProgress, toProgress, duration);
         // Enabling widens the cull mask at once; disabling narrows it and turns blur off only when
-        // the fade-out tween completes, so the focused layer stays visible while blurring out.
+        // the fade-out tween completes, so the focused layer stays visible while blurring out. A
+        // release while another requester still holds the blur takes only the releaser's layer out.
         if(toEnable){
             blur.enabled = true;
-            focusCam.cullingMask |= focusDefaultMask | focusLayerMask;
+            if(blurRequester.IsBlockBy(requester))
+                focusCam.cullingMask |= focusDefaultMask | focusLayerMask;
+            else
+                focusCam.cullingMask = focusDefaultMask | LayerMaskHelper.Remove(focusCam.cullingMask, focusLayerMask);
         }else{
             blurTween.OnComplete(() => {
                 focusCam.cullingMask = focusDefaultMask | LayerMaskHelper.Remove(focusCam.cullingMask, focusLayerMask);

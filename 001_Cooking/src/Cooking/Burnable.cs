@@ -136,7 +136,9 @@ namespace Cooking
                 }
             }
 
-            AddBurnPoint(burningPosition, burningDirection, burningStrength * Time.deltaTime);
+            // Only the first maxBurnPointLength points are compared and drawn, so none is added past them.
+            if (burnPoints.Count < maxBurnPointLength)
+                AddBurnPoint(burningPosition, burningDirection, burningStrength * Time.deltaTime);
         }
 
         private void AddBurnPoint(Vector3 position, Vector3 direction, float depth = 0f)

@@ -297,8 +297,12 @@ namespace Cooking
         private void DownLong_Enter(ButtonState prevState)
         {
             isLongPressThisFrame = true;
-            // Long press fires once on entry, not on release.
-            interactables[OperationButton.LeftHold].isInteractingThisFrame = true;
+            // Long press fires once on entry, not on release; a hold target that left while the
+            // button was down gets nothing.
+            if (interactables.ContainsKey(OperationButton.LeftHold))
+            {
+                interactables[OperationButton.LeftHold].isInteractingThisFrame = true;
+            }
         }
 
         private void DownLong_Update()

@@ -125,8 +125,8 @@ namespace Cooking
         public void SmoothDepenetration(FoodController[] foods)
         {
             // Expects at least two entries; a null food yields a null Rigidbody that the coroutine
-            // skips.
-            StartCoroutine(SmoothDepenetrationCO(new Rigidbody[2]
+            // skips. It runs on the first piece, since this food is destroyed at the end of the frame.
+            foods[0].StartCoroutine(SmoothDepenetrationCO(new Rigidbody[2]
                 {foods[0]?.rig, foods[1]?.rig}));
         }
 

@@ -161,7 +161,8 @@ namespace Cooking
                     break;
                 case KnifeState.WaitingMode:
                 case KnifeState.ToWaiting:
-                    state.ChangeState(CuttingViewState.Waiting);
+                    // A knife put down while the view is closed leaves the view Inactive.
+                    state.ChangeState(isActivated ? CuttingViewState.Waiting : CuttingViewState.Inactive);
                     break;
             }
         }
@@ -178,8 +179,7 @@ namespace Cooking
             state.ChangeState(toActive ? CuttingViewState.Waiting : CuttingViewState.Inactive);
 
             // Leaving while the knife is anywhere but WaitingMode puts it down. That change also
-            // reaches HandleKnifeStateChange, which moves this view to Waiting after Inactive was
-            // set above.
+            // reaches HandleKnifeStateChange, which keeps this inactive view in Inactive.
             if (!toActive && !knifeController.KnifeStateMachine.IsNow(KnifeState.WaitingMode))
             {
                 knifeController.KnifeStateMachine.ChangeState(KnifeState.ToWaiting);

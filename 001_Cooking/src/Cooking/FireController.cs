@@ -31,6 +31,8 @@ public class FireController : MonoBehaviour{
         if (on)
         {
             temperature = onTemperature;
+            // A fire already on has its sound replaced, so the old one is stopped first.
+            fireAudio.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
             fireAudio = AudioManager.Play(FMODConstants.Events.Frying.FireOn, transform);
             fire.SetActive(true);
         }
@@ -38,9 +40,10 @@ public class FireController : MonoBehaviour{
         {
             temperature = 0;
             // The flame and off sound lag the fire-on sound's fade by 0.12 seconds; temperature
-            // drops at once.
+            // drops at once. A fire turned on again meanwhile keeps its flame.
             fireAudio.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
             Timer.Register(.12f, () => {
+                if(isOn) return;
                 if(!silent){
                     AudioManager.Play(FMODConstants.Events.Frying.FireOff, transform);
                 }

@@ -354,6 +354,9 @@ namespace Cooking
 
         private void Dragging_Update()
         {
+            // In eating mode Dragging only waits for the return tween, which moves the group.
+            if (InteractionManager.Instance.isInEatingMode)
+                return;
             UpdateDragging();
              
             // Handled after UpdateDragging, so it sees the placer chosen this frame.
@@ -486,8 +489,10 @@ namespace Cooking
         #region Eating
         private void Focusing_Enter(FoodMovingStates prevState)
         {
-            // Drops any placer highlight, since no placing happens while examining.
+            // Drops any placer highlight and its hinter, since no placing happens while examining.
             currentHighlightingPlacer.Change(null);
+            currentHighlightingPlacer.Prev?.SetHighlight(false);
+            placeHinter.gameObject.SetActive(false);
             StartFocus();
             ViewsManager.Instance.backBlocker.Set(this);
         }
@@ -509,7 +514,7 @@ namespace Cooking
             float fitRadius = 0;
             foreach (FoodController food in currDraggingFoods)
             {
-                float currRadius = food.col.bounds.extents.sqrMagnitude;
+                float currRadius = food.col.bounds.extents.magnitude;
                 if (fitRadius < currRadius)
                     fitRadius = currRadius;
             }

@@ -56,9 +56,9 @@ namespace Cooking
             // Trims the list to its first two configs, so at least two must be assigned in the
             // inspector and any beyond two are never used.
             levelConfigs = new[] { levelConfigs[0], levelConfigs[1] };
-            // levelsPlayed must be 0 or 1 after the trim above, or CurrentLevelConfig indexes out
-            // of range.
-            levelIndex = GameManager.DataManager.GetCurrentSlot().levelsPlayed;
+            // A levelsPlayed past the configs kept above (the level menu's third button stores 2)
+            // plays the last level.
+            levelIndex = Mathf.Min(GameManager.DataManager.GetCurrentSlot().levelsPlayed, levelConfigs.Length - 1);
             CurrentLevelConfig.Initialize();
             CurrentLevelConfig.SetupLevel(levelConfigObjects);
             // Clears the fridge before stocking it, so that food placed in the editor does not

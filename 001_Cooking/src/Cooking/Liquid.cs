@@ -196,6 +196,7 @@ namespace Cooking
             Vector2 foamSpeed = foamSpeedBase.MMRotate(foamRotation);
             propertyBlock.SetFloat(_FoamTextureSpeedX, foamSpeed.x);
             propertyBlock.SetFloat(_FoamTextureSpeedY, foamSpeed.y);
+            renderer.SetPropertyBlock(propertyBlock);
         }
 
         public void AddContent(SeasoningType type, float value)

@@ -179,9 +179,15 @@ public class MessagesUI : MonoBehaviour {
 
         timeController.rectTransform.SetLeft(0);
         timeController.rectTransform.SetRight(0);
-        // A time label is stacked with no typing-indicator offset, unlike PlaceNewMessage.
-        timeController.rectTransform.SetAnchoredPositionY(-contentHeight);
+        // As in PlaceNewMessage, a time label takes the typing bubble's slot and the typing bubble
+        // moves below it.
+        var typingMsgDeltaY = currentTyping ? currentTyping.outerHeight + verticalSpace : 0f;
+        timeController.rectTransform.SetAnchoredPositionY(-contentHeight + typingMsgDeltaY);
         contentHeight += timeController.outerHeight + verticalSpace;
+        if (currentTyping)
+        {
+            currentTyping.rectTransform.SetAnchoredPositionY(-contentHeight + typingMsgDeltaY);
+        }
         messagesContainer.RectTransform().SetSizeDeltaY(contentHeight);
     }
 

@@ -124,8 +124,10 @@ namespace Cooking
             currentPhoto = CreatePhoto(photo, photoHandTrans);
             currentPhoto.transform.DOLocalMoveY(0.16f, 1f);
             currentPhotoTexture = photo;
-            // Turns the state machine updates on; until the first print, Update does nothing.
+            // Turns the state machine updates on; until the first print, Update does nothing. A
+            // later print starts over from Printed.
             isActivated = true;
+            state.ChangeState(PhotoState.Printed);
         }
 
         private GameObject CreatePhoto(Texture2D image, Transform parent)

@@ -54,6 +54,7 @@ namespace Cooking
         [SerializeReference] protected HandSlotTemplate currentHandTemplate;
         [SerializeField] protected FoodPlacer[] plates;
         protected bool isFirstOpen = true;
+        protected Timer doorTimer;
         
         [SerializeField] protected InteractableData doorClosedInteractable;
         [SerializeField] protected InteractableData doorOpenedInteractable;
@@ -135,7 +136,9 @@ namespace Cooking
 
             animator.SetBool(_DoorOpen, true);
             openVCam.gameObject.SetActive(true);
-            Timer.Register(0.3f, () =>
+            // A door turned back before the last move ended drops that move's pending state.
+            doorTimer?.Cancel();
+            doorTimer = Timer.Register(0.3f, () =>
             {
                 state.ChangeState(RefrigeratorState.Open);
             });
@@ -150,7 +153,8 @@ namespace Cooking
             // later opens leave the door active.
             ExitFridge();
             isFirstOpen = false;
-            Timer.Register(1f, () =>
+            doorTimer?.Cancel();
+            doorTimer = Timer.Register(1f, () =>
             {
                 state.ChangeState(RefrigeratorState.Close);
             });

@@ -236,12 +236,13 @@ namespace Cooking
                 var foodController = food.transform;
 
 
-                // Each item's local offset inside the group is added to the target, lifted 0.1. No
-                // originRefrigeratorFood is set, so MoveBackToFridge skips these clones.
+                // Each item's local offset inside the group, turned with the target, is added to the
+                // target, lifted 0.1. No originRefrigeratorFood is set, so MoveBackToFridge skips
+                // these clones.
                 var t = Instantiate(food.targetFood);
                 t.AddToPlacer(targetPlacer, default);
-                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + foodController.localPosition;
-                t.transform.localRotation = foodController.localRotation * currentSlot.targetLocalRotation;
+                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * foodController.localPosition;
+                t.transform.localRotation = currentSlot.targetLocalRotation * foodController.localRotation;
             }
         }
     }

@@ -77,6 +77,7 @@ namespace Cooking.HoverStories
             isNarrating = false;
             background.DOFade(0f, .5f);
             textTyper.Clean();
+            autoHideTimer?.Cancel();
             autoHideTimer = null;
         }
     }

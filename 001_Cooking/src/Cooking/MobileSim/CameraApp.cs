@@ -203,8 +203,9 @@ namespace Cooking.MobileSim
 
 		private void HandleRetake()
 		{
-			// Clears the old photo before going back to the camera; the next shot creates a new
-			// one.
+			// Clears the old photo, and the texture captured for it, before going back to the
+			// camera; the next shot creates a new one.
+			Destroy(this.currentPhotoInfo.texture);
 			this.currentPhotoInfo = null;
 			state.ChangeState(CameraAppState.Camera);
 		}

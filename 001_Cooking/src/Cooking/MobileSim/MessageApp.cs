@@ -401,8 +401,9 @@ namespace Cooking.MobileSim
         private void HandleLocalize()
         {
             // The per-char duration is stored as a localized string so each language can tune the
-            // typing speed. On a parse failure the previous value is kept.
-            bool success = float.TryParse(typingDurationPerCharStr, out float dur);
+            // typing speed. It is written with a dot whatever the system's culture. On a parse
+            // failure the previous value is kept.
+            bool success = float.TryParse(typingDurationPerCharStr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dur);
             if (success)
             {
                 Debug.Log(string.Format("Per-char typing duration is {0} from ({1})", dur, typingDurationPerCharStr));

@@ -313,7 +313,7 @@ namespace Cooking.Phone
 			OnExitWatchingOrCamera();
 			handTrans.localRotation = handOriginLocalRotation;
 			AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
-			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, false);
+			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, false, focusLayerMask: 256);
 			MonoSingleton<PhoneWorldClickManager>.Instance.SetActive(false);
 			MonoSingleton<NainaiAI>.Instance.isReadingMessage = false;
 		}
@@ -330,7 +330,7 @@ namespace Cooking.Phone
 			// counts as not hovering the phone.
 			if (isHoverPhone.Change(isHoveringOS && !isHoveringButtons))
 			{
-				CursorUIController.Instance.ToggleInteractable(phoneInteractable, isHoveringOS);
+				CursorUIController.Instance.ToggleInteractable(phoneInteractable, isHoverPhone.Curr);
 
 				// Blur stays at full focus while exclusive, even when the cursor leaves the phone.
 				bool inFocus = isHoveringOS || isExclusiveWatching.Curr;
@@ -531,11 +531,11 @@ namespace Cooking.Phone
 			// folded after 0.4 seconds.
 			if (phoneState.IsNow(PhoneState.Folding))
 			{
-				localPosDamper.SetTarget(new(0, 0, foldLocalPosY + foldHoverOffsetY / 2), 0.1f);
+				localPosDamper.SetTarget(new(0, foldLocalPosY + foldHoverOffsetY / 2, 0), 0.1f);
 				Timer.Register(duration, () =>
 				{
 					if (!phoneState.IsNow(PhoneState.Folding)) return;
-					localPosDamper.target = new(0, 0, foldLocalPosY);
+					localPosDamper.target = new(0, foldLocalPosY, 0);
 				});
 			}
 			// Shake amplitude scales with level, e.g. level 2 gives 0.01 on x and z.

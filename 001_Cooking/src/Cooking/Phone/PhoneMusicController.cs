@@ -132,6 +132,8 @@ namespace Cooking.Phone
 		protected IEnumerator Resume(float delay = 0)
 		{
 			yield return new WaitForSeconds(delay);
+			// A wire pulled out during the delay keeps the music paused.
+			if (!isConnected) yield break;
 			MonoSingleton<MusicManager>.Instance.Resume();
 			isSoftwarePlaying = true;
 			hasPlayed = true;

@@ -1,6 +1,7 @@
 using Cooking.Account;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Cyletix.Extensions;
 using UnityEngine;
 
@@ -97,8 +98,7 @@ namespace Cooking.Serving
                 ripe += ripeSize;
                 oil += oilSize;
                 burningSmell += burningSize;
-                // Blood is only tracked per food result; the dish-level blood field is never
-                // accumulated and stays zero after Clear.
+                blood += foodState.blood * foodSize;
                 foodResults[foodConfig].Add(foodSize, foodState.blood * foodSize, foodState.SaltTaste * foodSize, foodState.ripe * foodSize);
                 // Matches on the config asset name, so renaming the Garlic or Scallion asset
                 // silently stops these smells from counting.
@@ -111,9 +111,8 @@ namespace Cooking.Serving
                         scallionSmell += tempSize;
                         break;
                 }
-                // Uses the running temperature sum accumulated so far, not this food's own
-                // temperature, so the result depends on list order.
-                spicySmell += spicySize * temperature;
+                // Scaled by this food's own temperature.
+                spicySmell += spicySize * foodState.temperature;
             }
 
             // With an empty food list size is zero and these averages become NaN; every later
@@ -122,6 +121,7 @@ namespace Cooking.Serving
             salt /= size;
             spicy /= size;
             soySauce /= size;
+            blood /= size;
             ripe /= size;
             oil /= size;
             // Each per-food result is finalized only after all foods have been added.
@@ -343,11 +343,11 @@ namespace Cooking.Serving
             var othersStr = "";
             if (others.Count > 0)
             {
+                // With more than three side ingredients, garnish names are dropped, found by the
+                // config names of the foods so that every language matches.
+                if (others.Count > 3) others.RemoveAll(n => foodResults.Keys.Any(c => (string)c.localizedName == n && ignorableNames.Contains(c.name)));
                 for (int i = 0; i < others.Count; i++)
                 {
-                    // With more than three side ingredients, garnish names are dropped; the
-                    // comparison is against localized names, so it only matches when those equal
-                    // the English entries.
                     if (others.Count > 3 && ignorableNames.Contains(others[i]))
                         continue;
                     // Chinese names are concatenated with no separator.
@@ -535,12 +535,14 @@ namespace Cooking.Serving
             var othersStr = mainFood;
             if (others.Count > 0)
             {
+                // Garnishes are dropped before the joins, so the first and last names written
+                // get "with" and "and".
+                if (others.Count > 3) others.RemoveAll(n => foodResults.Keys.Any(c => (string)c.localizedName == n && ignorableNames.Contains(c.name)));
                 for (int i = 0; i < others.Count; i++)
                 {
                     if (others.Count > 3 && ignorableNames.Contains(others[i]))
                         continue;
-                    // Joins as "A with B, C and D". Because skipped garnishes still occupy
-                    // indices, a skipped first item means no "with" is written.
+                    // Joins as "A with B, C and D".
                     if (i == 0) othersStr += " with " + others[i];
                     else if (i == others.Count - 1) othersStr += " and " + others[i];
                     else othersStr += ", " + others[i];

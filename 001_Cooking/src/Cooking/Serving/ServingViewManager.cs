@@ -159,17 +159,14 @@ namespace Cooking.Serving
             {
                 int currFoodCount = foodPlacer.CurrentFoodGroups.Count;
                 int eatenFoodCount = foodCount - currFoodCount;
-                // Rice is removed in proportion to food eaten since the last pass. Example: 5 rice
-                // and 10 groups gives a rate of 0.5; if 10 drops to 8, floor(2 * 0.5) = 1 rice
-                // goes.
+                // Rice is removed in proportion to the food eaten so far. Example: 5 rice and 10
+                // groups gives a rate of 0.5; once 10 drops to 8, floor(2 * 0.5) = 1 rice has gone.
                 float riceRate = (float)riceCount / foodCount;
                 if (riceIndex < riceCount && currFoodCount < foodCount)
                 {
-                    int nextEatenRiceCount = Mathf.FloorToInt(eatenFoodCount * riceRate);
+                    int nextEatenRiceCount = Mathf.FloorToInt(eatenFoodCount * riceRate) - riceIndex;
                     // Clamp so riceIndex never runs past the rices array.
                     nextEatenRiceCount = Math.Min(nextEatenRiceCount, riceCount - riceIndex);
-                    // Resetting the baseline means the next pass counts only newly eaten groups.
-                    foodCount = currFoodCount;
                     if (debug)
                         Debug.Log($"Eat {nextEatenRiceCount}");
                     for (int i = 0; i < nextEatenRiceCount; i++)
