@@ -48,6 +48,13 @@ namespace Game.Tests
             for (int i = 0; i < 120 && !damper.IsCompleted; i++) damper.Update();
             Assert.True(damper.IsCompleted);
             Assert.Equal(10f, damper.Value);
+            var fresh = new SmoothDamper(0.1f);
+            fresh.Reset(10, 0, 0.1f);
+            damper.Reset(10, 0, 0.1f);
+            Assert.Equal(fresh.Update(), damper.Update());
+            for (int i = 0; i < 120 && !damper.IsCompleted; i++) damper.Update();
+            Assert.True(damper.IsCompleted);
+            Assert.Equal(0f, damper.Value);
 
             var damper3 = new SmoothDamper3D(0.1f);
             damper3.SetTarget(new Vector3(1, 2, 3), 0.1f);

@@ -20,6 +20,7 @@ namespace Cyletix
             set
             {
                 this.value = value;
+                speed = 0;
                 // Setting Value directly counts as a reset; IsReseted stays true until the next
                 // damped step.
                 IsReseted = true;
@@ -60,24 +61,25 @@ namespace Cyletix
             value = start;
             this.target = target;
             smoothTime = duration;
-            // The threshold scales with the target: 200 gives 10. A target of 0 gives 0, which the
-            // strict comparison in Update never satisfies.
-            this.approximatelyThreshold = Mathf.Abs(target) * 0.05f; // 目標値の5％の誤差
+            speed = 0;
+            // The threshold scales with the distance to cover: 0 to 200 gives 10. A start equal to
+            // the target gives 0, which the comparison in Update meets at once.
+            this.approximatelyThreshold = Mathf.Abs(target - start) * 0.05f; // 移動量の5％の誤差
             IsCompleted = false;
             IsReseted = true;
         }
 
         public float Update()
         {
-            if (Mathf.Abs(target - value) < approximatelyThreshold)
+            if (Mathf.Abs(target - value) <= approximatelyThreshold)
             {
                 value = target;
                 IsCompleted = true;
             }
             else
             {
-                // speed carries over between calls and is not cleared by Reset or the Value
-                // setter, so a new run starts with the old velocity.
+                // speed carries over between calls and is cleared by Reset and the Value
+                // setter, so a new run starts at rest.
                 value = Mathf.SmoothDamp(value, target, ref speed, smoothTime);
                 IsReseted = false;
             }
