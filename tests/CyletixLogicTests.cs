@@ -149,8 +149,8 @@ namespace Game.Tests
         {
             var log = new List<string>();
             var queue = new EnumeratorQueue(null);
-            int made = 0;
-            var task = queue.Enqueue(Steps(log, "a", 3), "a", "t", 0, false, () => { made++; return Steps(log, "again", 1); });
+            int made = 0, interrupted = 0;
+            var task = queue.Enqueue(Steps(log, "a", 3), "a", "t", 0, false, () => { made++; return Steps(log, "again", 1); }, () => interrupted++);
             task.interruptType = InterruptType.NeedRestart;
             queue.Update();
             queue.Enqueue(Steps(log, "urgent", 1), "urgent", "t", 5, true);
@@ -158,6 +158,8 @@ namespace Game.Tests
             Assert.Equal(1, made);
             Assert.Equal(new[] { "a0", "urgent0", "again0" }, log);
             Assert.Equal(EnumeratorState.Done, task.resumedClone.state);
+            queue.Enqueue(Steps(log, "later", 1), "later", "t", 9, true);
+            Assert.Equal(1, interrupted);
         }
 
         [Fact]

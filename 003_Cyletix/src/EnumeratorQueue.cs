@@ -103,6 +103,8 @@ namespace Cyletix
             var mainTask = PeekMainTask();
             if (task == null)
                 return;
+            // A task at the head is no longer paused.
+            pausedTasks.Remove(mainTask);
 
             if (mainTask.isInterrupted)
             {
@@ -173,6 +175,7 @@ namespace Cyletix
         public void ClearTasks()
         {
             queue.Clear();
+            pausedTasks.Clear();
         }
 
         EnumeratorObject Dequeue()
