@@ -107,6 +107,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "enter closed", "enter open from Closed" }, log);
             for (int i = 0; i < 5; i++) closed.Update();
             Assert.Single(log.FindAll(l => l == "exit closed"));
+            fsm.lateUpdateMethod = () => log.Add("late");
+            fsm.LateUpdate();
+            Assert.Equal("late", log[^1]);
         }
 
         [Fact]

@@ -183,6 +183,9 @@ namespace RedBlueGames.LiteFSM
         public void LateUpdate()
         {
             this.CurrentState.LateUpdate();
+
+            if (this.lateUpdateMethod != null)
+                this.lateUpdateMethod();
         }
         #endregion
 
