@@ -335,10 +335,10 @@ namespace RedBlueGames.LiteFSM
             {
                 string idList = "StateMachine trying to initialize with an invalid set of states. Duplicate states passed in. Duplicate states: ";
 
-                foreach (T id in duplicateIDs)
+                for (int i = 0; i < duplicateIDs.Length; ++i)
                 {
-                    idList += id.ToString();
-                    if (!id.Equals(duplicateIDs[duplicateIDs.Length - 1]))
+                    idList += duplicateIDs[i].ToString();
+                    if (i < duplicateIDs.Length - 1)
                     {
                         idList += ", ";
                     }
