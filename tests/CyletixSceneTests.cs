@@ -210,7 +210,7 @@ namespace Game.Tests
             var topology = Find<MeshFilter>("Topology").sharedMesh;
             var cube = Find<MeshFilter>("Cube").sharedMesh;
             Assert.Equal(cube.vertexCount, topology.vertexCount);
-            Assert.Equal(cube.vertexCount - 1, topology.GetIndices(0)[0]);
+            Assert.Equal(Enumerable.Range(0, cube.vertexCount), topology.GetIndices(0));
             Assert.Equal(MeshTopology.Lines, topology.GetTopology(0));
             Assert.Equal(MeshTopology.Lines, Find<MeshFilter>("Wire Sphere").sharedMesh.GetTopology(0));
             var seed = Find<Renderer>("Wire Sphere").material.GetFloat("_RandomSeed");

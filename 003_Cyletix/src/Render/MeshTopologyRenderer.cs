@@ -64,8 +64,8 @@ namespace Cyletix.Render
                     else
                     {
                         indices = new int[l];
-                        // For 4 vertices the indices are 3, 1, 2, 3.
-                        indices[0] = l - 1;
+                        // For 4 vertices the indices are 0, 1, 2, 3.
+                        indices[0] = 0;
                         for (int i = 1; i < l; i++)
                         {
                             indices[i] = i;
