@@ -38,6 +38,11 @@ namespace Cyletix.Render
         {
             meshRenderer.enabled = false;
         }
+
+        void OnDestroy()
+        {
+            mesh.UniversalDestroy();
+        }
         
         private void LateUpdate()
         {
