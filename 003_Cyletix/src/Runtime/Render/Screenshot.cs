@@ -24,6 +24,7 @@ namespace Cyletix.Runtime.Render
             result.Apply();
             RenderTexture.active= null;
             cam.targetTexture = rt;
+            rtTemp.UniversalDestroy();
 
             return result;
         }
