@@ -35,5 +35,12 @@ namespace Cyletix
 			GetComponent<Camera>().targetTexture = renderTexture;
 			onTexture?.Invoke(renderTexture);
 		}
+
+		void OnDestroy()
+		{
+			// The shared texture is kept for the next load; an own one goes with this component.
+			if (!reuseTextureAfterLoad)
+				renderTexture.UniversalDestroy();
+		}
 	}
 }
