@@ -14,6 +14,11 @@ namespace Cyletix.CyletixVisual
         protected Vector2 padding;
         [SerializeField]
         protected Vector3 offset;
+        void Awake()
+        {
+            // Builds the background cube when none is assigned.
+            Setup();
+        }
         void OnEnable()
         {
             // The background is shown and hidden along with this component.
