@@ -48,6 +48,13 @@ namespace Game.Tests
             for (int i = 0; i < 120 && !damper.IsCompleted; i++) damper.Update();
             Assert.True(damper.IsCompleted);
             Assert.Equal(10f, damper.Value);
+            var fresh = new SmoothDamper(0.1f);
+            fresh.Reset(10, 0, 0.1f);
+            damper.Reset(10, 0, 0.1f);
+            Assert.Equal(fresh.Update(), damper.Update());
+            for (int i = 0; i < 120 && !damper.IsCompleted; i++) damper.Update();
+            Assert.True(damper.IsCompleted);
+            Assert.Equal(0f, damper.Value);
 
             var damper3 = new SmoothDamper3D(0.1f);
             damper3.SetTarget(new Vector3(1, 2, 3), 0.1f);
@@ -100,6 +107,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "enter closed", "enter open from Closed" }, log);
             for (int i = 0; i < 5; i++) closed.Update();
             Assert.Single(log.FindAll(l => l == "exit closed"));
+            fsm.lateUpdateMethod = () => log.Add("late");
+            fsm.LateUpdate();
+            Assert.Equal("late", log[^1]);
         }
 
         [Fact]
@@ -142,8 +152,8 @@ namespace Game.Tests
         {
             var log = new List<string>();
             var queue = new EnumeratorQueue(null);
-            int made = 0;
-            var task = queue.Enqueue(Steps(log, "a", 3), "a", "t", 0, false, () => { made++; return Steps(log, "again", 1); });
+            int made = 0, interrupted = 0;
+            var task = queue.Enqueue(Steps(log, "a", 3), "a", "t", 0, false, () => { made++; return Steps(log, "again", 1); }, () => interrupted++);
             task.interruptType = InterruptType.NeedRestart;
             queue.Update();
             queue.Enqueue(Steps(log, "urgent", 1), "urgent", "t", 5, true);
@@ -151,6 +161,8 @@ namespace Game.Tests
             Assert.Equal(1, made);
             Assert.Equal(new[] { "a0", "urgent0", "again0" }, log);
             Assert.Equal(EnumeratorState.Done, task.resumedClone.state);
+            queue.Enqueue(Steps(log, "later", 1), "later", "t", 9, true);
+            Assert.Equal(1, interrupted);
         }
 
         [Fact]
