@@ -358,6 +358,16 @@ namespace Game.Tests
             Until(() => Find("Rice Bowl").activeSelf);
             Run("wait 3"); // the plate and the rice slide in
             int Rice() => Find("Rice Bowl").transform.childCount - 1; // and the steam
+            var moving = InteractionManager.Instance.FoodMovingManager;
+            var back = (FoodController)plate.CurrentFoodGroups[0];
+            Run("point " + back.name, "wait 0.1", "press Pick", "wait 1"); // taken up, then put back with the right button
+            Mouse(back.col.bounds.center, Cameras.CamerasManager.FocusCamera);
+            Run("press Unfocus");
+            Until(() => moving.IsDragging && !moving.IsEating);
+            Run("press 18", "wait 1"); // examine pressed while it goes back
+            Assert.Same(plate, back.currentPlacer);
+            Assert.False(moving.IsDragging);
+            Assert.NotSame(Find("Focusing Point").transform, Find("DraggingGroup").transform.parent); // not held up again
             var left = new System.Collections.Generic.Dictionary<int, int>();
             var group = Find("DraggingGroup").transform;
             for (int i = 0; i < 300 && (plate.HasFood || group.childCount > 0); i++)
