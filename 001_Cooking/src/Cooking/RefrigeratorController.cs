@@ -153,7 +153,6 @@ namespace Cooking
             // later opens leave the door active.
             ExitFridge();
             isFirstOpen = false;
-            doorTimer?.Cancel();
             doorTimer = Timer.Register(1f, () =>
             {
                 state.ChangeState(RefrigeratorState.Close);

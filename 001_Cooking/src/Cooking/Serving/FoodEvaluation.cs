@@ -348,8 +348,6 @@ namespace Cooking.Serving
                 if (others.Count > 3) others.RemoveAll(n => foodResults.Keys.Any(c => (string)c.localizedName == n && ignorableNames.Contains(c.name)));
                 for (int i = 0; i < others.Count; i++)
                 {
-                    if (others.Count > 3 && ignorableNames.Contains(others[i]))
-                        continue;
                     // Chinese names are concatenated with no separator.
                     othersStr += others[i];
                 }
@@ -540,8 +538,6 @@ namespace Cooking.Serving
                 if (others.Count > 3) others.RemoveAll(n => foodResults.Keys.Any(c => (string)c.localizedName == n && ignorableNames.Contains(c.name)));
                 for (int i = 0; i < others.Count; i++)
                 {
-                    if (others.Count > 3 && ignorableNames.Contains(others[i]))
-                        continue;
                     // Joins as "A with B, C and D".
                     if (i == 0) othersStr += " with " + others[i];
                     else if (i == others.Count - 1) othersStr += " and " + others[i];
