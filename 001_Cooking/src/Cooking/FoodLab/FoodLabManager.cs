@@ -14,9 +14,9 @@ namespace Cooking.FoodLab
                 food.rig.useGravity = false;
             }
 
-            // Layer 13 objects do not collide with each other, so cut halves can overlap without
+            // Food layer objects do not collide with each other, so cut halves can overlap without
             // pushing apart.
-            Physics.IgnoreLayerCollision(13, 13);
+            Physics.IgnoreLayerCollision(Layers.Food, Layers.Food);
         }
 
         private void Setup()

@@ -261,7 +261,7 @@ namespace Cooking.Phone
 		{
 			// Picking the phone up reparents it while keeping its world pose, then eases its
 			// rotation back to identity.
-			if (CheckIsHoveringPhoneBody() && CookInput.Player.GetButtonDown(12))
+			if (CheckIsHoveringPhoneBody() && CookInput.Player.GetButtonDown(CookAction.Interact))
 			{
 				transform.SetParent(holdingContainer, true);
 				transform.DOLocalRotateQuaternion(Quaternion.identity, 0.3f);
@@ -303,7 +303,7 @@ namespace Cooking.Phone
 			OnEnterWatchingOrCamera();
 			MonoSingleton<PhoneWorldClickManager>.Instance.SetActive(true);
 			MonoSingleton<NainaiAI>.Instance.isReadingMessage = true;
-			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, true, 0.1f, 256);
+			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, true, 0.1f, Layers.Masks.Phone);
 			// Coming back from Camera skips the raise sound, since the phone never went down.
 			if (prevState != PhoneState.Camera) AudioManager.Play(FMODConstants.Events.Phone.MoveUp, transform);
 
@@ -313,7 +313,7 @@ namespace Cooking.Phone
 			OnExitWatchingOrCamera();
 			handTrans.localRotation = handOriginLocalRotation;
 			AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
-			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, false, focusLayerMask: 256);
+			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, false, focusLayerMask: Layers.Masks.Phone);
 			MonoSingleton<PhoneWorldClickManager>.Instance.SetActive(false);
 			MonoSingleton<NainaiAI>.Instance.isReadingMessage = false;
 		}
@@ -346,7 +346,7 @@ namespace Cooking.Phone
 
 			if (isHoveringBackground)
 			{
-				if (CookInput.Player.GetButtonDown(12))
+				if (CookInput.Player.GetButtonDown(CookAction.Interact))
 				{
 					CursorUIController.Instance.ExitInteractable(backgroundInteractable);
 					phoneState.ChangeState(PhoneState.Folding);
@@ -416,7 +416,7 @@ namespace Cooking.Phone
 				return;
 			}
 
-			if (CookInput.Player.GetButtonDown(12))
+			if (CookInput.Player.GetButtonDown(CookAction.Interact))
 			{
 				// Unfolding with a hidden cursor is refused so the phone never opens where it
 				// cannot be used.

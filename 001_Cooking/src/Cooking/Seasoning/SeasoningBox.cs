@@ -88,9 +88,9 @@ namespace Cooking.Seasoning
         void Start()
         {
             RaycastHit hit;
-            // Probes 0.5 down from just above the bottle on layer 20 to find the placer it starts
-            // in, so a drop without a placer can return it there.
-            if (Physics.Raycast(transform.position.GetAddY(0.1f), Vector3.down, out hit, 0.5f, 1 << 20))
+            // Probes 0.5 down from just above the bottle on the SeasoningBoxPlacer layer to find the
+            // placer it starts in, so a drop without a placer can return it there.
+            if (Physics.Raycast(transform.position.GetAddY(0.1f), Vector3.down, out hit, 0.5f, Layers.Masks.SeasoningBoxPlacer))
             {
                 lastPlacer = SeasoningBoxPlacer.GetByMyCollider(hit.collider);
             }

@@ -156,9 +156,9 @@ namespace Cooking.Seasoning
 		{
 			// 检测当前鼠标是否悬浮在某个物品上
 			SeasoningBox hitBox = null;
-			// Only colliders on layer 19 are tested; the SeasoningBox is expected on the
-			// collider's parent, so hitBox is null if it isn't there.
-			if (Cyletix.BaseCursorManager.Instance.Raycast(out var hitInfo, 1 << 19))
+			// Only colliders on the SeasoningBox layer are tested; the SeasoningBox is expected on
+			// the collider's parent, so hitBox is null if it isn't there.
+			if (Cyletix.BaseCursorManager.Instance.Raycast(out var hitInfo, Layers.Masks.SeasoningBox))
 			{
 				hitBox = hitInfo.collider.gameObject.transform.parent.GetComponent<SeasoningBox>();
 				Cyletix.BaseCursorManager.Instance.SetHoveringThisFrame();
@@ -224,8 +224,9 @@ namespace Cooking.Seasoning
 			box.transform.position = pos;
 
 			SeasoningBoxPlacer hitPlacer = null;
-			// The box is checked against layer 20 up to 0.5 units straight below it.
-			if (Physics.Raycast(pos, Vector3.down, out placerRayHit, .5f, 1 << 20))
+			// The box is checked against the SeasoningBoxPlacer layer up to 0.5 units straight
+			// below it.
+			if (Physics.Raycast(pos, Vector3.down, out placerRayHit, .5f, Layers.Masks.SeasoningBoxPlacer))
 			{
 				hitPlacer = SeasoningBoxPlacer.GetByMyCollider(placerRayHit.collider);
 
