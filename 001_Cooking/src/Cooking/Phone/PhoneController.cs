@@ -321,19 +321,19 @@ namespace Cooking.Phone
 		{
 			UpdateHandTrans();
 
-			var isHoveringOS = CheckIsHoveringPhoneBody();
+			var isHoveringPhone = CheckIsHoveringPhoneBody();
 			var isHoveringButtons = CheckIsHoveringPhoneButtons();
 			var isHoveringBackground = NainaiCursorManager.I.CheckIsHovering(watchingBackgroundRayBlocker);
-			this.Watch("isHoveringPhone", isHoveringOS);
+			this.Watch("isHoveringPhone", isHoveringPhone);
 			this.Watch("isHoveringPhoneParts", isHoveringButtons);
 			// The hover state counts only the body without its buttons, so hovering a button
 			// counts as not hovering the phone.
-			if (isHoverPhone.Change(isHoveringOS && !isHoveringButtons))
+			if (isHoverPhone.Change(isHoveringPhone && !isHoveringButtons))
 			{
 				CursorUIController.Instance.ToggleInteractable(phoneInteractable, isHoverPhone.Curr);
 
 				// Blur stays at full focus while exclusive, even when the cursor leaves the phone.
-				bool inFocus = isHoveringOS || isExclusiveWatching.Curr;
+				bool inFocus = isHoveringPhone || isExclusiveWatching.Curr;
 				MonoSingleton<EffectController>.Instance.AdjustBlur(this, inFocus ? 1 : 0, 0.5f);
 			}
 
@@ -486,8 +486,7 @@ namespace Cooking.Phone
 		private Vector3 GetHandWorldPos()
 		{
 			float deltaZ = handOriginLocalPos.z;
-			Vector3 p2 = BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ);
-			return p2;
+			return BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ);
 		}
 
 		public void OpenCamera(CameraApp.OnCloseCallback onClose = null, bool closeable = true)
@@ -584,14 +583,14 @@ namespace Cooking.Phone
 			// The depth of the hand from the camera is used so the cursor point lies in the hand's
 			// plane.
 			var deltaZ = Math3D.SignedDistancePlanePoint(-forward, handTrans.position, camTrans.position);
-			var p2 = BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ) - forward * mouseHoverDistance;
-			p2 += Vector3.right * phoneRightTilt;
+			var lookTarget = BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ) - forward * mouseHoverDistance;
+			lookTarget += Vector3.right * phoneRightTilt;
 
-			var q2 = GetLookQuaternion(p2);
+			var lookRotation = GetLookQuaternion(lookTarget);
 
 			// rotatingScale blends from the rest rotation toward facing the cursor; 0.3 turns it
 			// about a third of the way.
-			handTrans.rotation = Quaternion.Lerp(handTrans.parent.rotation * handOriginLocalRotation, q2, rotatingScale);
+			handTrans.rotation = Quaternion.Lerp(handTrans.parent.rotation * handOriginLocalRotation, lookRotation, rotatingScale);
 		}
 
 		#region Interaction
@@ -617,9 +616,7 @@ namespace Cooking.Phone
 
 			var up = CamerasManager.MainCam.transform.up;
 
-			Quaternion q = Quaternion.LookRotation(dir, up);
-
-			return q;
+			return Quaternion.LookRotation(dir, up);
 		}
 	}
 }

@@ -86,7 +86,7 @@ namespace Cooking.Phone
 					}
 					else
 					{
-						(this as MonoBehaviour).StartCoroutine(Resume(0.2f));
+						StartCoroutine(Resume(0.2f));
 					}
 				}
 
@@ -118,7 +118,7 @@ namespace Cooking.Phone
 			if (isSoftwarePlaying)
 			{
 				if (connect)
-					(this as MonoBehaviour).StartCoroutine(Resume(0.5f));
+					StartCoroutine(Resume(0.5f));
 				else
 					Pause();
 			}
