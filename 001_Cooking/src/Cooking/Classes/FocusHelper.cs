@@ -67,7 +67,7 @@ namespace Cooking.Classes
         /// The state machine starts Inactive; the focus-on-right flag is shared with the caller and
         /// also gates the taste text.
         /// </summary>
-        public void Init(CachedValue<bool> _shouldFoldsOnRight)
+        public void Init(CachedValue<bool> shouldFocusOnRight)
         {
             // lifecycle
             state = new StateMachine<FocusState>(
@@ -94,7 +94,7 @@ namespace Cooking.Classes
                 FocusState.Inactive
             );
 
-            shouldFocusOnRight = _shouldFoldsOnRight;
+            this.shouldFocusOnRight = shouldFocusOnRight;
             foodEvaluation = new FoodEvaluation();
             
             // signals
@@ -117,9 +117,8 @@ namespace Cooking.Classes
             originalParent = focusingTrans.parent;
             this.draggingFoods = draggingFoods;
 
-            var t = focusingTrans;
-            beforeFocusingPosition = t.position;
-            t.parent = focusingPointTrans;
+            beforeFocusingPosition = focusingTrans.position;
+            focusingTrans.parent = focusingPointTrans;
             // A larger grab offset moves the food closer: 0.12 minus the offset's length, clamped
             // to 0 to 0.3. An offset of 0.0025 squared, which is 0.05, gives depth 0.07.
             var distance = Mathf.Clamp(0.12f - Mathf.Sqrt(distanceAdjustSqr), 0, 0.3f);
@@ -298,13 +297,13 @@ namespace Cooking.Classes
                 {
                     if (foods != null)
                     {
-                        var n1 = foods[0];
-                        var n2 = foods[1];
-                        n1.OnStartDragging();
-                        n2.OnStartDragging();
+                        var firstHalf = foods[0];
+                        var secondHalf = foods[1];
+                        firstHalf.OnStartDragging();
+                        secondHalf.OnStartDragging();
 
                         // Only the first half is eaten; the second stays focused.
-                        toEatFoods.Add(n1);
+                        toEatFoods.Add(firstHalf);
                     }
                     else if(result.onlyPos)
                     {

@@ -31,16 +31,16 @@ namespace Cooking.FoodLab
                 {
                     if(foods != null)
                     {
-                        var n1 = foods[0];
-                        var n2 = foods[1];
+                        var firstHalf = foods[0];
+                        var secondHalf = foods[1];
 
                         // Halves are pushed apart along the normal, 0.04 each by default, so 0.08
                         // gap in total, and held still with gravity off.
-                        n1.transform.position += normal * distanceAfterCut;
-                        n2.transform.position -= normal * distanceAfterCut;
+                        firstHalf.transform.position += normal * distanceAfterCut;
+                        secondHalf.transform.position -= normal * distanceAfterCut;
 
-                        n1.rig.useGravity = false;
-                        n2.rig.useGravity = false;
+                        firstHalf.rig.useGravity = false;
+                        secondHalf.rig.useGravity = false;
                     }
                 });
             }
