@@ -54,8 +54,7 @@ namespace Cooking.MobileSim
 			{
 				DateTime time = LevelManager.Instance.GetCurrentTime();
 				// Hours are not padded while minutes are, e.g. 9:05.
-				string   text = $"{time.Hour}:{time.Minute:00}";
-				timeTextComp.text = text;
+				timeTextComp.text = $"{time.Hour}:{time.Minute:00}";
 			}
 		}
 

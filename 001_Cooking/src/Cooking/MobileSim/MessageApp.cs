@@ -216,10 +216,10 @@ namespace Cooking.MobileSim
 
             yield return messagesUI.SetTyping(true);
 
-            float millionth = 1e2f;
+            float lengthScale = 1e2f;
             // This is 0.15 * ln(len/100 + 1) * 100 seconds. At 0.15, a 100-char text gives about
             // 10.4 s and a 10-char text gives about 1.4 s, so long messages grow sub-linearly.
-            float dur = defaultTypingPerChar * Mathf.Log(text.Length / millionth + 1) * millionth;
+            float dur = defaultTypingPerChar * Mathf.Log(text.Length / lengthScale + 1) * lengthScale;
             yield return CustomWaitForSeconds(dur);
 
             yield return messagesUI.SetTyping(false);
@@ -271,7 +271,7 @@ namespace Cooking.MobileSim
                 // Resources folder, with no extension. A src without "." or shorter than the
                 // prefix throws here.
                 var resourcesStrLen = "Resources/".Length;
-                var resStr = (String)imageAttr.Properties["src"].StringValue;
+                var resStr = imageAttr.Properties["src"].StringValue;
                 resStr = resStr.Substring(resourcesStrLen, resStr.IndexOf(".") - resourcesStrLen);
                 image = Resources.Load<Texture2D>(resStr);
                 if (!image)
@@ -623,10 +623,10 @@ namespace Cooking.MobileSim
                 yield break;
             }
 
-            var me = GetPeople(name);
+            var sender = GetPeople(name);
             Message msg = new()
             {
-                sender = me,
+                sender = sender,
                 text = text,
             };
 
@@ -735,8 +735,7 @@ namespace Cooking.MobileSim
         {
             enumTypePriority.TryGetValue(task.type, out int priority);
             task.priority = priority;
-            var newTask = enumeratorQueue.Enqueue(task, willInterrupt);
-            return newTask;
+            return enumeratorQueue.Enqueue(task, willInterrupt);
         }
 
         public IEnumerator WaitEnumerator(EnumeratorObject task)
