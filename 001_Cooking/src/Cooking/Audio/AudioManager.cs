@@ -102,9 +102,9 @@ namespace Cooking.Audio
             return PlayInstance(GetInstance(eventRef, trans), parameterName, value);
         }
 
-        public EventInstance PlayClip(GUID eventRef, string parameterName, float value, Transform trans = null)
+        public EventInstance PlayClip(GUID guid, string parameterName, float value, Transform trans = null)
         {
-            return PlayInstance(GetInstance(eventRef, trans), parameterName, value);
+            return PlayInstance(GetInstance(guid, trans), parameterName, value);
         }
 
         public static EventInstance Play(EventReference eventUrl, Transform trans = null)
@@ -117,14 +117,14 @@ namespace Cooking.Audio
             return Instance.PlayInstance(Instance.GetInstance(eventUrl, trans), parameterName, value);
         }
 
-        public static EventInstance Play(GUID eventUrl, Transform trans = null)
+        public static EventInstance Play(GUID guid, Transform trans = null)
         {
-            return Instance.PlayInstance(Instance.GetInstance(eventUrl, trans));
+            return Instance.PlayInstance(Instance.GetInstance(guid, trans));
         }
 
-        public static EventInstance Play(GUID eventUrl, string parameterName, float value, Transform trans)
+        public static EventInstance Play(GUID guid, string parameterName, float value, Transform trans)
         {
-            return Instance.PlayInstance(Instance.GetInstance(eventUrl, trans), parameterName, value);
+            return Instance.PlayInstance(Instance.GetInstance(guid, trans), parameterName, value);
         }
 
         public void SetGlobalParameter(string parameterName, float value)

@@ -26,9 +26,9 @@ namespace Cooking.BetterOutline
 
         private void OnEnable()
         {
-            foreach (var renderer1 in renderers)
+            foreach (var childRenderer in renderers)
             {
-                OutlineCamera.Instance.SetOutline(renderer1.gameObject, true);
+                OutlineCamera.Instance.SetOutline(childRenderer.gameObject, true);
             }
             isHighlighting = true;
         }
@@ -42,9 +42,9 @@ namespace Cooking.BetterOutline
                 return;
             }
 
-            foreach (var renderer1 in renderers)
+            foreach (var childRenderer in renderers)
             {
-                OutlineCamera.Instance.SetOutline(renderer1.gameObject, false);
+                OutlineCamera.Instance.SetOutline(childRenderer.gameObject, false);
             }
         }
 

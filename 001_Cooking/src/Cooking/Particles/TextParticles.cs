@@ -33,8 +33,8 @@ namespace Cooking.Particles
 			// are relative to it.
 			this.pool = new SimplePool <TMP_Text>(
 				() => textPrefab.GenFromPrefab(transform, Vector3.zero, true),
-				obj => obj.gameObject.SetActive(true),
-				obj => obj.gameObject.SetActive(false),
+				textComp => textComp.gameObject.SetActive(true),
+				textComp => textComp.gameObject.SetActive(false),
 				Destroy,
 				10,
 				100);

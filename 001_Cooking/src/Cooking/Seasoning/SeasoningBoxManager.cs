@@ -73,7 +73,7 @@ namespace Cooking.Seasoning
 		private void Start()
 		{
 			// 监听当前高亮
-			currHighlighting.onChange += (box, seasoningBox) =>
+			currHighlighting.onChange += (curr, prev) =>
 			{
 				// 关闭之前的
 				if (currHighlighting.Prev)
@@ -90,7 +90,7 @@ namespace Cooking.Seasoning
 				CursorUIController.Instance.ToggleInteractable(seasoningPickInteractable, showInteractable);
 			};
 
-			currHighlightingPlacer.onChange += (placer, boxPlacer) =>
+			currHighlightingPlacer.onChange += (curr, prev) =>
 			{
 				if (currHighlightingPlacer.Prev)
 				{

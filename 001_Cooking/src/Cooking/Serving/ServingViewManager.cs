@@ -360,12 +360,12 @@ namespace Cooking.Serving
         protected IEnumerator ScreenshotCO()
         {
             // The timestamp in the file name keeps earlier screenshots from being overwritten.
-            string sceenshotPath = Path.Combine(Application.persistentDataPath, $"NainaisRecipe_{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.png");
+            string screenshotPath = Path.Combine(Application.persistentDataPath, $"NainaisRecipe_{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.png");
             screenshotUI.SetActive(false);
             // Wait one frame after hiding the UI so it is left out of the capture;
             // CaptureScreenshot writes at the end of a frame, so the UI comes back a frame later.
             yield return null;
-            ScreenCapture.CaptureScreenshot(sceenshotPath);
+            ScreenCapture.CaptureScreenshot(screenshotPath);
             yield return null;
             OpenInFileBrowser.Open(Application.persistentDataPath);
             screenshotUI.SetActive(true);
