@@ -261,7 +261,7 @@ namespace Cooking.Phone
 		{
 			// Picking the phone up reparents it while keeping its world pose, then eases its
 			// rotation back to identity.
-			if (CheckIsHoveringPhoneBody() && CookInput.Player.GetButtonDown(12))
+			if (CheckIsHoveringPhoneBody() && CookInput.Player.GetButtonDown(CookAction.Interact))
 			{
 				transform.SetParent(holdingContainer, true);
 				transform.DOLocalRotateQuaternion(Quaternion.identity, 0.3f);
@@ -303,7 +303,7 @@ namespace Cooking.Phone
 			OnEnterWatchingOrCamera();
 			MonoSingleton<PhoneWorldClickManager>.Instance.SetActive(true);
 			MonoSingleton<NainaiAI>.Instance.isReadingMessage = true;
-			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, true, 0.1f, 256);
+			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, true, 0.1f, Layers.Masks.Phone);
 			// Coming back from Camera skips the raise sound, since the phone never went down.
 			if (prevState != PhoneState.Camera) AudioManager.Play(FMODConstants.Events.Phone.MoveUp, transform);
 
@@ -313,7 +313,7 @@ namespace Cooking.Phone
 			OnExitWatchingOrCamera();
 			handTrans.localRotation = handOriginLocalRotation;
 			AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
-			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, false, focusLayerMask: 256);
+			MonoSingleton<EffectController>.Instance.SetBlurWithFocus(this, false, focusLayerMask: Layers.Masks.Phone);
 			MonoSingleton<PhoneWorldClickManager>.Instance.SetActive(false);
 			MonoSingleton<NainaiAI>.Instance.isReadingMessage = false;
 		}
@@ -321,19 +321,19 @@ namespace Cooking.Phone
 		{
 			UpdateHandTrans();
 
-			var isHoveringOS = CheckIsHoveringPhoneBody();
+			var isHoveringPhone = CheckIsHoveringPhoneBody();
 			var isHoveringButtons = CheckIsHoveringPhoneButtons();
 			var isHoveringBackground = NainaiCursorManager.I.CheckIsHovering(watchingBackgroundRayBlocker);
-			this.Watch("isHoveringPhone", isHoveringOS);
+			this.Watch("isHoveringPhone", isHoveringPhone);
 			this.Watch("isHoveringPhoneParts", isHoveringButtons);
 			// The hover state counts only the body without its buttons, so hovering a button
 			// counts as not hovering the phone.
-			if (isHoverPhone.Change(isHoveringOS && !isHoveringButtons))
+			if (isHoverPhone.Change(isHoveringPhone && !isHoveringButtons))
 			{
 				CursorUIController.Instance.ToggleInteractable(phoneInteractable, isHoverPhone.Curr);
 
 				// Blur stays at full focus while exclusive, even when the cursor leaves the phone.
-				bool inFocus = isHoveringOS || isExclusiveWatching.Curr;
+				bool inFocus = isHoveringPhone || isExclusiveWatching.Curr;
 				MonoSingleton<EffectController>.Instance.AdjustBlur(this, inFocus ? 1 : 0, 0.5f);
 			}
 
@@ -346,7 +346,7 @@ namespace Cooking.Phone
 
 			if (isHoveringBackground)
 			{
-				if (CookInput.Player.GetButtonDown(12))
+				if (CookInput.Player.GetButtonDown(CookAction.Interact))
 				{
 					CursorUIController.Instance.ExitInteractable(backgroundInteractable);
 					phoneState.ChangeState(PhoneState.Folding);
@@ -416,7 +416,7 @@ namespace Cooking.Phone
 				return;
 			}
 
-			if (CookInput.Player.GetButtonDown(12))
+			if (CookInput.Player.GetButtonDown(CookAction.Interact))
 			{
 				// Unfolding with a hidden cursor is refused so the phone never opens where it
 				// cannot be used.
@@ -486,8 +486,7 @@ namespace Cooking.Phone
 		private Vector3 GetHandWorldPos()
 		{
 			float deltaZ = handOriginLocalPos.z;
-			Vector3 p2 = BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ);
-			return p2;
+			return BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ);
 		}
 
 		public void OpenCamera(CameraApp.OnCloseCallback onClose = null, bool closeable = true)
@@ -584,14 +583,14 @@ namespace Cooking.Phone
 			// The depth of the hand from the camera is used so the cursor point lies in the hand's
 			// plane.
 			var deltaZ = Math3D.SignedDistancePlanePoint(-forward, handTrans.position, camTrans.position);
-			var p2 = BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ) - forward * mouseHoverDistance;
-			p2 += Vector3.right * phoneRightTilt;
+			var lookTarget = BaseCursorManager.Instance.GetPerspectiveWorldPosition(deltaZ) - forward * mouseHoverDistance;
+			lookTarget += Vector3.right * phoneRightTilt;
 
-			var q2 = GetLookQuaternion(p2);
+			var lookRotation = GetLookQuaternion(lookTarget);
 
 			// rotatingScale blends from the rest rotation toward facing the cursor; 0.3 turns it
 			// about a third of the way.
-			handTrans.rotation = Quaternion.Lerp(handTrans.parent.rotation * handOriginLocalRotation, q2, rotatingScale);
+			handTrans.rotation = Quaternion.Lerp(handTrans.parent.rotation * handOriginLocalRotation, lookRotation, rotatingScale);
 		}
 
 		#region Interaction
@@ -617,9 +616,7 @@ namespace Cooking.Phone
 
 			var up = CamerasManager.MainCam.transform.up;
 
-			Quaternion q = Quaternion.LookRotation(dir, up);
-
-			return q;
+			return Quaternion.LookRotation(dir, up);
 		}
 	}
 }
