@@ -198,7 +198,7 @@ namespace Cyletix
             }
             return null;
         }
-        public EnumeratorObject Enqueue(IEnumerator enumerator, string name, string type, int priority = 0, bool hasOption = false, Func<IEnumerator> getNewEnumerator = null, Action onInterrupt = null)
+        public EnumeratorObject Enqueue(IEnumerator enumerator, string name, string type, int priority = 0, bool willInterrupt = false, Func<IEnumerator> getNewEnumerator = null, Action onInterrupt = null)
         {
             return Enqueue(new EnumeratorObject
             {
@@ -208,21 +208,20 @@ namespace Cyletix
                 priority = priority,
                 getNewEnumerator = getNewEnumerator,
                 onInterrupt = onInterrupt,
-            }, hasOption);
+            }, willInterrupt);
         }
 
         public EnumeratorObject Enqueue(EnumeratorObject task, bool willInterrupt = false)
         {
             var peek = PeekMainTask();
-            // computed is true when the queue is empty, the head has not started, or the head
+            // headCanBeReplaced is true when the queue is empty, the head has not started, or the head
             // cannot continue.
-            var computed = peek == null || peek.state == EnumeratorState.Waiting || peek.interruptType != InterruptType.CanContinue;
+            var headCanBeReplaced = peek == null || peek.state == EnumeratorState.Waiting || peek.interruptType != InterruptType.CanContinue;
 
-            var enumerator = task;
-            if (enumerator.subTaskStack == null)
-                enumerator.subTaskStack = new Stack<EnumeratorObject>();
+            if (task.subTaskStack == null)
+                task.subTaskStack = new Stack<EnumeratorObject>();
             // A return of 0 from Push while the head is running records that head in pausedTasks.
-            if (queue.Push(task, !computed) == 0)
+            if (queue.Push(task, !headCanBeReplaced) == 0)
             {
                 if (peek != null && peek.state == EnumeratorState.Running)
                     pausedTasks.Add(peek);
@@ -232,13 +231,13 @@ namespace Cyletix
             // and a restart happens in Update once the task is at the head again.
             if (willInterrupt)
             {
-                foreach (var _t in pausedTasks)
+                foreach (var pausedTask in pausedTasks)
                 {
-                    if (_t.priority < task.priority)
+                    if (pausedTask.priority < task.priority)
                     {
-                        _t.isInterrupted = true;
-                        _t.onInterrupt?.Invoke();
-                        Log(string.Format("{0} is interrupted by {1}", _t.name, task));
+                        pausedTask.isInterrupted = true;
+                        pausedTask.onInterrupt?.Invoke();
+                        Log(string.Format("{0} is interrupted by {1}", pausedTask.name, task));
                     }
                 }
             }
