@@ -9,8 +9,7 @@ namespace Cyletix
 			var start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			// Truncated to whole seconds. It fits in int only while the count stays below
 			// int.MaxValue.
-			var timeChecksum = (int)(DateTime.UtcNow - start).TotalSeconds;
-			return timeChecksum;
+			return (int)(DateTime.UtcNow - start).TotalSeconds;
 		}
     }
 }
