@@ -46,8 +46,8 @@ namespace Cyletix
         {
             // Waits only until layer 0 switches to a state with another short name hash, not until
             // a clip ends.
-            int startName = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
-            while (startName == animator.GetCurrentAnimatorStateInfo(0).shortNameHash)
+            int startNameHash = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
+            while (startNameHash == animator.GetCurrentAnimatorStateInfo(0).shortNameHash)
             {
                 yield return null;
             }
