@@ -20,11 +20,11 @@ namespace Rewired
             return false;
         }
 
-        public static bool GetButtonFromAllPlayer(int actionName)
+        public static bool GetButtonFromAllPlayer(int actionId)
         {
             foreach (Player player in ReInput.players.Players)
             {
-                if (player.GetButton(actionName))
+                if (player.GetButton(actionId))
                 {
                     return true;
                 }
