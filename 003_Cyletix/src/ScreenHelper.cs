@@ -71,12 +71,12 @@ namespace Cyletix
 
             // Sizes within both limits pass through. Otherwise the aspect is kept. For 3840x2160
             // against 1920x1200, 1.78 >= 1.6, so width limits and the result is 1920x1080.
-            var scale = (float)maxW / maxH;
-            var s = (float)w / h;
-            if (s >= scale)
+            var maxAspect = (float)maxW / maxH;
+            var aspect = (float)w / h;
+            if (aspect >= maxAspect)
                 return (maxW, maxW * h / w);
             else
-                return ((int)(maxH * s), maxH);
+                return ((int)(maxH * aspect), maxH);
         }
     }
 }
