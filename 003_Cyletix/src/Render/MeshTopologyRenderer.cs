@@ -56,22 +56,22 @@ namespace Cyletix.Render
                 mesh.vertices = vertices;
 
 
-                var l = vertices.Length;
-                if (l > 0)
+                var vertexCount = vertices.Length;
+                if (vertexCount > 0)
                 {
                     int[] indices;
                     // The index array is reused while the vertex count stays the same, which
                     // avoids an allocation every frame.
-                    if (prevIndicesLength == l)
+                    if (prevIndicesLength == vertexCount)
                     {
                         indices = prevIndices;
                     }
                     else
                     {
-                        indices = new int[l];
+                        indices = new int[vertexCount];
                         // For 4 vertices the indices are 0, 1, 2, 3.
                         indices[0] = 0;
-                        for (int i = 1; i < l; i++)
+                        for (int i = 1; i < vertexCount; i++)
                         {
                             indices[i] = i;
                         }
@@ -80,7 +80,7 @@ namespace Cyletix.Render
 
                     // calculateBounds true keeps the culling bounds matched to the new vertices.
                     mesh.SetIndices(indices, meshTopology, 0, true);
-                    prevIndicesLength = l;
+                    prevIndicesLength = vertexCount;
                     prevIndices = indices;
                 }
             }
