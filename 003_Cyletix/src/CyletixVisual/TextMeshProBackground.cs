@@ -75,17 +75,17 @@ namespace Cyletix.CyletixVisual
                 textComp = GetComponent<TMP_Text>();
             if (background == null)
             {
-                var obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                var cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 // The collider is removed so the background takes no part in physics.
-                GeneratorHelper.UniversalDestroy(obj.GetComponent<Collider>());
-                var meshRenderer = obj.GetComponent<Renderer>();
+                GeneratorHelper.UniversalDestroy(cube.GetComponent<Collider>());
+                var meshRenderer = cube.GetComponent<Renderer>();
 
                 meshRenderer.receiveShadows = false;
                 meshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 
                 // Same layer as the text, so the same cameras draw both.
-                obj.layer = gameObject.layer;
-                background = obj.transform;
+                cube.layer = gameObject.layer;
+                background = cube.transform;
                 background.parent = transform;
                 background.localPosition = Vector3.zero;
                 background.localRotation = Quaternion.identity;
