@@ -8,8 +8,8 @@ public static class GeneratorHelper
     /// </summary>
     public static T GenFromPrefab<T>(this T prefab, Transform parent, Vector3 pos, bool isLocal) where T : Object
     {
-        var obj = GenFromPrefab(prefab, parent);
-        var tf = GetTransform(obj);
+        var instance = GenFromPrefab(prefab, parent);
+        var tf = GetTransform(instance);
         if (tf != null)
         {
             if (isLocal)
@@ -17,7 +17,7 @@ public static class GeneratorHelper
             else
                 tf.position = pos;
         }
-        return obj;
+        return instance;
     }
 
     /// <summary>
