@@ -247,14 +247,14 @@ namespace Cyletix
         /// <summary>
         /// タスクが終わるのを待つ
         /// </summary>
-        public IEnumerator WaitForTask(EnumeratorObject obj)
+        public IEnumerator WaitForTask(EnumeratorObject task)
         {
-            Log($"Start waiting for " + obj.name);
-            // Loops until the latest clone, or obj itself, reaches Done. A task removed by
+            Log($"Start waiting for " + task.name);
+            // Loops until the latest clone, or task itself, reaches Done. A task removed by
             // ClearTasks never does.
-            while ((obj.resumedClone ?? obj).state != EnumeratorState.Done)
+            while ((task.resumedClone ?? task).state != EnumeratorState.Done)
                 yield return null;
-            Log($"Return " + obj.name);
+            Log($"Return " + task.name);
         }
 
         void Log(string message)
