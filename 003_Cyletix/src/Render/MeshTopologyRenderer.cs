@@ -16,7 +16,7 @@ namespace Cyletix.Render
         Mesh mesh;
         int prevIndicesLength;
         int[] prevIndices;
-        public Material Meterial
+        public Material Material
         {
             get { return meshRenderer.material; }
         }
