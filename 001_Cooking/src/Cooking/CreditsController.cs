@@ -24,10 +24,10 @@ namespace Cooking
 
         void Update()
         {
-            // Mask 1 << 24 means only layer 24 can be hit.
+            // Only the Poster layer can be hit.
             if (BaseCursorManager.Instance.Raycast(
                     out var hit,
-                    1 << 24)
+                    1 << Layers.Poster)
                )
             {
                 // A miss keeps the last poster highlighted; the highlight changes only when

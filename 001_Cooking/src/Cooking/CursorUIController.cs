@@ -18,13 +18,13 @@ namespace Cooking
     [Serializable]
     public class CursorUIController
     {
-        private const int LiquidMediumLayer = 4;
-        private const int FryPanLayer = 9;
-        private const int CookingFoodLayer = 13;
+        private const int LiquidMediumLayer = Layers.Water;
+        private const int FryPanLayer = Layers.PanColliderForFood;
+        private const int CookingFoodLayer = Layers.Food;
         /// <summary>
         /// Rewired action id read as an axis; any nonzero value counts as a middle interaction.
         /// </summary>
-        private const int MiddleAxisActionId = 4;
+        private const int MiddleAxisActionId = CookAction.RotateY;
 
         [SerializeField] protected bool debug;
 
@@ -71,7 +71,7 @@ namespace Cooking
         /// match no branch, so they show no temperature.
         /// </summary>
         protected int hasTempLayerMask = LayerMaskHelper.Add(1 << LiquidMediumLayer,
-            1 << CookingFoodLayer, 1 << 10, 1 << FryPanLayer);
+            1 << CookingFoodLayer, 1 << Layers.FryPan, 1 << FryPanLayer);
 
         public CursorUIController()
         {
@@ -371,7 +371,7 @@ namespace Cooking
                         canUseChopsticks = temperature > 30 || foodController.foodState.ripe > 0.6f;
                         if (!canUseChopsticks && foodController.currentPlacer)
                         {
-                            canUseChopsticks = foodController.currentPlacer.CompareTag("FryPan");
+                            canUseChopsticks = foodController.currentPlacer.CompareTag(Tags.FryPan);
                         }
                     }else if (layer == FryPanLayer)
                     {

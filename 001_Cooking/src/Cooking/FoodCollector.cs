@@ -74,7 +74,7 @@ namespace Cooking
 
         private void OnTriggerEnter(Collider other)
         {
-            if (other.gameObject.layer == (int)Layer.FOOD)
+            if (other.gameObject.layer == Layer.FOOD)
             {
                 // An entry while an exit is still pending cancels that exit, and the food is not
                 // added a second time.
@@ -97,7 +97,7 @@ namespace Cooking
 
         private void OnTriggerExit(Collider other)
         {
-            if (other.gameObject.layer == (int)Layer.FOOD)
+            if (other.gameObject.layer == Layer.FOOD)
             {
                 exitingColliders.Add(other);
                 happenedFrame.Add(Time.frameCount);

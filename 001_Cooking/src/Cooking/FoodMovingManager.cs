@@ -38,8 +38,8 @@ namespace Cooking
         [SerializeField] protected FoodController[] currDraggingFoods;
         protected Transform draggingGroup;
         [SerializeField] protected Collider[] dragPlaneColliders;
-        private readonly LayerMask foodPlacerRayMask = LayerMaskHelper.Remove(-5, 
-            1 << 18, 1 << 4, 1 << 13);
+        private readonly LayerMask foodPlacerRayMask = LayerMaskHelper.Remove(UnityEngine.Physics.DefaultRaycastLayers, 
+            1 << Layers.DragPlane, 1 << Layers.Water, 1 << Layers.Food);
         protected RaycastHit placerRayHit;
         [SerializeField] protected CachedValue<IFoodPlacer> currentHighlightingPlacer;
         [SerializeField] protected Transform placeHinter;
@@ -153,7 +153,7 @@ namespace Cooking
 
         private void Normal_Update()
         {
-            if (GroupRaycast(13, 10f, joinerRadius, maxJoinerDistance, ref currHighlightingFoods))
+            if (GroupRaycast(Layers.Food, 10f, joinerRadius, maxJoinerDistance, ref currHighlightingFoods))
             {
                 foreach (var f in currHighlightingFoods)
                     f.isHighlightingThisFrame = true;
@@ -218,8 +218,8 @@ namespace Cooking
             }
         }
         
-        private static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(-5,
-            1 << 18, 1 << 4, 1 << 17);
+        private static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(UnityEngine.Physics.DefaultRaycastLayers,
+            1 << Layers.DragPlane, 1 << Layers.Water, 1 << Layers.Plate);
 
         protected static List<Collider> foodColliders = new List<Collider>();
         /// <summary>
@@ -397,7 +397,7 @@ namespace Cooking
             }
             
             // Rotate with Y axis
-            float rot = CookInput.Player.GetAxis(4) * rotateSpeedWhileDrag;
+            float rot = CookInput.Player.GetAxis(CookAction.RotateY) * rotateSpeedWhileDrag;
             draggingGroup.Rotate(0, rot, 0);
 
             // Check below for placer
@@ -472,7 +472,7 @@ namespace Cooking
             {
                 // 2. If hit food cutting collider below (Cutting board, Plate, etc.), drag upward to avoid clipping
                 if (Physics.SphereCast(pos + Vector3.up, foodGroupFakeRadius, Vector3.down, 
-                        out RaycastHit hit, 1f, 1 << 16 | 1 << 17, QueryTriggerInteraction.Ignore, PreviewCondition.Editor))
+                        out RaycastHit hit, 1f, 1 << Layers.CuttingBoard | 1 << Layers.Plate, QueryTriggerInteraction.Ignore, PreviewCondition.Editor))
                 {
                     if (hit.point.y > pos.y)
                     {

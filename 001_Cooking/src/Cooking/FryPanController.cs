@@ -161,12 +161,12 @@ namespace Cooking
 
         void Rotating_Update()
         {
-            screenPositionV = CookInput.Player.GetAxis2D(7, 8);
+            screenPositionV = CookInput.Player.GetAxis2D(CookAction.MoveX, CookAction.MoveZ);
             // Axis deltas are turned into a per-second velocity here; Rotating_FixedUpdate
             // multiplies by fixedDeltaTime, so motion is frame-rate independent.
             screenPositionV /= Time.deltaTime;
-            if (CookInput.IsController(7) ||
-                CookInput.IsController(8)) screenPositionV *= controllerSensitivity;
+            if (CookInput.IsController(CookAction.MoveX) ||
+                CookInput.IsController(CookAction.MoveZ)) screenPositionV *= controllerSensitivity;
             
             currentSmoothedVCamAimPos = Vector3.Lerp(currentSmoothedVCamAimPos, vCamAim.position, Time.deltaTime * camAimSmoothSpeed);
             // The aim point is smoothed on every axis except x, which is pinned to the camera's

@@ -413,10 +413,10 @@ namespace Cooking
                 return;
             }
             
-            // Casts down from 0.3 above the knife over layer 13 to find the top of the food under
-            // the blade. topY then keeps the knife knifeFoodMinDistance above that food.
+            // Casts down from 0.3 above the knife over the Food layer to find the top of the food
+            // under the blade. topY then keeps the knife knifeFoodMinDistance above that food.
             if (Physics.BoxCast(transform.position + Vector3.up * 0.3f, posDetectExtends, Vector3.down,
-                out var hit, transform.localRotation, 0.5f, 1 << 13, PreviewCondition.Editor))
+                out var hit, transform.localRotation, 0.5f, 1 << Layers.Food, PreviewCondition.Editor))
             {
                 touchingY = hit.point.y;
                 topY = touchingY + knifeFoodMinDistance;
@@ -433,7 +433,7 @@ namespace Cooking
 
             // Food is gathered once, when the drop begins. Every hit must have a rigidbody holding
             // a FoodController, because both are dereferenced without checks.
-            var raycasts = Physics.BoxCastAll(currentPos, boundsExtends, Vector3.down, transform.localRotation, 0.5f, 1 << 13,
+            var raycasts = Physics.BoxCastAll(currentPos, boundsExtends, Vector3.down, transform.localRotation, 0.5f, 1 << Layers.Food,
                 PreviewCondition.Editor, 2f, Color.yellow);
 
             foreach (RaycastHit raycast in raycasts)

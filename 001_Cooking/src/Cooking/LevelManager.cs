@@ -107,7 +107,7 @@ namespace Cooking
             transitionUIContainer.SetActive(true);
             // Not awaited, so the wait for input begins while the calendar is still fading in.
             cameraFader.FadeTo(0f, calFadeInTime);
-            yield return new WaitUntil(( ) => RewiredHelper.GetButtonDownFromAllPlayer(12));
+            yield return new WaitUntil(( ) => RewiredHelper.GetButtonDownFromAllPlayer(CookAction.Interact));
             anyKeyText.SetActive(false);
             transitionCalendarImage.sprite = NextLevelConfig.calendar.Value<Sprite>();
             yield return new WaitForSeconds(afterCalChangeWaitTime);

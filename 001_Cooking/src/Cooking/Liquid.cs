@@ -139,8 +139,7 @@ namespace Cooking
 
                 // maybe the sphere size shouldn't leave the bound
                 Bounds bound = col.bounds;
-                // 8192 is the layer mask used for food colliders.
-                int count = Physics.OverlapSphereNonAlloc(bound.center, radius, touchingFoodCols, 8192,PreviewCondition.Editor,
+                int count = Physics.OverlapSphereNonAlloc(bound.center, radius, touchingFoodCols, Layers.Masks.Food,PreviewCondition.Editor,
                     0.1f, Color.cyan);
                 touchingFoods.Clear();
                 

@@ -72,7 +72,7 @@ namespace Cooking
         {
             var pointInside = NainaiCursorManager.I.CheckIsHovering(currentPhoto, false, 0);
             isHighlighting.Change(pointInside);
-            if (pointInside && CookInput.Player.GetButtonDown(12))
+            if (pointInside && CookInput.Player.GetButtonDown(CookAction.Interact))
             {
                 state.ChangeState(PhotoState.Dragging);
             }
@@ -92,8 +92,8 @@ namespace Cooking
             {
                 currentPhoto.transform.position = pos;
                 if (
-                    CookInput.Player.GetButtonDown(12)
-                    && Physics.Raycast(pos, Vector3.forward, out var hit, 1f, 4194304))
+                    CookInput.Player.GetButtonDown(CookAction.Interact)
+                    && Physics.Raycast(pos, Vector3.forward, out var hit, 1f, Layers.Masks.Fridge))
                 {
                     // Moves the photo back from the hit surface by a small offset so it sits just
                     // in front of it.

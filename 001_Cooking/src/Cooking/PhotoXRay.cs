@@ -34,15 +34,15 @@ namespace Cooking
                 GameObject result = cameraCastInfo.gameObject;
                 switch (cameraCastInfo.gameObject.layer)
                 {
-                    case (int)Layer.WOK:
+                    case Layer.WOK:
                         photoInfo.isWokInside = true;
                         photoInfo.wokPercent = (float)cameraCastInfo.hitBoxes / resSquare;
                         break;
-                    case (int)Layer.CUTTING_BOARD:
+                    case Layer.CUTTING_BOARD:
                         photoInfo.isCuttingBoardInside = true;
                         photoInfo.cuttingBoardPercent = (float)cameraCastInfo.hitBoxes / resSquare;
                         break;
-                    case (int)Layer.FOOD:
+                    case Layer.FOOD:
                         // Relies on every food collider having an attached rigidbody that carries
                         // a FoodController.
                         var food = cameraCastInfo.collider.attachedRigidbody.GetComponent<FoodController>();
@@ -60,24 +60,24 @@ namespace Cooking
                         if (food.currentPlacer == null)
                         {
                             photoInfo.noPlateFoodCount += 1;
-                        } else if (food.currentPlacer.CompareTag("ServePlate"))
+                        } else if (food.currentPlacer.CompareTag(Tags.ServePlate))
                         {
                             photoInfo.foodsInServe += 1;
                         }
 
                         break;
-                    case (int)Layer.PLATE:
+                    case Layer.PLATE:
                         // Only plates tagged ServePlate are recorded; other plates are ignored.
-                        if (result.CompareTag("ServePlate"))
+                        if (result.CompareTag(Tags.ServePlate))
                         {
                             photoInfo.isServePlateInside = true;
                             photoInfo.servePlatePercent = (float)cameraCastInfo.hitBoxes / resSquare;
                         }
 
                         break;
-                    case (int)Layer.PHONE_OBJECT:
+                    case Layer.PHONE_OBJECT:
                         break;
-                    case (int)Layer.PAINTING:
+                    case Layer.PAINTING:
                         break;
                 }
             }
