@@ -114,9 +114,7 @@ namespace Cooking
                 // effect at the end of the frame.
                 Destroy(foodController.gameObject);
 
-                var ret = new FoodController[] { foodController1, foodController2 };
-
-                return ret;
+                return new FoodController[] { foodController1, foodController2 };
             }
 
             return null;
@@ -153,7 +151,7 @@ namespace Cooking
         /// </summary>
         public static IEnumerator SmoothDepenetrationCO(Rigidbody[] rigids)
         {
-            float[] maxVelocitys = new float[rigids.Length];
+            float[] maxVelocities = new float[rigids.Length];
 
             for (int i = 0; i < rigids.Length; i++)
             {
@@ -163,7 +161,7 @@ namespace Cooking
                     continue;
                 }
 
-                maxVelocitys[i] = rigid.maxDepenetrationVelocity;
+                maxVelocities[i] = rigid.maxDepenetrationVelocity;
                 rigid.maxDepenetrationVelocity = 0.01f;
             }
 
@@ -177,21 +175,20 @@ namespace Cooking
                     continue;
                 }
 
-                float maxVelocity = maxVelocitys[i];
-                rigid.maxDepenetrationVelocity = maxVelocity;
+                rigid.maxDepenetrationVelocity = maxVelocities[i];
             }
         }
 
         public static IEnumerator SmoothDepenetrationCO(Rigidbody rigid)
         {
-            float maxVelocitys = 0f;
+            float maxVelocity = 0f;
 
             if (rigid == null)
             {
                 yield break;
             }
 
-            maxVelocitys = rigid.maxDepenetrationVelocity;
+            maxVelocity = rigid.maxDepenetrationVelocity;
             rigid.maxDepenetrationVelocity = 0.01f;
 
             yield return new WaitForSeconds(1f);
@@ -203,7 +200,6 @@ namespace Cooking
                 yield break;
             }
 
-            float maxVelocity = maxVelocitys;
             rigid.maxDepenetrationVelocity = maxVelocity;
         }
     }

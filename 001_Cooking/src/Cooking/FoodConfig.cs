@@ -168,9 +168,7 @@ namespace Cooking
             float kTemp = ripeSpeedAtTemp.Evaluate(temp);
             float kBlood = ripeSpeedAtBlood.Evaluate(water);
             float kSize = ripeSpeedAtSize.Evaluate(size);
-            var speed = kTemp * kBlood * kSize * timeScale;
-
-            return speed;
+            return kTemp * kBlood * kSize * timeScale;
         }
 
         private float GetBloodLossSpeed(float temp, float size, float blood)
@@ -220,8 +218,7 @@ namespace Cooking
 
             // Example: 0.01 blood lost on size 0.1 with bloodPerSize 2000 returns 2 units of
             // water.
-            var waterloss = bloodloss * currSize * bloodPerSize;
-            return waterloss;
+            return bloodloss * currSize * bloodPerSize;
         }
 
         /// <summary>
@@ -237,8 +234,7 @@ namespace Cooking
             float percent = bloodBefore * cutBloodLossPercent;
             foodState.blood = bloodBefore - percent;
 
-            var waterloss = size * bloodPerSize * percent;
-            return waterloss;
+            return size * bloodPerSize * percent;
         }
 
         public float GetBurnStrength(float temp, float ripe)
@@ -252,18 +248,14 @@ namespace Cooking
         {
             // The Lerp factor grows with temperature. Example: 80 degrees with dt 0.02 gives (1 +
             // 0.2) × 0.02 / 5 = 0.0048 per step.
-            var result = Mathf.Lerp(curr, target, (temp / 80 + 0.2f) * dt / 5f);
-
-            return result;
+            return Mathf.Lerp(curr, target, (temp / 80 + 0.2f) * dt / 5f);
         }
 
         public float GetAddOilStep(float temp, float size, float liquidOilPercent, float dt)
         {
-            var result = oilSpeedAdjust *
-                         oilSpeedAtTemp.Evaluate(temp) * oilSpeedAtSize.Evaluate(size) * liquidOilPercent *
-                         dt;
-
-            return result;
+            return oilSpeedAdjust *
+                   oilSpeedAtTemp.Evaluate(temp) * oilSpeedAtSize.Evaluate(size) * liquidOilPercent *
+                   dt;
         }
 
         /// <summary>

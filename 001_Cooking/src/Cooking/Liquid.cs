@@ -181,8 +181,7 @@ namespace Cooking
             bubblePSMain.startSizeMultiplier = boilBubbleSizeByTemperature.Get(temperature);
             bubblePSEmit.rateOverTimeMultiplier = boilBubbleEmitByTemperature.Get(temperature);
 
-            float oilBubblesCount = oilBubblesCountByTemperature.Evaluate(temperature);
-            oilBubbles.countMultiplier = oilBubblesCount;
+            oilBubbles.countMultiplier = oilBubblesCountByTemperature.Evaluate(temperature);
 
             steamCountdown = Mathf.Max(0, steamCountdown - deltaTime);
             // Steam starts at 60% of the boiling point, adds the cooling countdown, and scales by

@@ -31,8 +31,8 @@ namespace Cooking
             int resSquare = resolution * resolution;
             foreach (var cameraCastInfo in rayResult.Values)
             {
-                GameObject result = cameraCastInfo.gameObject;
-                switch (cameraCastInfo.gameObject.layer)
+                GameObject hitObject = cameraCastInfo.gameObject;
+                switch (hitObject.layer)
                 {
                     case Layer.WOK:
                         photoInfo.isWokInside = true;
@@ -68,7 +68,7 @@ namespace Cooking
                         break;
                     case Layer.PLATE:
                         // Only plates tagged ServePlate are recorded; other plates are ignored.
-                        if (result.CompareTag(Tags.ServePlate))
+                        if (hitObject.CompareTag(Tags.ServePlate))
                         {
                             photoInfo.isServePlateInside = true;
                             photoInfo.servePlatePercent = (float)cameraCastInfo.hitBoxes / resSquare;
@@ -82,9 +82,9 @@ namespace Cooking
                 }
             }
 
-            var result2 = JsonUtility.ToJson(photoInfo, true);
-            this.Watch("Info", result2);
-            Debug.Log(result2);
+            var infoJson = JsonUtility.ToJson(photoInfo, true);
+            this.Watch("Info", infoJson);
+            Debug.Log(infoJson);
             return photoInfo;
         }
     }
