@@ -44,7 +44,7 @@ public class BoltController : MonoBehaviour{
         }
     }
 
-    void SetHighlight(bool enable, bool a){
+    void SetHighlight(bool enable, bool prev){
         if(outline){
             outline.enabled = enable;
         }

@@ -53,9 +53,9 @@ namespace Cooking
         /// </summary>
         IEnumerator CheckDay()
         {
-            foreach (var c in nextLines)
+            foreach (var line in nextLines)
             {
-                c.SetActive(true);
+                line.SetActive(true);
                 yield return new WaitForSeconds(0.3f);
             }
         }

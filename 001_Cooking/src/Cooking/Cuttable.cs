@@ -84,37 +84,37 @@ namespace Cooking
                 GameObject outObjPos = result.outObjectPos;
                 Transform parent = foodController.transform.parent;
 
-                FoodController foodController1 = null;
-                FoodController foodController2 = null;
+                FoodController posFood = null;
+                FoodController negFood = null;
 
                 if (outObjPos)
                 {
                     outObjPos.transform.parent = parent;
-                    foodController1 = FoodController.WrapModel(outObjPos, foodController);
-                    foodController1.name = foodController.name + "-U";
-                    foodController1.OnGeneratedFromCut();
+                    posFood = FoodController.WrapModel(outObjPos, foodController);
+                    posFood.name = foodController.name + "-U";
+                    posFood.OnGeneratedFromCut();
                     // Each half is nudged 0.0004 units along the cut normal so the two faces do
                     // not start exactly overlapping.
-                    foodController1.transform.position += currentCuttingNormal * 0.0004f;
+                    posFood.transform.position += currentCuttingNormal * 0.0004f;
                 }
 
                 if (outObjNeg)
                 {
                     outObjNeg.transform.parent = parent;
-                    foodController2 = FoodController.WrapModel(outObjNeg, foodController);
-                    foodController2.name = foodController.name + "-L";
-                    foodController2.OnGeneratedFromCut();
-                    foodController2.transform.position -= currentCuttingNormal * 0.0004f;
+                    negFood = FoodController.WrapModel(outObjNeg, foodController);
+                    negFood.name = foodController.name + "-L";
+                    negFood.OnGeneratedFromCut();
+                    negFood.transform.position -= currentCuttingNormal * 0.0004f;
                 }
 
                 // Assumes both halves exist; a sliced result missing either side would throw here.
-                foodController1.foodState.hasCut = foodController2.foodState.hasCut = true;
+                posFood.foodState.hasCut = negFood.foodState.hasCut = true;
                 foodController.enabled = false;
                 // The original is disabled before its destruction, because Destroy only takes
                 // effect at the end of the frame.
                 Destroy(foodController.gameObject);
 
-                return new FoodController[] { foodController1, foodController2 };
+                return new FoodController[] { posFood, negFood };
             }
 
             return null;

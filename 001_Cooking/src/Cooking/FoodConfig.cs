@@ -163,10 +163,10 @@ namespace Cooking
 
         [Multiline] public string description;
 
-        private float GetRipeSpeed(float temp, float water, float size)
+        private float GetRipeSpeed(float temp, float blood, float size)
         {
             float kTemp = ripeSpeedAtTemp.Evaluate(temp);
-            float kBlood = ripeSpeedAtBlood.Evaluate(water);
+            float kBlood = ripeSpeedAtBlood.Evaluate(blood);
             float kSize = ripeSpeedAtSize.Evaluate(size);
             return kTemp * kBlood * kSize * timeScale;
         }

@@ -178,18 +178,18 @@ namespace Cooking
 
         void Rotating_FixedUpdate()
         {
-            // target is this physics step's input delta; y both tilts the pan and slides the
-            // center along z.
-            Vector2 target = screenPositionV * Time.fixedDeltaTime;
-            virtualScreenPosition += target;
+            // inputDelta is this physics step's input; y both tilts the pan and slides the center
+            // along z.
+            Vector2 inputDelta = screenPositionV * Time.fixedDeltaTime;
+            virtualScreenPosition += inputDelta;
             // Forward slide accumulates but stays inside zMovingRange.
-            rotateCenterRelativeZ = zMovingRange.Clamp(rotateCenterRelativeZ + target.y * zMovingScale);
+            rotateCenterRelativeZ = zMovingRange.Clamp(rotateCenterRelativeZ + inputDelta.y * zMovingScale);
             Vector3 targetPos = initialRotateCenterPos;
             targetPos.z += rotateCenterRelativeZ;
             Debug.DrawLine(transform.position, transform.position + Vector3.right, Color.yellow, 10);
             // The incremental tilt is applied on top of the rigidbody's current rotation, then
             // clamped, so rotation accumulates between steps.
-            Quaternion targetRotation = Quaternion.Euler(-target.y * rotateScale, 0, target.x * rotateScale);
+            Quaternion targetRotation = Quaternion.Euler(-inputDelta.y * rotateScale, 0, inputDelta.x * rotateScale);
             rotation = rig.rotation * targetRotation;
             rotation = rotation.ClampRotation(rotationMin, rotationMax);
             // Position follows rotation: the rest-pose offset is rotated and added to the slid

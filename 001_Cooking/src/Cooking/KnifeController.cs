@@ -426,24 +426,24 @@ namespace Cooking
             topY = Mathf.Max(minTopY, topY);
         }
         
-        private void Falling_Enter(CuttingState state)
+        private void Falling_Enter(CuttingState prevState)
         {
             var currentPos = transform.position;
             currentPos.y += 0.1f;
 
             // Food is gathered once, when the drop begins. Every hit must have a rigidbody holding
             // a FoodController, because both are dereferenced without checks.
-            var raycasts = Physics.BoxCastAll(currentPos, boundsExtends, Vector3.down, transform.localRotation, 0.5f, 1 << Layers.Food,
+            var hits = Physics.BoxCastAll(currentPos, boundsExtends, Vector3.down, transform.localRotation, 0.5f, 1 << Layers.Food,
                 PreviewCondition.Editor, 2f, Color.yellow);
 
-            foreach (RaycastHit raycast in raycasts)
+            foreach (RaycastHit hit in hits)
             {
-                var body = raycast.rigidbody;
+                var body = hit.rigidbody;
                 var food = body.gameObject.GetComponent<FoodController>();
                 if (CanFoodBeCut(food))
                 {
-                    PrepareObjectToBeCut(food, raycast.point);
-                    if (raycast.point == Vector3.zero)
+                    PrepareObjectToBeCut(food, hit.point);
+                    if (hit.point == Vector3.zero)
                         Debug.Log("1");
                 }
             }
@@ -523,7 +523,7 @@ namespace Cooking
             ClearCoCuttingTarget();
         }
         
-        private void AfterCutting_Enter(CuttingState state)
+        private void AfterCutting_Enter(CuttingState prevState)
         {
             timeSinceCutting = 0;
         }

@@ -52,27 +52,27 @@ public class MessagesEmitter : DialogueViewBase
         string character;
         string text;
 
-        Yarn.Markup.MarkupParseResult pr;
+        Yarn.Markup.MarkupParseResult parseResult;
         if (line.Text.TryGetAttributeWithName("character", out var characterAttr))
         {
             // The character markup is removed from the parse result, so the name prefix does not
             // show in the bubble text and the attribute positions stay consistent with the
             // shortened text.
-            pr = line.Text.DeleteRange(characterAttr);
+            parseResult = line.Text.DeleteRange(characterAttr);
             character = characterAttr.Properties["name"].StringValue;
         }
         else
         {
-            pr = line.Text;
+            parseResult = line.Text;
             // An empty string marks a line with no speaker.
             character = "";
         }
-        text = pr.Text;
+        text = parseResult.Text;
 
         // The line is not reported finished until the onLineEnd coroutine completes, so the UI
         // pacing sets when the runner advances. If nothing is subscribed, this yields null, which
         // waits one frame.
-        yield return onLineEnd?.Invoke(character, text, pr);
+        yield return onLineEnd?.Invoke(character, text, parseResult);
 
         onDialogueLineFinished();
     }

@@ -146,8 +146,8 @@ public class MessagesUI : MonoBehaviour {
 
         // Messages added without animation, or arriving while the player has scrolled up, keep the
         // view where it is. Otherwise the view scrolls to the bottom.
-        var keepScroll = hasAnimation && (message.IsFromMe || isAtBottom);
-        yield return PlaceNewMessage(msgCtrl, !keepScroll, false);
+        var scrollToBottom = hasAnimation && (message.IsFromMe || isAtBottom);
+        yield return PlaceNewMessage(msgCtrl, !scrollToBottom, false);
 
         newMessageButtonHelper.HandleNewMessage();
     }
@@ -303,10 +303,10 @@ public class MessagesUI : MonoBehaviour {
             // set.
             optionButtons[i].onClick.RemoveAllListeners();
             optionButtons[i].onClick.AddListener(()=>HandleSelect(option.ID, onSelect));
-            var tmp = optionTextComps[i];
-            if (tmp != null)
+            var optionText = optionTextComps[i];
+            if (optionText != null)
             {
-                tmp.text = option.text;
+                optionText.text = option.text;
             }
         }
         currentOptionCount = i;

@@ -233,16 +233,16 @@ namespace Cooking
             {
                 var targetPlacer = currentSlot.targetFoodPlacer;
 
-                var foodController = food.transform;
+                var foodTransform = food.transform;
 
 
                 // Each item's local offset inside the group, turned with the target, is added to the
                 // target, lifted 0.1. No originRefrigeratorFood is set, so MoveBackToFridge skips
                 // these clones.
-                var t = Instantiate(food.targetFood);
-                t.AddToPlacer(targetPlacer, default);
-                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * foodController.localPosition;
-                t.transform.localRotation = currentSlot.targetLocalRotation * foodController.localRotation;
+                var clone = Instantiate(food.targetFood);
+                clone.AddToPlacer(targetPlacer, default);
+                clone.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * foodTransform.localPosition;
+                clone.transform.localRotation = currentSlot.targetLocalRotation * foodTransform.localRotation;
             }
         }
     }
