@@ -143,9 +143,9 @@ namespace Cooking
         /// </summary>
         public bool Has(string key) => keys.Contains(key);
 
-        public void Add(string guide)
+        public void Add(string key)
         {
-            keys.Add(guide);
+            keys.Add(key);
         }
     }
 }
