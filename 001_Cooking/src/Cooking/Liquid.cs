@@ -139,8 +139,7 @@ namespace Cooking
 
                 // maybe the sphere size shouldn't leave the bound
                 Bounds bound = col.bounds;
-                // 8192 is the layer mask used for food colliders.
-                int count = Physics.OverlapSphereNonAlloc(bound.center, radius, touchingFoodCols, 8192,PreviewCondition.Editor,
+                int count = Physics.OverlapSphereNonAlloc(bound.center, radius, touchingFoodCols, Layers.Masks.Food,PreviewCondition.Editor,
                     0.1f, Color.cyan);
                 touchingFoods.Clear();
                 
@@ -182,8 +181,7 @@ namespace Cooking
             bubblePSMain.startSizeMultiplier = boilBubbleSizeByTemperature.Get(temperature);
             bubblePSEmit.rateOverTimeMultiplier = boilBubbleEmitByTemperature.Get(temperature);
 
-            float oilBubblesCount = oilBubblesCountByTemperature.Evaluate(temperature);
-            oilBubbles.countMultiplier = oilBubblesCount;
+            oilBubbles.countMultiplier = oilBubblesCountByTemperature.Evaluate(temperature);
 
             steamCountdown = Mathf.Max(0, steamCountdown - deltaTime);
             // Steam starts at 60% of the boiling point, adds the cooling countdown, and scales by

@@ -31,18 +31,18 @@ namespace Cooking
             int resSquare = resolution * resolution;
             foreach (var cameraCastInfo in rayResult.Values)
             {
-                GameObject result = cameraCastInfo.gameObject;
-                switch (cameraCastInfo.gameObject.layer)
+                GameObject hitObject = cameraCastInfo.gameObject;
+                switch (hitObject.layer)
                 {
-                    case (int)Layer.WOK:
+                    case Layer.WOK:
                         photoInfo.isWokInside = true;
                         photoInfo.wokPercent = (float)cameraCastInfo.hitBoxes / resSquare;
                         break;
-                    case (int)Layer.CUTTING_BOARD:
+                    case Layer.CUTTING_BOARD:
                         photoInfo.isCuttingBoardInside = true;
                         photoInfo.cuttingBoardPercent = (float)cameraCastInfo.hitBoxes / resSquare;
                         break;
-                    case (int)Layer.FOOD:
+                    case Layer.FOOD:
                         // Relies on every food collider having an attached rigidbody that carries
                         // a FoodController.
                         var food = cameraCastInfo.collider.attachedRigidbody.GetComponent<FoodController>();
@@ -60,31 +60,31 @@ namespace Cooking
                         if (food.currentPlacer == null)
                         {
                             photoInfo.noPlateFoodCount += 1;
-                        } else if (food.currentPlacer.CompareTag("ServePlate"))
+                        } else if (food.currentPlacer.CompareTag(Tags.ServePlate))
                         {
                             photoInfo.foodsInServe += 1;
                         }
 
                         break;
-                    case (int)Layer.PLATE:
+                    case Layer.PLATE:
                         // Only plates tagged ServePlate are recorded; other plates are ignored.
-                        if (result.CompareTag("ServePlate"))
+                        if (hitObject.CompareTag(Tags.ServePlate))
                         {
                             photoInfo.isServePlateInside = true;
                             photoInfo.servePlatePercent = (float)cameraCastInfo.hitBoxes / resSquare;
                         }
 
                         break;
-                    case (int)Layer.PHONE_OBJECT:
+                    case Layer.PHONE_OBJECT:
                         break;
-                    case (int)Layer.PAINTING:
+                    case Layer.PAINTING:
                         break;
                 }
             }
 
-            var result2 = JsonUtility.ToJson(photoInfo, true);
-            this.Watch("Info", result2);
-            Debug.Log(result2);
+            var infoJson = JsonUtility.ToJson(photoInfo, true);
+            this.Watch("Info", infoJson);
+            Debug.Log(infoJson);
             return photoInfo;
         }
     }
