@@ -184,7 +184,7 @@ namespace Cooking.Classes
             // Only the Focus layer is cast against; a hit on the BgOverlay tag counts as the
             // background, not the food.
             var hasCursorHit = MonoSingleton<BaseCursorManager>.Instance.Raycast(out var hit, 1 << CookLayer.Focus, 0, true);
-            var hoveringOverlay = hasCursorHit && hit.collider.CompareTag("BgOverlay");
+            var hoveringOverlay = hasCursorHit && hit.collider.CompareTag(Tags.BgOverlay);
             var cursorOnFood = hasCursorHit && !hoveringOverlay;
 
             isHoveringFoodOrOverlay.Change(hasCursorHit);

@@ -222,13 +222,13 @@ namespace Cooking.Seasoning
         {
             switch (tag)
             {
-                case "Oil":
+                case Tags.Oil:
                     return SeasoningType.Oil;
-                case "Salt":
+                case Tags.Salt:
                     return SeasoningType.Salt;
-                case "Water":
+                case Tags.Water:
                     return SeasoningType.Water;
-                case "SoySauce":
+                case Tags.SoySauce:
                     return SeasoningType.SoySauce;
             }
 
